@@ -1,0 +1,46 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Stored as a byte, so there can be at most 256 values including Length. The lookup arrays are
+/// sized by Length.
+/// </summary>
+public enum AttitudeFactorType : byte
+{
+	None = 0,
+	Base,
+  RaceHatred,
+  InfluenceWithPlayer,
+  FederationAttitude,
+  CouncilAttitude,
+  SolarAxisAttitude,
+  CultAttitude,
+  TVAAttitude,
+  PelterAttitude,
+  SpyAttitude,
+  RAFContact,
+  FederationContact,
+  Alliance,
+  SameAlliance,
+  RecentContact,
+  RecentNonContact,
+  PlanetStartedCouncilWar,
+  PlanetHasCouncilWarAndRecentWarships,
+  DiplomaticFireFight,
+	Length
+}
+public static class AttitudeFactorTypeExtensionMethods {
+	public static AttitudeFactorTypeData GetData(this AttitudeFactorType Type) {
+		return AttitudeFactorTypeData.Lookup[(int)Type];
+	}
+}
+public class ZenmevelEnumIndexedArray_AttitudeFactorType<T> {
+  private readonly T[] internalArray;
+  public ZenmevelEnumIndexedArray_AttitudeFactorType( AttitudeFactorType Length ) {
+    internalArray = new T[(int)Length];
+  }
+  public T this[AttitudeFactorType key] {
+    get { return internalArray[(int)key]; }
+    set { internalArray[(int)key] = value; }
+  }
+}

@@ -1,0 +1,1 @@
+public enum BlockDirection { Up = 1, Down, Left, Right, UpDown, LeftRight, Length }

@@ -1,0 +1,1 @@
+public enum CheckResult { Continue, Break, Match }

@@ -1,0 +1,1 @@
+public enum ColorContext { Normal, BeforeBlock, BeforeBlockPlural }

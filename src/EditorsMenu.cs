@@ -1,0 +1,64 @@
+using UnityEngine;
+
+/// <summary>
+/// Full-screen menu that leads to the level, adventure and theme editors, or back to the main menu.
+/// </summary>
+public class EditorsMenu : AbstractZenmevelWindow
+{
+	public static EditorsMenu Instance = new EditorsMenu();
+
+	private EditorsMenu()
+	{
+		this.AllowsTitleScreenWindowOpeningButtons = true;
+	}
+
+	protected override void SubclassInit()
+	{
+		this.AddLabel(200, 20, Language.Current.GetValue("Editors"), FontType.BlackSemiSmall);
+
+		this.AddFreestandingButton(Language.Current.GetValue("EditorsLevelEditor"), 2, ColorMath.FreeButtonOrange, new ZenmevelButtonClickDelegate(this.ProcessClick_LevelEditor));
+		this.AddFreestandingButton(Language.Current.GetValue("EditorsAdventureEditor"), 2, ColorMath.FreeButtonOrange, new ZenmevelButtonClickDelegate(this.ProcessClick_AdventureEditor));
+		this.AddFreestandingButton(Language.Current.GetValue("EditorsThemeEditor"), 2, ColorMath.FreeButtonOrange, new ZenmevelButtonClickDelegate(this.ProcessClick_ThemeEditor));
+		this.AddFreestandingButton(Language.Current.GetValue("Back"), 3, ColorMath.RoyalBlue, new ZenmevelButtonClickDelegate(this.ProcessClick_Back));
+
+		this.AddLabel(200, 60, "", FontType.BlackSemiSmall);
+
+		// No window background; the buttons are laid out over the whole screen.
+		this.IsWindowBackgroundDrawn = false;
+		this.FillScreen();
+	}
+
+	/// <summary>
+	/// Layout is recalculated on every render, so the buttons follow screen size changes and stay
+	/// above the bottom buttons.
+	/// </summary>
+	protected override void SubclassPreRender()
+	{
+		this.FillScreen();
+		this.StaggerControlsFromBottomBottomRight(GameDisplay.Instance.bottomButtonMinY, 600f, 130f, 45f, 15f, 200f, 60f, true, false, false);
+	}
+
+	private void ProcessClick_LevelEditor()
+	{
+		ZenmevelGUIManager.Instance.HideAllWindows();
+		ZenmevelGUIManager.Instance.ShowWindow(LevelEditorFolderSelection.Instance);
+	}
+
+	private void ProcessClick_AdventureEditor()
+	{
+		ZenmevelGUIManager.Instance.HideAllWindows();
+		ZenmevelGUIManager.Instance.ShowWindow(AdventureEditorMenu.Instance);
+	}
+
+	private void ProcessClick_ThemeEditor()
+	{
+		ZenmevelGUIManager.Instance.HideAllWindows();
+		ZenmevelGUIManager.Instance.ShowWindow(ThemeEditorMenu.Instance);
+	}
+
+	private void ProcessClick_Back()
+	{
+		ZenmevelGUIManager.Instance.HideAllWindows();
+		ZenmevelGUIManager.Instance.ShowWindow(MainMenu.Instance);
+	}
+}

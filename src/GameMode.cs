@@ -1,0 +1,1 @@
+public enum GameMode { Normal, LevelEditor, LevelEditorTest, ThemeEditor, AdventureEditor, Adventure }

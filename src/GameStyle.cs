@@ -1,0 +1,1 @@
+public enum GameStyle { Puzzle = 1, Zen, LineClear, Frenzy, Graviton, SunAndMoon, Featherweight, LightUp, Trampoline, ItemSurvival, Water, Eater, JumpingBean, LimitedStreams, Wind, Solitaire, SpeedUp, Shuffle, BlockSwap, Bumpers, Length }

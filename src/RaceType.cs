@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// None is 0; races take 1 to 8 and Length is 9.
+/// </summary>
+public enum RaceType
+{
+	None,
+	Acutian,
+	Andor,
+	Boarine,
+	Burlust,
+	Evuck,
+	Peltian,
+	Skylaxian,
+	Thoraxian,
+	Length
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// None is 0 and Length is 7.
+/// </summary>
+public enum StockpileItemType
+{
+	None,
+	UncolonizedMoons,
+	AntiFederationDemonstrators,
+	AntiFederationInsurgents,
+	PersonnelTransports,
+	InfectedPopulation,
+	Smugglers,
+	Length
+}
