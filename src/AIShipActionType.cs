@@ -1,6 +1,5 @@
 using UnityEngine;
 using Ionic.Zlib;
-using EnhancedCompression;
 using System.Xml.Serialization;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Assets.Core;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using Assets.Core;
 using System.Collections.Generic;
 using System;
 using UnityEngine;

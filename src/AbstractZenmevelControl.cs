@@ -1,5 +1,4 @@
 using System;
-using Zenmevel.Shared;
 using Zenmevel.Universal;
 using UnityEngine;
 

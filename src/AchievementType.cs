@@ -1,4 +1,3 @@
-using EnhancedCompression;
 using System.Xml.Serialization;
 
 /// <summary>

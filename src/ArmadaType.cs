@@ -1,6 +1,5 @@
 using UnityEngine;
 using Lidgren.Network;
-using EnhancedCompression.Multiplayer;
 using System.Xml.Serialization;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenmevel.Universal;
-using Zenmevel.HotM;
 using Zenmevel.HotM.Core;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using Ionic.Zlib;
 using Ionic.Zip;
-using EnhancedCompression;
 
 /// <summary>
 /// Custom per-item drawing. It gets the renderer, the layer, the screen rectangle and the alpha to

@@ -1,5 +1,4 @@
 using Zenmevel.Universal;
-using Zenmevel.Universal.Progressions;
 using System;
 using System.Collections.Generic;
 using Vector2=UnityEngine.Vector2;

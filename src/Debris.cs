@@ -6,8 +6,6 @@ using UnityEngine;
 using Zenmevel.Universal;
 using Zenmevel.HotM.Core;
 using Zenmevel.HotM.ExternalVis;
-using Zenmevel.HotM.External;
-using Zenmevel.Universal.Fast;
 
 /// <summary>
 /// One live obstacle in the current combat: its position, velocity, spin and fade-in state.

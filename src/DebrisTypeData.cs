@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Zenmevel.Universal;
 using Zenmevel.HotM.Core;
 using Zenmevel.HotM.ExternalVis;
-using Zenmevel.HotM.External;
-using Zenmevel.Universal.Fast;
 
 /// <summary>
 /// Per-kind setup for one DebrisType: image, collision radius, speed and spin ranges, and which

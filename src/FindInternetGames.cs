@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Net;
-using RedBlueGames.Tools;
 
 /// <summary>
 /// Window that pages through internet server listings fetched from a web service, one page of up to

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Net;
 using System.Collections.Generic;
-using RedBlueGames.Tools;
 
 /// <summary>
 /// Window listing servers found on the local network. Picking one connects to it on the configured

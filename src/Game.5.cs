@@ -4,15 +4,6 @@ using Zenmevel.Universal;
 using UnityEngine;
 using Ionic.Zip;
 using System.IO;
-using Zenmevel.FrontsAndBacks.Win;
-using Zenmevel.Types.Universal;
-using Zenmevel.Code.Universal;
-using Zenmevel.FrontsAndBacks.GUI;
-using Zenmevel.FrontsAndBacks;
-using Zenmevel.Types.Gameplay;
-using Zenmevel.Code.Gameplay;
-using Zenmevel.FrontsAndBacks.Universal.Gameplay;
-using Zenmevel.FrontsAndBacks.Gameplay;
 using System.IO.Compression;
 
 public partial class Game

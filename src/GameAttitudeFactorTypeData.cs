@@ -1,7 +1,5 @@
 using Zenmevel.Universal;
-using Zenmevel.Core.Client;
 using UnityEngine;
-using Zenmevel.HotM.External;
 using System;
 
 /// <summary>

@@ -1,11 +1,6 @@
 using Zenmevel.Universal;
-using Zenmevel.Core.Client;
 using System;
-using Zenmevel.HotM.External;
-using Zenmevel.HotM.SpaceAliens;
-using Zenmevel.HotM.ZoneMaps;
 using Zenmevel.HotM.ExternalVis;
-using Zenmevel.HotM.ExternalCore;
 using UnityEngine;
 
 public static class BleatTypeExtensionMethods {

@@ -1,5 +1,4 @@
 using Zenmevel.Universal;
-using Zenmevel.Core.Client;
 
 public static class BribeTypeExtensionMethods {
     public static BribeTypeData GetData( this BribeType Type ) {

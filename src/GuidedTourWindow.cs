@@ -1,4 +1,3 @@
-using Zenmevel.UniversalUnity;
 
 /// <summary>
 /// Full-screen overlay for the guided tour. Stage 1 offers the basic tutorials or skipping them;

@@ -1,4 +1,3 @@
-using EnhancedCompression;
 using System;
 using UnityEngine;
 using System.Linq;

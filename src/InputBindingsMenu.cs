@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Zenmevel.Universal;
-using Zenmevel.Logic;
-using Zenmevel.External;
 using System.IO;
 
 /// <summary>

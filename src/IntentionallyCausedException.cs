@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Ionic.Zlib;
-using EnhancedCompression;
 using System.Xml.Serialization;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Zenmevel.Universal;
 using Zenmevel.HotM.Core;
-using Zenmevel.HotM.Data;
 using Zenmevel.HotM.ExternalVis;
 
 public class LevelProperties_Objectives : AbstractZenmevelWindow

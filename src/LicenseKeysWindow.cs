@@ -1,6 +1,5 @@
 using System;
 using Zenmevel.Universal;
-using Zenmevel.External;
 
 public class LicenseKeysWindow : AbstractZenmevelWindow {
 	#region Event Handling

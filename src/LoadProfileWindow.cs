@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Zenmevel.Universal;
-using Zenmevel.External;
 
 public class LoadProfileWindow : AbstractZenmevelWindow {
 	#region Event Handling

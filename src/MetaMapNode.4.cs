@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Zenmevel.Universal;
-using Zenmevel.Users;
 using UnityEngine;
 
 using Random = UnityEngine.Random;

@@ -1,8 +1,4 @@
 using Zenmevel.Universal;
-using Zenmevel.HotM.External;
-using Zenmevel.HotM.SpaceAliens;
-using Zenmevel.HotM.ZoneMaps;
-using Zenmevel.Core.Client;
 using Zenmevel.HotM.ExternalVis;
 
 /// <summary>

@@ -1,10 +1,7 @@
 using Zenmevel.Universal;
 using Zenmevel.HotM.ExternalVis;
 using Zenmevel.HotM.Core;
-using Zenmevel.HotM.Src.MetaMap;
-using Zenmevel.Face.Shared.UnityEngine;
 using UnityEngine;
-using Zenmevel.HotM.Data;
 using System.Collections.Generic;
 using System;
 

@@ -2,7 +2,6 @@ using System;
 
 using Zenmevel.Universal;
 using Zenmevel.HotM.Core;
-using Zenmevel.HotM.External;
 
 /// <summary>
 /// Spawn pacing and speed for space junk at each severity level from 0 to 10, as read through

@@ -1,5 +1,4 @@
 using Zenmevel.Universal;
-using Zenmevel.Shared;
 using UnityEngine;
 
 /// <summary>

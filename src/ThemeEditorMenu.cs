@@ -1,4 +1,3 @@
-using Zenmevel.UniversalUnity;
 using UnityEngine;
 
 /// <summary>

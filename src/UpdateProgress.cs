@@ -1,5 +1,4 @@
 using Zenmevel.Universal;
-using Zenmevel.Shared;
 using UnityEngine;
 /// <summary>
 /// Shared progress dialog; its only built-in action is Cancel, which just hides it.

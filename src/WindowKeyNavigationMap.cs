@@ -42,9 +42,7 @@
 
 using System;
 using System.Collections.Generic;
-using SevenZip;
 using UnityEngine;
-using EnhancedCompression;
 
 
 /// <summary>

@@ -3,16 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Zenmevel.Universal;
-using Zenmevel.Front.Helper;
-#if UNITY_5_3_OR_NEWER
-    using UnityEngine;
-    using Zenmevel.Front.Unity;
-#else
-    using Zenmevel.Front.GDX;
-#endif
-using Zenmevel.Front.GDX.Mesh;
-using Zenmevel.Front.GDX.Helper;
-using Zenmevel.Front.GDX.Render;
+using UnityEngine;
 
 public class ZenmevelButtonToggleSet<ItemType> : AbstractZenmevelControl
 {

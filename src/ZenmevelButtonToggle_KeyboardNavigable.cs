@@ -1,5 +1,4 @@
 using Zenmevel.Universal;
-using Zenmevel.Types;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using Zenmevel.Universal;
-using Zenmevel.Types;
 using UnityEngine;
 
 

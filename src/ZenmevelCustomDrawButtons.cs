@@ -3,16 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Zenmevel.Universal;
-using Zenmevel.Front.Helper;
-#if UNITY_5_3_OR_NEWER
-    using UnityEngine;
-    using Zenmevel.Front.Unity;
-#else
-    using Zenmevel.Front.GDX;
-#endif
-using Zenmevel.Front.GDX.Mesh;
-using Zenmevel.Front.GDX.Helper;
-using Zenmevel.Front.GDX.Render;
+using UnityEngine;
 
 //QUIRK NOTE: this does not do much by way of visual button state transitions; it's basically an ZenmevelButtonSet
 //with a highlighted index and whatever you drawn in the custom draw delegate

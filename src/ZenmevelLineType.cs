@@ -1,6 +1,5 @@
 using UnityEngine;
 using Ionic.Zlib;
-using EnhancedCompression;
 
 /// <summary>
 /// Line styles. 0 is Normal, the default value of a field.

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Zenmevel.Universal;
-using Zenmevel.Universal.BackEnds;
 namespace Zenmevel.HotM.External.Abilities;
 public class QueuedAbilityUse
 {
