@@ -118,7 +118,7 @@ public static class Ability
 		// instead of reading their own view of it.
 		if (Result.IsBeingGeneratedByThisProcess)
 		{
-			if (Game.Instance.ProcessMode == SimulationProcessMode.ClientProcessLocalToThisPlayer)
+			if (Game.Instance.ProcessMode == ProcessMode.MultiplayerClient)
 				Result.CurrentIsConnectedForRelatedPlayerAccount = Account.DoNotReferenceOnClient_IsConnected;
 			else
 				Result.CurrentIsConnectedForRelatedPlayerAccount = true; //Server-side processes are always connected

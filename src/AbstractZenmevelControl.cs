@@ -25,11 +25,11 @@ public abstract class AbstractZenmevelControl
     {
     }
 
-    public abstract void OnPreShow();
-    public abstract void OnInput( Vector3 MousePositionFromTopLeft );
+    public virtual void OnPreShow() { }
+    public virtual void OnInput( Vector3 MousePositionFromTopLeft ) { }
     public abstract void Render( Rect ParentZenmevelRectangle, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft );
-    public abstract void RenderNonGUI( UnityRenderer R, DrawLayer DrawLayer, Color DrawColor,
-        Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft );
+    public virtual void RenderNonGUI( UnityRenderer R, DrawLayer DrawLayer, Color DrawColor,
+        Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft ) { }
 
     public void SetBounds( Rect NewBounds )
     {

@@ -6,7 +6,7 @@ public abstract class AbstractZenmevelWindow
 {
 	protected abstract void SubclassInit();
 
-	protected abstract void SubclassReinitializeForNewGame();
+	protected virtual void SubclassReinitializeForNewGame() { }
 
 	protected List<AbstractZenmevelControl> controls = new List<AbstractZenmevelControl>();
 	protected List<ZenmevelButton> freestandingButtons = new List<ZenmevelButton>();
@@ -115,6 +115,37 @@ public abstract class AbstractZenmevelWindow
 	}
 
 	public bool NeedsPreShow = false;
+	/// <summary>
+	/// The same state as ShouldBeDrawnNextGUIFrame: showing a window this way hides the others
+	/// (unless it is palette-style) and runs its PreShow once.
+	/// </summary>
+	public bool IsVisible
+	{
+		get { return ShouldBeDrawnNextGUIFrame; }
+		set { ShouldBeDrawnNextGUIFrame = value; }
+	}
+	/// <summary>
+	/// A visible non-palette window with this set counts as the menu being open (GameDisplay).
+	/// </summary>
+	public bool CountsAsMainMenuWindow = true;
+	/// <summary>
+	/// Marks a window that trial mode does not offer. Only the flag is kept here; the windows'
+	/// openers do the trial checks themselves.
+	/// </summary>
+	public bool IsUnavailableInTrialMode = false;
+	/// <summary>
+	/// A popup drawn over darkness and centred on screen each time it is shown.
+	/// </summary>
+	public bool IsCenteredDarkness
+	{
+		get { return isCenteredDarkness; }
+		set { isCenteredDarkness = value; ShouldDrawUnderlyingDarkness = value; }
+	}
+	private bool isCenteredDarkness = false;
+	/// <summary>
+	/// A skin style drawn behind the window in place of the panel.
+	/// </summary>
+	public GUIStyle OverrideGUIStyle = null;
 
 	protected AbstractZenmevelWindow()
 	{
@@ -168,6 +199,9 @@ public abstract class AbstractZenmevelWindow
 	{
 		controls.Clear();
 		freestandingButtons.Clear();
+		scrollAreaControls.Clear();
+		isInScrollArea = false;
+		scrollAreaScrollY = 0;
 		controlXMax = 0;
 		controlYMax = 0;
 		nextRowOfControlsXMin = 0;
@@ -214,6 +248,8 @@ public abstract class AbstractZenmevelWindow
 
 		NeedsPreShow = false;
 		SubclassPreShow();
+		if ( isCenteredDarkness )
+			CenterWindow();
 		for ( int i = 0; i < controls.Count; i++ )
 		{
 			AbstractZenmevelControl cur = controls[i];
@@ -786,6 +822,8 @@ public abstract class AbstractZenmevelWindow
 			ControlToAdd.CanReceiveMouseInput = false;
 		}
 		controls.Add( ControlToAdd );
+		if ( isInScrollArea )
+			scrollAreaControls.Add( ControlToAdd );
 
 		if ( CanReceiveMouseInput == false || ShouldConsumeMouseClicksWithinThemBeforeGameDoes == false )
 			ControlToAdd.CanReceiveMouseInput = false;
@@ -1053,6 +1091,164 @@ public abstract class AbstractZenmevelWindow
 		AddControl( control, Width, Height );
 		return control;
 	}
+	public ZenmevelLabel AddLabel( int Width, int Height, string Text, FontType FontType )
+	{
+		return AddLabel( Width, Height, Text, FontType, 1 );
+	}
+	public ZenmevelLabel AddLabel( int Width, int Height, string Text, FontType FontType, int BorderOffset )
+	{
+		ZenmevelLabel control = new ZenmevelLabel();
+		control.SetText( Text, FontType );
+		control.BorderOffset = BorderOffset;
+		AddControl( control, Width, Height );
+		return control;
+	}
+	public ZenmevelLabel AddAutosizedMultiLineLabel( string Text, FontType FontType, int MaximumWidth )
+	{
+		ZenmevelSize size = Game.Instance.renderer.MeasureGUIText( Text, MaximumWidth, FontType, 1 );
+		ZenmevelLabel control = new ZenmevelLabel();
+		control.SetText( Text, FontType );
+		AddControl( control, size.Width + 6, size.Height + 6 );
+		return control;
+	}
+	/// <summary>
+	/// A button outside the layout, sized to its text in FontType.BlackSemiSmall; the window
+	/// places it itself through childBounds (see freestandingButtons).
+	/// </summary>
+	public ZenmevelButton AddFreestandingButton( string Text, int FontBorderOffset, Color TextBorderColor, ZenmevelButtonClickDelegate ClickDelegate )
+	{
+		ZenmevelButton control = new ZenmevelButton();
+		control.SetText( Text );
+		control.SetClickDelegate( ClickDelegate );
+		ZenmevelSize size = Game.Instance.renderer.MeasureGUIText( Text, FontType.BlackSemiSmall, FontBorderOffset );
+		control.SetBounds( new Rect( 0, 0, Mathf.Max( ZenmevelButton.FREESTANDING_SMALL_WIDTH, size.Width + ZenmevelButton.FREESTANDING_SPACER_X ),
+			ZenmevelButton.FREESTANDING_SMALL_HEIGHT ) );
+		control.FontBorderOffset = FontBorderOffset;
+		control.TextBorderColor = TextBorderColor;
+		if ( AllNewlyAddedControlsDoNotTakeMouseInput || CanReceiveMouseInput == false || ShouldConsumeMouseClicksWithinThemBeforeGameDoes == false )
+			control.CanReceiveMouseInput = false;
+		controls.Add( control );
+		freestandingButtons.Add( control );
+		return control;
+	}
+	public ZenmevelButtonSet<ItemType> AddButtonSet<ItemType>( int Width, int Height, int HeightPerItem, IEnumerable<ItemType> Items,
+				ZenmevelButtonSetItemClicked<ItemType> ItemClickedDelegate,
+				ZenmevelButtonSetItemToGUIContentDelegate<ItemType> ItemToGUIContentDelegate )
+	{
+		ZenmevelButtonSet<ItemType> control = new ZenmevelButtonSet<ItemType>();
+		control.SetItems( Items );
+		control.SetHeightPerItem( HeightPerItem );
+		control.SetItemClickedDelegate( ItemClickedDelegate );
+		control.SetItemToGUIContentDelegate( ItemToGUIContentDelegate );
+		AddControl( control, Width, Height );
+		return control;
+	}
+	public ZenmevelCustomButton AddCustomButton( int Width, int Height )
+	{
+		ZenmevelCustomButton control = new ZenmevelCustomButton();
+		AddControl( control, Width, Height );
+		return control;
+	}
+	public ZenmevelMultilineTextbox AddMultilineTextbox( int Width, int Height, string InitialText )
+	{
+		ZenmevelMultilineTextbox control = new ZenmevelMultilineTextbox();
+		AddControl( control, Width, Height );
+		control.SetText( InitialText );
+		this.ContainsTextbox = true;
+		return control;
+	}
+	public ZenmevelMutiSelectToggleSet<ItemType> AddZenmevelMultiSelectToggleSet<ItemType>( int Width, int Height, int HeightPerItem, IEnumerable<ItemType> Items,
+				ZenmevelMultiSelectionChangedDelegate<ItemType> SelectionChangedDelegate,
+				ZenmevelItemToGUIContentDelegate<ItemType> ItemToGUIContentDelegate,
+				ZenmevelItemMouseoverDelegate<ItemType> ItemMouseoverDelegate )
+	{
+		ZenmevelMutiSelectToggleSet<ItemType> control = new ZenmevelMutiSelectToggleSet<ItemType>();
+		control.SetItems( Items );
+		control.SetHeightPerItem( HeightPerItem );
+		control.SetSelectionChangedDelegate( SelectionChangedDelegate );
+		control.SetItemToGUIContentDelegate( ItemToGUIContentDelegate );
+		control.SetItemMouseoverDelegate( ItemMouseoverDelegate );
+		AddControl( control, Width, Height );
+		return control;
+	}
+
+	private bool isInScrollArea = false;
+	private Rect scrollAreaBounds;
+	private int scrollAreaInternalHeight;
+	private float scrollAreaScrollY = 0;
+	private readonly List<AbstractZenmevelControl> scrollAreaControls = new List<AbstractZenmevelControl>();
+	/// <summary>
+	/// Controls added until EndVerticallyScrollableArea are placed by the caller (childBounds)
+	/// within a plane InternalHeight tall, shown through the X,Y,Width,Height area of the window.
+	/// Only one such area per window.
+	/// </summary>
+	protected void BeginVerticallyScrollableArea( int X, int Y, int Width, int Height, int InternalHeight )
+	{
+		scrollAreaControls.Clear();
+		scrollAreaBounds = new Rect( X, Y, Width, Height );
+		scrollAreaInternalHeight = InternalHeight;
+		scrollAreaScrollY = 0;
+		isInScrollArea = true;
+	}
+	/// <summary>
+	/// Moves the area's controls from plane coordinates into the window and hides those outside
+	/// the area.
+	/// </summary>
+	protected void EndVerticallyScrollableArea()
+	{
+		isInScrollArea = false;
+		foreach ( AbstractZenmevelControl control in scrollAreaControls )
+		{
+			control.childBounds.x += scrollAreaBounds.x;
+			control.childBounds.y += scrollAreaBounds.y;
+		}
+		ScrollVerticallyScrollableAreaBy( 0 );
+	}
+	protected void AmendVerticallyScrollableAreaHeightOfInternalPlane( int InternalHeight )
+	{
+		scrollAreaInternalHeight = InternalHeight;
+		ScrollVerticallyScrollableAreaBy( 0 );
+	}
+	/// <summary>
+	/// The scroll stays within 0 and the plane height less the area height.
+	/// </summary>
+	private void ScrollVerticallyScrollableAreaBy( float Amount )
+	{
+		float newScrollY = Mathf.Clamp( scrollAreaScrollY + Amount, 0, Mathf.Max( 0, scrollAreaInternalHeight - scrollAreaBounds.height ) );
+		float delta = newScrollY - scrollAreaScrollY;
+		scrollAreaScrollY = newScrollY;
+		foreach ( AbstractZenmevelControl control in scrollAreaControls )
+		{
+			control.childBounds.y -= delta;
+			control.IsVisible = control.childBounds.y >= scrollAreaBounds.y && control.childBounds.yMax <= scrollAreaBounds.yMax;
+		}
+	}
+	private bool TryScrollVerticallyScrollableArea( float MousewheelDelta )
+	{
+		if ( scrollAreaControls.Count == 0 || isInScrollArea )
+			return false;
+		Vector3 mouse = ZenmevelMouseInput.Instance.ExtendedUseEvent.mousePosition;
+		Rect screenArea = new Rect( LastWindowLeftX + scrollAreaBounds.x, LastWindowTopY + scrollAreaBounds.y, scrollAreaBounds.width, scrollAreaBounds.height );
+		if ( !screenArea.Contains( mouse ) )
+			return false;
+		ScrollVerticallyScrollableAreaBy( -MousewheelDelta * 30f );
+		return true;
+	}
+	/// <summary>
+	/// A label wrapped to the scroll area's width less 40, centred in it at NextY; NextY then moves
+	/// below it by SpacingAfter.
+	/// </summary>
+	public ZenmevelLabel AddSizedLabelForScrollArea( string Text, FontType FontType, int ScrollAreaWidth, Color InnerColor, Color OuterColor, int SpacingAfter, ref float NextY )
+	{
+		ZenmevelSize size = Game.Instance.renderer.MeasureGUIText( Text, ScrollAreaWidth - 40, FontType, 1 );
+		ZenmevelLabel control = AddLabel( size.Width, size.Height, Text, FontType );
+		control.InnerColor = InnerColor;
+		control.OuterColor = OuterColor;
+		control.childBounds.x = ( ScrollAreaWidth - control.childBounds.width ) / 2f;
+		control.childBounds.y = NextY;
+		NextY = control.childBounds.yMax + SpacingAfter;
+		return control;
+	}
 
 	protected void StaggerControlsFromBottomBottomRight( int Bottom, int Right, int UpperMin, int XSpacer, int YSpacer, int ControlWidth, int ControlHeight,
 			bool UseMainMenuOffsets, bool GroupControlPairsOnSameRow, bool IgnoreInvisibleControls )
@@ -1199,7 +1395,7 @@ public abstract class AbstractZenmevelWindow
 			R.Draw9PartSprite( wi, -5, -5,
 				Game.Instance.ActualWidth + 10, Game.Instance.ActualHeight + 10, true, DrawIn.ScreenUnits, col, DrawLayer - 1 );
 		}
-		if ( ShouldDrawUnderlyingBox )
+		if ( ShouldDrawUnderlyingBox && OverrideGUIStyle == null )
 		{
 			Sprite9PartMeshDefinition def = Game.defPanel;
 			if ( this.OverrideBackgroundStyle != null )
@@ -1417,6 +1613,8 @@ public abstract class AbstractZenmevelWindow
 			Rect ToolbarBounds = new Rect( WindowLeftX, WindowTopY, this.bounds.width, toolbarSize.Height + 6 );
 			Rect WindowBounds = new Rect( WindowLeftX, WindowTopY, this.bounds.width, this.bounds.height );
 			Rect SubWindowBounds = new Rect( WindowLeftX + 6, WindowTopY + 6 + toolbarSize.Height, this.bounds.width, this.bounds.height );
+			if ( OverrideGUIStyle != null && IsWindowBackgroundDrawn )
+				GUI.Box( WindowBounds, GUIContent.none, OverrideGUIStyle );
 
 			bool anyControlsResized = true;
 			float maxXBeforeRender = this.controlXMax;
@@ -1472,6 +1670,8 @@ public abstract class AbstractZenmevelWindow
 	{
 		if ( MainCameraLogic.Instance == null )
 			return false;
+		if ( TryScrollVerticallyScrollableArea( MousewheelDelta ) )
+			return true;
 
 		Vector3 MousePositionFromTopLeft = ZenmevelMouseInput.Instance.ExtendedUseEvent.mousePosition;
 		int WindowLeftX = LastWindowLeftX;

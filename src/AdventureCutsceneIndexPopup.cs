@@ -40,10 +40,10 @@ public class AdventureCutsceneIndexPopup : AbstractZenmevelWindow
 
 		this.ToolbarText = HeaderText;
 
-		ZenmevelButton closeButton = this.AddButton(200, 26, Language.Current.GetValue("Close"), () =>
+		ZenmevelButton closeButton = this.AddButton(200, 26, Language.Current.GetValue("Close"), _ =>
 		{
 			if (this.closeClickedDelegate != null)
-                this.closeClickedDelegate.Invoke();
+                this.closeClickedDelegate.Invoke(false);
 
 			this.IsVisible = false;
 		});
@@ -82,7 +82,7 @@ public class AdventureCutsceneIndexPopup : AbstractZenmevelWindow
 			button = this.AddButton(300, 26, "", null);
 			// Each iteration declares its own sceneForDelegate, so every button's closure keeps
 			// its own scene.
-			button.SetClickDelegate(() =>
+			button.SetClickDelegate(_ =>
             {
                 if (sceneForDelegate == null)
                     return;

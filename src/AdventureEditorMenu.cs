@@ -18,7 +18,7 @@ public class AdventureEditorMenu : AbstractZenmevelWindow {
 		} );
 		// An item with a non-empty title gets a button, labelled with the title plus its icon once
 		// loaded. An empty or null title returns BlankContent.
-		this.adventureButtonSet = this.AddButtonSet< GameAdventure >( 190, 336, 56, null, delegate(GameAdventure item) {
+		this.adventureButtonSet = this.AddButtonSet< GameAdventure >( 190, 336, 56, null, delegate(GameAdventure item, bool IsDoubleClick, bool IsRightClick) {
 			if ( item != null ) {
 				// Selecting an adventure loads it with a null state and switches straight into the
 				// adventure editor.

@@ -83,7 +83,7 @@ public class AdventureMapNodeProperties : AbstractZenmevelWindow
 
         AddLabel(100, 26, "");
         BeginRow();
-        AddButton(70, 26, Language.Current.GetValue("Back"), delegate()
+        AddButton(70, 26, Language.Current.GetValue("Back"), delegate
         {
             // A new node was already added to MapNodes before editing, so Back removes it again.
             // For an existing node Back writes nothing and leaves the node as it was.
@@ -92,7 +92,7 @@ public class AdventureMapNodeProperties : AbstractZenmevelWindow
 
             ZenmevelGUIManager.Instance.HideAllWindows();
         });
-        AddButton(70, 26, Language.Current.GetValue("Save"), delegate()
+        AddButton(70, 26, Language.Current.GetValue("Save"), delegate
         {
             Node.Title = nodeTitleTextbox.GetText();
             // Parsing relies on the INTEGER validation set on both textboxes. Convert.ToInt32
@@ -112,7 +112,7 @@ public class AdventureMapNodeProperties : AbstractZenmevelWindow
 
             ZenmevelGUIManager.Instance.HideAllWindows();
         });
-        AddButton(70, 26, Language.Current.GetValue("Delete"), delegate()
+        AddButton(70, 26, Language.Current.GetValue("Delete"), delegate
         {
             Game.Instance.CurrentAdventure.MapNodes.Remove(Node);
 

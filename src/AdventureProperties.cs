@@ -37,7 +37,7 @@ public class AdventureProperties : AbstractZenmevelWindow
         this.levelSetSelect.AutoSizesToItems = true;
 
         this.AddLabel(100, 26, Language.Current.GetValue("AdventurePropertiesNodes"));
-        this.nodeButtonSet = this.AddButtonSet<AdventureMapNode>(150, 260, 26, null, clickedItem =>
+        this.nodeButtonSet = this.AddButtonSet<AdventureMapNode>(150, 260, 26, null, (clickedItem, IsDoubleClick, IsRightClick) =>
         {
             if (clickedItem == null)
                 return;
@@ -64,8 +64,8 @@ public class AdventureProperties : AbstractZenmevelWindow
         }, item => ZenmevelGUIManager.Instance.GetNextFreeGUIContent((this.lastClickedNode == item ? "*" : "") + item.Title));
 
         this.BeginRow();
-        this.AddButton(70, 26, Language.Current.GetValue("Back"), () => ZenmevelGUIManager.Instance.HideAllWindows());
-        this.AddButton(70, 26, Language.Current.GetValue("Save"), () =>
+        this.AddButton(70, 26, Language.Current.GetValue("Back"), _ => ZenmevelGUIManager.Instance.HideAllWindows());
+        this.AddButton(70, 26, Language.Current.GetValue("Save"), _ =>
         {
             // Replaces the adventure's nodes in place with the edited order, keeping the same list
             // object.

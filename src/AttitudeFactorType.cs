@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 
+#if DUPLICATE_DEFINITION
 /// <summary>
 /// Stored as a byte, so there can be at most 256 values including Length. The lookup arrays are
 /// sized by Length.
@@ -29,6 +30,7 @@ public enum AttitudeFactorType : byte
   DiplomaticFireFight,
 	Length
 }
+#endif
 public static class AttitudeFactorTypeExtensionMethods {
 	public static AttitudeFactorTypeData GetData(this AttitudeFactorType Type) {
 		return AttitudeFactorTypeData.Lookup[(int)Type];

@@ -283,7 +283,7 @@ public class BalanceExport
         int loopCount = 0;
         // A round ends when the combat reports a conclusion or after 600 simulated seconds. At the
         // default delta of 0.05 that is at most 12000 steps.
-        while (World.Instance.CurrentCombat.GetCombatConclusion() == CombatConclusion.None && this.current_totalTimeThisRound <= 600f)
+        while (World.Instance.CurrentCombat.GetCombatConclusion() == ContractConclusionType.NotConcluded && this.current_totalTimeThisRound <= 600f)
         {
             // Reseeding before every combat step makes each step's random draws depend only on the
             // combat state and not on how many steps ran before. This keeps a round repeatable
@@ -309,7 +309,7 @@ public class BalanceExport
         });
         float healthPercentLeft = 0f;
         float healthPercentRight = 0f;
-        if (World.Instance.CurrentCombat.GetCombatConclusion() == CombatConclusion.None)
+        if (World.Instance.CurrentCombat.GetCombatConclusion() == ContractConclusionType.NotConcluded)
         {
             combatTimerExpired = true;
             if ( this.debugIncludeDetailedBattleLog )

@@ -126,7 +126,7 @@ public class BeforeAdventureConfirm : AbstractZenmevelWindow
             string text = Language.Current.GetValue(IsWaitingForOtherConfirm ? "CANCEL_CAPS" : "REJECT");
             int intensity = 2;
             UnityEngine.Color color = ColorMath.FreeButtonOrange;
-            ZenmevelButtonClickDelegate deleg = delegate ()
+            ZenmevelButtonClickDelegate deleg = delegate
             {
                 IsVisible = false;
                 if (NetworkServerWrapper.Instance.IsServerRunning)
@@ -142,7 +142,7 @@ public class BeforeAdventureConfirm : AbstractZenmevelWindow
             string text = Language.Current.GetValue("ACCEPT");
             int intensity = 2;
             UnityEngine.Color color = ColorMath.FreeButtonOrange;
-            ZenmevelButtonClickDelegate deleg = delegate()
+            ZenmevelButtonClickDelegate deleg = delegate
             {
                 IsVisible = false;
                 if (NetworkServerWrapper.Instance.IsServerRunning)

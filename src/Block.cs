@@ -101,6 +101,10 @@ public class Block
     /// </summary>
     public int XSim = 0;
     /// <summary>
+    /// The side of a block, in sims.
+    /// </summary>
+    public static int SIZE_SIM { get { return Configuration.TileDimensionsSim; } }
+    /// <summary>
     /// Y is the top edge, in background-image sims
     /// </summary>
     public int YSim = 0;
@@ -421,7 +425,7 @@ public class Block
     /// BlockChangedDirection command carrying the new direction and this block's id goes to the
     /// board host, and the change lands when it is applied with false.
     /// </summary>
-    public void SetDirection(BlockDirection NewDirection, bool ShouldBeSyncedOverNetwork)
+    public void SetDirection(BlockDirection NewDirection, bool ShouldBeSyncedOverNetwork = false)
     {
         //no change? do nothing
         if (this.direction == NewDirection)
@@ -2295,8 +2299,8 @@ public class Block
     public bool EmitStream( Chain Chain, BlockColor HitByColor, 
                             bool AllowAddToExistingChain, 
                             bool PlayRichochetSound,
-                            bool StartedByPlayer,
-                            UsableItemType TriggeredViaItem, BlockMatchType MatchType, BoardStream PriorStream)
+                            bool StartedByPlayer = false,
+                            UsableItemType TriggeredViaItem = UsableItemType.Length, BlockMatchType MatchType = BlockMatchType.FullMatch, BoardStream PriorStream = null)
     {
         // A block already in a chain fires again only when a full match from a related chain
         // merges into its own; the return value says whether it emitted this cycle.

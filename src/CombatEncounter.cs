@@ -302,13 +302,13 @@ public class CombatEncounter {
         if ( race.GetAttitude(firstAIRace) < 0 ) return;
         if ( race.GetAttitude(firstAIRace) < 35 ) {
           //Don't add in those that aren't even high enough relations with the current enemy
-          if ( race.CurrentAlliance == RaceAlliance.FreeFloating ||
+          if ( race.CurrentAlliance == AllianceType.None ||
                race.CurrentAlliance != firstAIRace.GetData().State.CurrentAlliance ) {
             return;
           }
         }
-        if ( race.CurrentAlliance != RaceAlliance.FreeFloating &&
-             firstAIRace.GetData().State.CurrentAlliance != RaceAlliance.FreeFloating &&
+        if ( race.CurrentAlliance != AllianceType.None &&
+             firstAIRace.GetData().State.CurrentAlliance != AllianceType.None &&
              race.CurrentAlliance != firstAIRace.GetData().State.CurrentAlliance ) {
           //Don't add in those we have a big alliance conflict with, 
           //in the non-capacity-suppressing-war option
@@ -339,8 +339,8 @@ public class CombatEncounter {
 
         // Enemy candidates exclude races in the same non-free-floating alliance as the enemy. An
         // attitude above -35 is acceptable only when both races belong to alliances.
-        if ( race.CurrentAlliance != RaceAlliance.FreeFloating &&
-             firstAIRace.GetData().State.CurrentAlliance != RaceAlliance.FreeFloating &&
+        if ( race.CurrentAlliance != AllianceType.None &&
+             firstAIRace.GetData().State.CurrentAlliance != AllianceType.None &&
              race.CurrentAlliance == firstAIRace.GetData().State.CurrentAlliance ) {
           //Don't add in those truly allied with, in the in-playthrough balance-suppressing-war option
           return;
@@ -348,8 +348,8 @@ public class CombatEncounter {
 
         if ( race.GetAttitude(firstAIRace) > -35 ) {
           //Don't add in those that aren't even hostile enough
-          if ( race.CurrentAlliance == RaceAlliance.FreeFloating || 
-               firstAIRace.GetData().State.CurrentAlliance == RaceAlliance.FreeFloating) {
+          if ( race.CurrentAlliance == AllianceType.None || 
+               firstAIRace.GetData().State.CurrentAlliance == AllianceType.None) {
             return;
           }
         }
@@ -685,7 +685,7 @@ public class CombatEncounter {
       case ScenarioType.AttackLocalSpyProbes: {
         // One hostile probe flock is spawned per probe a race has placed at the node. A race new
         // to the fight is made hostile to every side.
-        for ( RaceType race = RaceType.Acutian; race < RaceType.COUNT; race++ ) {
+        for ( RaceType race = RaceType.Acutian; race < RaceType.Length; race++ ) {
           int probesGiven = RelatedContract.ParentNode.SpyProbesByRace[race];
           if ( probesGiven <= 0 ) continue;
 
@@ -789,7 +789,7 @@ public class CombatEncounter {
       if ( hydralCount > 0 ) {
         for ( int i = 0; i < hydralCount; i++ ) {
           constellationPieceBag.Clear();
-          for ( ShipType shipType = ShipType.SpyProbe; shipType < ShipType.COUNT; shipType++ ) {
+          for ( ShipType shipType = ShipType.SpyProbe; shipType < ShipType.Length; shipType++ ) {
             if ( !shipType.GetData().IsPowerup ) continue;
             constellationPieceBag.AddItem(shipType, 1);
           }
@@ -801,7 +801,7 @@ public class CombatEncounter {
       Configuration.Randomize(constellationPieces, world.CombatRandom);
 
       ZenmevelRandomDrawBag<ConstellationStyle> styleBag = new ZenmevelRandomDrawBag<ConstellationStyle>();
-      for ( ConstellationStyle style = ConstellationStyle.SingleRing; style < ConstellationStyle.COUNT; style++ ) {
+      for ( ConstellationStyle style = ConstellationStyle.SingleRing; style < ConstellationStyle.Length; style++ ) {
         if ( !style.GetData().MayBeRandomlySelected ) continue;
 
         styleBag.AddItem(style, 1);
@@ -1021,7 +1021,7 @@ public class CombatEncounter {
       switch ( result.RelatedContract.TypeData.Type ) {
         case ContractType.DefendPlanetFromSplinterFaction: {
           ZenmevelRandomDrawBag<RaceType> raceBag = new ZenmevelRandomDrawBag<RaceType>();
-          for ( RaceType attackingRace = RaceType.Acutian; attackingRace < RaceType.COUNT; attackingRace++ ) {
+          for ( RaceType attackingRace = RaceType.Acutian; attackingRace < RaceType.Length; attackingRace++ ) {
             if ( attackingRace.GetData().IsNotPiratical ) continue;
             if ( attackingRace.GetData().State.IsNotSpacefaring ) continue;
             if ( attackingRace == result.RelatedContract.ParentNode.Owner.Type ) continue;
@@ -1479,7 +1479,7 @@ public class CombatEncounter {
   /// </summary>
   public static void AddSquadronsToCenterpiece( Ship Centerpiece, int SquadronsToAdd, PilotType Pilot, bool usePirateStuff, bool useNormalStuff ) {
     ZenmevelRandomDrawBag<ShipType> bag = new ZenmevelRandomDrawBag<ShipType>();
-    for ( ShipType type = ShipType.SpyProbe; type < ShipType.COUNT; type++ ) {
+    for ( ShipType type = ShipType.SpyProbe; type < ShipType.Length; type++ ) {
       ShipTypeData data = type.GetData();
       if ( data.MayBeCenterpiece ) continue;
       if ( data.IsNonDeployable ) continue;
@@ -1551,7 +1551,7 @@ public class CombatEncounter {
         if ( data.AllowedSeedingAmount > 0 && Helper_GetNumberAlreadyIn(data.Type, constellationPieces) > data.AllowedSeedingAmount ) continue;
         if ( data.AllowedSeedingLocations.Count > 0 && !data.AllowedSeedingLocations.Contains(result.Location) ) continue;
         if ( data.AllowedSeedingRaces.Count > 0 && !data.AllowedSeedingRaces.Contains(firstAIRace) ) continue;
-        if ( data.AllowedSeedingPopulationRequirement_Type != PlanetPopType.None && result.RelatedContract.ParentNode.Population[data.AllowedSeedingPopulationRequirement_Type] < data.AllowedSeedingPopulationRequirement_Quantity ) continue;
+        if ( data.AllowedSeedingPopulationRequirement_Type != ProfessionType.None && result.RelatedContract.ParentNode.Population[data.AllowedSeedingPopulationRequirement_Type] < data.AllowedSeedingPopulationRequirement_Quantity ) continue;
         if ( data.AllowedSeedingStockpileRequirement_Type != StockpileItemType.None && result.RelatedContract.ParentNode.Stockpile[data.AllowedSeedingStockpileRequirement_Type] < data.AllowedSeedingStockpileRequirement_Quantity ) continue;
         // A radial scanner is offered only when some race could send a pirate spawn through it.
         if ( data.Type == ShipType.RadialScanner && result.GetRacesEligibleForRadialScannerPirateSpawn().Count <= 0 ) continue;
@@ -1684,7 +1684,7 @@ public class CombatEncounter {
       if ( Scenario == ScenarioType.AttackedByAssassins ) {
         flagshipBag.AddItem(ShipType.FlagshipBountyHunterColossus, 1);
       } else {
-        for ( ShipType type = ShipType.SpyProbe; type < ShipType.COUNT; type++ ) {
+        for ( ShipType type = ShipType.SpyProbe; type < ShipType.Length; type++ ) {
           ShipTypeData data = type.GetData();
           if ( !data.IsFlagshipType ) continue;
           if ( data.NeverSeedsRandomly ) continue;
@@ -1746,7 +1746,7 @@ public class CombatEncounter {
       if ( squadronsPerFlagship < 2 ) squadronsPerFlagship = 2;
 
       ZenmevelRandomDrawBag<ShipType> squadronTypeBag = new ZenmevelRandomDrawBag<ShipType>();
-      for ( ShipType squadronType = ShipType.SpyProbe; squadronType < ShipType.COUNT; squadronType++ ) {
+      for ( ShipType squadronType = ShipType.SpyProbe; squadronType < ShipType.Length; squadronType++ ) {
         ShipTypeData data = squadronType.GetData();
         if ( data.MayBeCenterpiece ) continue;
         if ( data.IsNonDeployable ) continue;
@@ -2106,7 +2106,7 @@ public class CombatEncounter {
     DoForSides((side) => {
       side.ModifiersForThisFrame.Clear();
       side.DoForShips((Ship ship) => {
-        if ( ship.Design.TypeData.GrantsThisModifierWhileHeld == ShipTypeModifier.None ) return;
+        if ( ship.Design.TypeData.GrantsThisModifierWhileHeld == ShipModifierType.None ) return;
         // Powerups grant their modifier only after capture. A modifier that several ships grant is
         // listed only once.
         if ( ship.Design.TypeData.IsPowerup && !ship.IsCaptured ) return;

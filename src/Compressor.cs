@@ -93,7 +93,7 @@ public class Compressor
     /// IsOptional must match the value used when compressing; an empty optional string throws at
     /// the indicator read.
     /// </summary>
-    public static string DecompressStringGZip(string compressedText, bool IsOptional)
+    public static string DecompressStringGZip(string compressedText, bool IsOptional = false)
     {
         if (IsOptional)
         {
@@ -121,6 +121,38 @@ public class Compressor
             }
 
             return Encoding.UTF8.GetString(buffer);
+        }
+    }
+
+    /// <summary>
+    /// Base64 of the BZip2-compressed UTF-8 text.
+    /// </summary>
+    public static string CompressStringBZip(string text)
+    {
+        byte[] buffer = Encoding.UTF8.GetBytes(text ?? string.Empty);
+        using (MemoryStream ms = new MemoryStream())
+        {
+            using (ICSharpCode.SharpZipLib.BZip2.BZip2OutputStream bzip = new ICSharpCode.SharpZipLib.BZip2.BZip2OutputStream(ms, 9))
+            {
+                bzip.IsStreamOwner = false;
+                bzip.Write(buffer, 0, buffer.Length);
+            }
+            return Convert.ToBase64String(ms.ToArray());
+        }
+    }
+
+    /// <summary>
+    /// The reverse of CompressStringBZip; an empty string stays empty.
+    /// </summary>
+    public static string DecompressStringBZip(string compressedText)
+    {
+        if (string.IsNullOrEmpty(compressedText))
+            return string.Empty;
+        using (MemoryStream ms = new MemoryStream(Convert.FromBase64String(compressedText)))
+        using (ICSharpCode.SharpZipLib.BZip2.BZip2InputStream bzip = new ICSharpCode.SharpZipLib.BZip2.BZip2InputStream(ms))
+        using (StreamReader reader = new StreamReader(bzip, Encoding.UTF8))
+        {
+            return reader.ReadToEnd();
         }
     }
 

@@ -94,6 +94,13 @@ public class ConfirmPopup : AbstractZenmevelWindow
         return base.SubclassPreRender();
     }
 
+    /// <summary>
+    /// A question with no header.
+    /// </summary>
+    public void Show(string Content, ZenmevelButtonClickDelegate ConfirmClickedDelegate, ZenmevelButtonClickDelegate CancelClickedDelegate)
+    {
+        this.Show(string.Empty, Content, OptOutType.None, ConfirmClickedDelegate, CancelClickedDelegate, null, null, false);
+    }
     public void Show(string Header, string Content, ZenmevelButtonClickDelegate ConfirmClickedDelegate, ZenmevelButtonClickDelegate CancelClickedDelegate)
     {
         this.Show(Header, Content, OptOutType.None, ConfirmClickedDelegate, CancelClickedDelegate, null, null, false);

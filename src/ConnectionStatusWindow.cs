@@ -57,7 +57,7 @@ public class ConnectionStatusWindow : AbstractZenmevelWindow
 		ShouldBeDrawnNextGUIFrame = false;
 		// Shutting down the client and returning to the main menu only happens while still in
 		// GAME_START; later, Close just hides the window.
-		if (ShutDownClientWrapperIfStillInGameStart && Game.Instance.RunStatus == GameRunStatus.GAME_START)
+		if (ShutDownClientWrapperIfStillInGameStart && Game.Instance.RunStatus == RunStatus.GameStart)
 		{
 			NetworkClientWrapper.Instance.ShutDown(false);
 			MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;

@@ -53,13 +53,13 @@ public class ContinueAdventureMenu : AbstractZenmevelWindow
 	{
 		ToolbarText = Language.Current.GetValue("SinglePlayer_ContinueAdventure");
 		
-		adventureButtonSet = this.AddButtonSet<SavedAdventureState>(190, 336, 56, null, delegate(SavedAdventureState item)
+		adventureButtonSet = this.AddButtonSet<SavedAdventureState>(190, 336, 56, null, delegate(SavedAdventureState item, bool IsDoubleClick, bool IsRightClick)
 		{
 			// Empty slots in the set come through as null and are ignored.
 			if(item == null) return;
 			if(inDeleteMode)
 			{
-				ConfirmPopup.Instance.Show(Language.Current.GetValue("ConfirmAdventureSaveDeletion"), delegate()
+				ConfirmPopup.Instance.Show(Language.Current.GetValue("ConfirmAdventureSaveDeletion"), delegate
 				{
 					item.Delete();
 					adventureButtonSet.RemoveItem(item);
@@ -68,7 +68,7 @@ public class ContinueAdventureMenu : AbstractZenmevelWindow
 					// Only the confirm path deletes the save file and removes its entry from the
 					// list.
 					IsVisible = true;
-				}, delegate()
+				}, delegate
 				{
 					ZenmevelGUIManager.Instance.HideAllWindows();
 					IsVisible = true;
@@ -103,18 +103,18 @@ public class ContinueAdventureMenu : AbstractZenmevelWindow
 
 		this.EndLayoutColumnAndStartAnother();
 
-		this.AddButton(180, 26, Language.Current.GetValue("SinglePlayer_NewAdventure"), delegate()
+		this.AddButton(180, 26, Language.Current.GetValue("SinglePlayer_NewAdventure"), delegate
 		{
 			ZenmevelGUIManager.Instance.HideAllWindows();
 			NewAdventureMenu.Instance.IfOnlyOneAdventureStartThatOneOtherwiseShow();
 		});
 		
-		deleteButton = this.AddButton(180, 26, Language.Current.GetValue("Delete"), delegate()
+		deleteButton = this.AddButton(180, 26, Language.Current.GetValue("Delete"), delegate
 		{
 			inDeleteMode = !inDeleteMode;
 		});
 
-		this.AddButton(180, 26, Language.Current.GetValue("Back"), delegate()
+		this.AddButton(180, 26, Language.Current.GetValue("Back"), delegate
 		{
 			ZenmevelGUIManager.Instance.HideAllWindows();
 			ZenmevelGUIManager.Instance.ShowWindow(SinglePlayerMenu.Instance);

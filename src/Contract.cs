@@ -63,7 +63,7 @@ public class Contract {
   /// Only the server hands out new primary keys; a multiplayer client calling this throws, so
   /// clients must receive contracts through deserialization instead.
   /// </summary>
-  public static Contract CreateNewOnServerOnly( MetaMapNode ParentNode, ContractType Type, Armada EnemyShip ) {
+  public static Contract CreateNewOnServerOnly( MetaMapNode ParentNode, ContractType Type, Armada EnemyShip = null ) {
     if (Game.Instance.ProcessMode == ProcessMode.MultiplayerClient)
       throw new Exception("CreateNewOnServerOnly called on client!");
     Contract contract = CreateNewWithExistingID( ParentNode, World.Instance.GetNextContractPrimaryKeyID(), Type, EnemyShip );

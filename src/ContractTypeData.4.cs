@@ -19,7 +19,7 @@ public partial class ContractTypeData
     /// </summary>
     private void SetRaceRequiredToExclude( params RaceType[] types )
     {
-        for ( RaceType type = RaceType.Acutian; type < RaceType.ENUM_END; type++ )
+        for ( RaceType type = RaceType.Acutian; type < RaceType.Length; type++ )
         {
             if (ZenmevelArrayMethods.Contains<RaceType>(types, type))
                 continue;
@@ -38,7 +38,7 @@ public partial class ContractTypeData
     /// <summary>
     /// Indexed by the enum value; filled by Initialize, including an entry for None.
     /// </summary>
-    public static ContractTypeData[] Lookup = new ContractTypeData[(int)ContractType.ENUM_END];
+    public static ContractTypeData[] Lookup = new ContractTypeData[(int)ContractType.Length];
     /// <summary>
     /// Holds every type except None, ordered by SortAndDisplay and then by Name.
     /// </summary>
@@ -52,7 +52,7 @@ public partial class ContractTypeData
             return;
         ContractTypeData.HasInitialized = true;
 
-        for ( ContractType type = ContractType.None; type < ContractType.ENUM_END; type++ )
+        for ( ContractType type = ContractType.None; type < ContractType.Length; type++ )
         {
             ContractTypeData typeData = new ContractTypeData( type );
             ContractTypeData.Lookup[(int)type] = typeData;
@@ -116,7 +116,7 @@ public partial class ContractTypeData
                 // Each flagged political issue multiplies by a fraction of favor, so one issue
                 // with no support (or full support in the decreasing case) drives the cost to zero
                 // before the minimum clamp.
-                for ( PoliticalIssueType type = PoliticalIssueType.ProWar; type < PoliticalIssueType.ENUM_END; type++ )
+                for ( PoliticalIssueType type = PoliticalIssueType.ProWar; type < PoliticalIssueType.Length; type++ )
                 {
                     if (this.BPCostDecreasesWithIssueSupport[type])
                         cost *= (1-raceData.GetPercentFavorFor(type));
@@ -126,7 +126,7 @@ public partial class ContractTypeData
                 break;
             case RaceType.Evuck:
                 for (EvuckCouncilMemberDisposition candidate = EvuckCouncilMemberDisposition.Warmonger;
-                     candidate < EvuckCouncilMemberDisposition.ENUM_END;
+                     candidate < EvuckCouncilMemberDisposition.Length;
                      candidate++)
                 {
                     // Evuck disposition entries add, not multiply: a weight of 30 with 3 council
@@ -144,7 +144,7 @@ public partial class ContractTypeData
                 if (Node.BoarineRegent != null)
                 {
                     for (BoarineRegentPriority candidate = BoarineRegentPriority.Defense;
-                         candidate < BoarineRegentPriority.ENUM_END;
+                         candidate < BoarineRegentPriority.Length;
                          candidate++)
                     {
                         if (Node.BoarineRegent.BoarinePriority != candidate)
@@ -488,7 +488,7 @@ public partial class ContractTypeData
                 {
                     if ( Node.BoarineRegent != null )
                     {
-                        for ( BoarineRegentPriority candidate = BoarineRegentPriority.Defense; candidate < BoarineRegentPriority.ENUM_END; candidate++ )
+                        for ( BoarineRegentPriority candidate = BoarineRegentPriority.Defense; candidate < BoarineRegentPriority.Length; candidate++ )
                         {
                             if ( Node.BoarineRegent.BoarinePriority != candidate )
                                 continue;

@@ -216,7 +216,7 @@ public partial class ContractTypeData
 				{
 					return false;
 				}
-				Mission mission = World.Instance.GetCurrentMissionOfTypeVsAtLoc(theNode.Coordinates, MissionType.OutsourcingPreparation);
+				Mission mission = World.Instance.GetCurrentMissionOfTypeVsAtLoc(theNode.Location, MissionType.OutsourcingPreparation);
 				return mission != null && mission.EnemyRace == Node.Owner.Type;
 			}))
 			{
@@ -262,7 +262,7 @@ public partial class ContractTypeData
 			bool flag2 = false;
 			// Each enum is walked from its first real member up to LengthIncludingNone; the loop
 			// relies on None not falling inside that range.
-			for (DiseaseType diseaseType = DiseaseType.MaggotPox; diseaseType < DiseaseType.LengthIncludingNone; diseaseType++)
+			for (DiseaseType diseaseType = DiseaseType.MaggotPox; diseaseType < DiseaseType.Length; diseaseType++)
 			{
 				if (this.GetIsDiseaseSelectionValidForDisplay(Node, diseaseType.GetData()))
 				{
@@ -278,7 +278,7 @@ public partial class ContractTypeData
 		if (this.RequiresEvidenceSelection)
 		{
 			bool flag3 = false;
-			for (EvidenceType evidenceType = EvidenceType.EvidenceOfBetrayal; evidenceType < EvidenceType.LengthIncludingNone; evidenceType++)
+			for (EvidenceType evidenceType = EvidenceType.EvidenceOfBetrayal; evidenceType < EvidenceType.Length; evidenceType++)
 			{
 				if (this.GetIsEvidenceSelectionValidForDisplay(Node, evidenceType.GetData()))
 				{
@@ -294,7 +294,7 @@ public partial class ContractTypeData
 		if (this.RequiresResourceSelection)
 		{
 			bool flag4 = false;
-			for (PlanetRawResourceType planetRawResourceType = PlanetRawResourceType.Cesium; planetRawResourceType < PlanetRawResourceType.LengthIncludingNone; planetRawResourceType++)
+			for (PlanetRawResourceType planetRawResourceType = PlanetRawResourceType.Cesium; planetRawResourceType < PlanetRawResourceType.Length; planetRawResourceType++)
 			{
 				if (this.GetIsResourceSelectionValidForDisplay(Node, planetRawResourceType.GetData()))
 				{
@@ -310,7 +310,7 @@ public partial class ContractTypeData
 		if (this.RequiresTechSelection)
 		{
 			bool flag5 = false;
-			for (TechType techType = TechType.SolettaArray; techType < TechType.LengthIncludingNone; techType++)
+			for (TechType techType = TechType.SolettaArray; techType < TechType.Length; techType++)
 			{
 				if (this.GetIsTechSelectionValidForDisplay(Node, RaceType.None, techType.GetData()))
 				{
@@ -326,7 +326,7 @@ public partial class ContractTypeData
 		if (this.RequiresNodeTypeSelection)
 		{
 			bool flag6 = false;
-			for (MetaMapNodeType metaMapNodeType = MetaMapNodeType.HomeFleet; metaMapNodeType < MetaMapNodeType.LengthIncludingNone; metaMapNodeType++)
+			for (MetaMapNodeType metaMapNodeType = MetaMapNodeType.HomeFleet; metaMapNodeType < MetaMapNodeType.Length; metaMapNodeType++)
 			{
 				if (this.GetIsNodeTypeSelectionValidForDisplay(Node, metaMapNodeType.GetData()))
 				{
@@ -342,7 +342,7 @@ public partial class ContractTypeData
 		if (this.RequiresBuildingTypeSelection)
 		{
 			bool flag7 = false;
-			for (NodeBuildingType nodeBuildingType = NodeBuildingType.SolarShield; nodeBuildingType < NodeBuildingType.LengthIncludingNone; nodeBuildingType++)
+			for (NodeBuildingType nodeBuildingType = NodeBuildingType.SolarShield; nodeBuildingType < NodeBuildingType.Length; nodeBuildingType++)
 			{
 				if (this.GetIsBuildingTypeSelectionValidForDisplay(Node, nodeBuildingType.GetData()))
 				{
@@ -358,7 +358,7 @@ public partial class ContractTypeData
 		if (this.RequiresBribeItemSelection)
 		{
 			bool flag8 = false;
-			for (BribeType bribeType = BribeType.RoboticPersonalAssistant; bribeType < BribeType.LengthIncludingNone; bribeType++)
+			for (BribeType bribeType = BribeType.RoboticPersonalAssistant; bribeType < BribeType.Length; bribeType++)
 			{
 				if (this.GetIsBribeItemSelectionValidForDisplay(Node, bribeType.GetData()))
 				{
@@ -392,7 +392,7 @@ public partial class ContractTypeData
 		if (this.RequiresPilotTypeSelection)
 		{
 			bool flag10 = false;
-			for (PilotType pilotType = PilotType.AcutianSpeed; pilotType < PilotType.LengthIncludingNone; pilotType++)
+			for (PilotType pilotType = PilotType.AcutianSpeed; pilotType < PilotType.Length; pilotType++)
 			{
 				if (this.GetIsPilotTypeSelectionValidForDisplay(Node, pilotType))
 				{
@@ -411,7 +411,7 @@ public partial class ContractTypeData
 			// Only the player design that matches the owner's next military ship to research
 			// counts, so at most one ship type can satisfy this check.
 			ShipType nextMilitaryShipTypeToResearch = Node.Owner.State.GetNextMilitaryShipTypeToResearch();
-			for (ShipType shipType2 = ShipType.SpyProbe; shipType2 < ShipType.LengthIncludingNone; shipType2++)
+			for (ShipType shipType2 = ShipType.SpyProbe; shipType2 < ShipType.Length; shipType2++)
 			{
 				ShipDesign shipDesign = World.Instance.PlayerDesigns[shipType2];
 				if (shipDesign != null && shipDesign.TypeData.Type == nextMilitaryShipTypeToResearch && this.GetIsShipDesignSelectionValidForDisplay(Node, shipDesign))
@@ -428,7 +428,7 @@ public partial class ContractTypeData
 		if (this.RequiresShipTypeSelection)
 		{
 			bool flag12 = false;
-			for (ShipType shipType3 = ShipType.SpyProbe; shipType3 < ShipType.LengthIncludingNone; shipType3++)
+			for (ShipType shipType3 = ShipType.SpyProbe; shipType3 < ShipType.Length; shipType3++)
 			{
 				if (this.GetIsShipTypeSelectionValidForDisplay(Node, shipType3.GetData()))
 				{
@@ -723,7 +723,7 @@ public partial class ContractTypeData
 		case ContractType.HireSaboteurs:
 		{
 			bool flag13 = false;
-			for (NodeBuildingType nodeBuildingType2 = NodeBuildingType.SolarShield; nodeBuildingType2 < NodeBuildingType.LengthIncludingNone; nodeBuildingType2++)
+			for (NodeBuildingType nodeBuildingType2 = NodeBuildingType.SolarShield; nodeBuildingType2 < NodeBuildingType.Length; nodeBuildingType2++)
 			{
 				if (Node.Buildings[nodeBuildingType2] > 0)
 				{
@@ -746,7 +746,7 @@ public partial class ContractTypeData
 		case ContractType.HireSaboteursAgainstMoonColony:
 		{
 			bool flag14 = false;
-			for (PlanetRawResourceType planetRawResourceType2 = PlanetRawResourceType.Cesium; planetRawResourceType2 < PlanetRawResourceType.LengthIncludingNone; planetRawResourceType2++)
+			for (PlanetRawResourceType planetRawResourceType2 = PlanetRawResourceType.Cesium; planetRawResourceType2 < PlanetRawResourceType.Length; planetRawResourceType2++)
 			{
 				if (Node.ColonizedMoonsForResources[planetRawResourceType2] > 0)
 				{
@@ -902,7 +902,7 @@ public partial class ContractTypeData
 		case ContractType.RaidTraderConvoy:
 		{
 			bool flag15 = false;
-			for (PlanetRawResourceType planetRawResourceType3 = PlanetRawResourceType.Cesium; planetRawResourceType3 < PlanetRawResourceType.LengthIncludingNone; planetRawResourceType3++)
+			for (PlanetRawResourceType planetRawResourceType3 = PlanetRawResourceType.Cesium; planetRawResourceType3 < PlanetRawResourceType.Length; planetRawResourceType3++)
 			{
 				// A resource is only worth raiding once its stores reach 100.
 				if (Node.GetRawResourceStores(planetRawResourceType3) >= 100)
@@ -939,7 +939,7 @@ public partial class ContractTypeData
 		case ContractType.GiftRawResources:
 		{
 			bool flag16 = false;
-			for (PlanetRawResourceType planetRawResourceType4 = PlanetRawResourceType.Cesium; planetRawResourceType4 < PlanetRawResourceType.LengthIncludingNone; planetRawResourceType4++)
+			for (PlanetRawResourceType planetRawResourceType4 = PlanetRawResourceType.Cesium; planetRawResourceType4 < PlanetRawResourceType.Length; planetRawResourceType4++)
 			{
 				if (World.Instance.PlayerResourceCargo[planetRawResourceType4] > 0)
 				{

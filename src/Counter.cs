@@ -26,6 +26,18 @@ public class Counter {
         this.Reset();
     }
 
+    /// <summary>
+    /// A tick counter: IsReady answers true on every Ticks-th call.
+    /// </summary>
+    public Counter(int Ticks) : this(1f, 0, Ticks, false) { }
+
+    public bool IsReady() {
+        this.UpdateNormal(1f);
+        if (!this.HasHitEnd) return false;
+        this.HasHitEnd = false;
+        return true;
+    }
+
     public void Reset() {
         this.IsCountingUp = true;
         this.Count = this.MinIntCount;

@@ -295,7 +295,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 			ZenmevelGUIManager.Instance.ShowWindow( SinglePlayerMenu.Instance );
 		} );
 
-		this.AddButton( 70, 26, Language.Current.GetValue( "Play" ), new ZenmevelButtonClickDelegate( ProcessClick_Start ) );
+		this.AddButton( 70, 26, Language.Current.GetValue( "Play" ), new ZenmevelButtonClickDelegate( _ => ProcessClick_Start() ) );
 		this.EndRow();
 
 		#region Column 2

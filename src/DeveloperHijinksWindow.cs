@@ -36,7 +36,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow {
     public void Show() {
         // Both guards silently ignore the request. Visibility only takes effect on the next GUI
         // frame.
-        if (Game.Instance.RunStatus == GameRunStatus.Menu )
+        if (Game.Instance.RunStatus == RunStatus.GameStart )
             return; //nothing to show while in the menu
 
 

@@ -125,7 +125,7 @@ public class EditInputBindingWindow : AbstractZenmevelWindow
         this.EndRow();
         
         // Modifier rows exist only for bindings in the Main context.
-        if ( this.bindingToEdit.InputContext == KeyBindContext.Main )
+        if ( this.bindingToEdit.InputContext == InputContext.Main )
         {
             this.BeginRow();
             this.AddLabel(200, 20, Language.Current.GetValue("EditInputBinding_Modifier1"), BitmapFontType.ZektonWhiteBold, 14f);
@@ -185,7 +185,7 @@ public class EditInputBindingWindow : AbstractZenmevelWindow
         }
 
         // The mouse row exists only for bindings outside the Main context.
-        if (this.bindingToEdit.InputContext != KeyBindContext.Main)
+        if (this.bindingToEdit.InputContext != InputContext.Main)
         {
             this.BeginRow();
             this.AddLabel(200, 20, Language.Current.GetValue("EditInputBinding_MouseKey"), BitmapFontType.ZektonWhiteBold, 14f);

@@ -16,10 +16,10 @@ public class EditorsMenu : AbstractZenmevelWindow
 	{
 		this.AddLabel(200, 20, Language.Current.GetValue("Editors"), FontType.BlackSemiSmall);
 
-		this.AddFreestandingButton(Language.Current.GetValue("EditorsLevelEditor"), 2, ColorMath.FreeButtonOrange, new ZenmevelButtonClickDelegate(this.ProcessClick_LevelEditor));
-		this.AddFreestandingButton(Language.Current.GetValue("EditorsAdventureEditor"), 2, ColorMath.FreeButtonOrange, new ZenmevelButtonClickDelegate(this.ProcessClick_AdventureEditor));
-		this.AddFreestandingButton(Language.Current.GetValue("EditorsThemeEditor"), 2, ColorMath.FreeButtonOrange, new ZenmevelButtonClickDelegate(this.ProcessClick_ThemeEditor));
-		this.AddFreestandingButton(Language.Current.GetValue("Back"), 3, ColorMath.RoyalBlue, new ZenmevelButtonClickDelegate(this.ProcessClick_Back));
+		this.AddFreestandingButton(Language.Current.GetValue("EditorsLevelEditor"), 2, ColorMath.FreeButtonOrange, new ZenmevelButtonClickDelegate(_ => this.ProcessClick_LevelEditor()));
+		this.AddFreestandingButton(Language.Current.GetValue("EditorsAdventureEditor"), 2, ColorMath.FreeButtonOrange, new ZenmevelButtonClickDelegate(_ => this.ProcessClick_AdventureEditor()));
+		this.AddFreestandingButton(Language.Current.GetValue("EditorsThemeEditor"), 2, ColorMath.FreeButtonOrange, new ZenmevelButtonClickDelegate(_ => this.ProcessClick_ThemeEditor()));
+		this.AddFreestandingButton(Language.Current.GetValue("Back"), 3, ColorMath.RoyalBlue, new ZenmevelButtonClickDelegate(_ => this.ProcessClick_Back()));
 
 		this.AddLabel(200, 60, "", FontType.BlackSemiSmall);
 
@@ -32,10 +32,11 @@ public class EditorsMenu : AbstractZenmevelWindow
 	/// Layout is recalculated on every render, so the buttons follow screen size changes and stay
 	/// above the bottom buttons.
 	/// </summary>
-	protected override void SubclassPreRender()
+	protected override bool SubclassPreRender()
 	{
 		this.FillScreen();
 		this.StaggerControlsFromBottomBottomRight(GameDisplay.Instance.bottomButtonMinY, 600f, 130f, 45f, 15f, 200f, 60f, true, false, false);
+		return true;
 	}
 
 	private void ProcessClick_LevelEditor()

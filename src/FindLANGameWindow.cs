@@ -54,7 +54,7 @@ public class FindLANGameWindow : AbstractZenmevelWindow
                     {
                         ZenmevelGUIContent ToReturn = ZenmevelGUIContent.GetNextFree();
                         ToReturn.Text = Item.ToString();
-                        return ToReturn;
+                        return ZenmevelGUIManager.Instance.GetNextFreeGUIContent( ToReturn.Text );
                     });
 
         ClearServers();

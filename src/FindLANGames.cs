@@ -25,7 +25,7 @@ public class FindLANGames : AbstractZenmevelWindow
         ToolbarText = Language.Current.GetValue("MultiplayerMenuFindLAN");
 
         this.lblMessage = this.AddLabel(500, 26, "");
-        this.lstServers = this.AddButtonSet<ServerPair>(500, 260, 26, null, delegate(ServerPair item)
+        this.lstServers = this.AddButtonSet<ServerPair>(500, 260, 26, null, delegate(ServerPair item, bool IsDoubleClick, bool IsRightClick)
         {
             if (item == null)
             {
@@ -40,7 +40,7 @@ public class FindLANGames : AbstractZenmevelWindow
         }, (ServerPair item) => ZenmevelGUIManager.Instance.GetNextFreeGUIContent(item.ToString()));
         this.AddLabel(100, 20, "");
         this.BeginRow();
-        this.AddButton(100, 26, Language.Current.GetValue("Back"), new ZenmevelButtonClickDelegate(this.ProcessClick_Back));
+        this.AddButton(100, 26, Language.Current.GetValue("Back"), new ZenmevelButtonClickDelegate(_ => this.ProcessClick_Back()));
         this.AddLabel(20, 26, "");
         // StopDiscovery sets an end-of-search message. StartDiscovery then clears the list and
         // replaces that message.
@@ -54,7 +54,7 @@ public class FindLANGames : AbstractZenmevelWindow
         this.CenterWindow();
     }
 
-    protected override void SubclassPreRender()
+    protected override bool SubclassPreRender()
     {
         if (NetworkClientWrapper.Instance.IsDiscovering)
         {
@@ -71,6 +71,7 @@ public class FindLANGames : AbstractZenmevelWindow
         }
         else
             lblMessage.InnerColor = ColorMath.AlmostWhite;
+        return true;
     }
 
     protected override void SubclassPreShow()

@@ -71,13 +71,13 @@ public class FirstRunBareMinimumSettingsMenu : AbstractZenmevelWindow
 			AddLabel(100, 10, "");
 			this.AddButton(250, 26, 
 				Language.Current.GetValue("TryTheseResolutionSettings"), 
-				delegate() {
+				delegate {
 					ProcessClick_Save(false);
 				});
 			AddLabel(100, 10, "");
 			this.AddButton(250, 26, 
 				Language.Current.GetValue("OnToTheGame"), 
-				delegate() {
+				delegate {
 					ProcessClick_Save(true);
 				});
 
@@ -90,13 +90,13 @@ public class FirstRunBareMinimumSettingsMenu : AbstractZenmevelWindow
 			AddLabel(100, 10, "");
 			this.AddButton(475, 26, 
 				Language.Current.GetValue("OnToTheGame_PlatformDoesNotSupportInGameResolutionChanges"), 
-				delegate() {
+				delegate {
 					ProcessClick_Save(true);
 				});
 			AddLabel(100, 10, "");
 			AddButton( 475, 26, 
 				Language.Current.GetValue("NeedToChangeResolutionExternally"), 
-				delegate() {
+				delegate {
 					Game.Instance.ForceClose();
 				});
 		}

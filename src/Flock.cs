@@ -1066,8 +1066,8 @@ public class Flock
             {
                 ShipSystem sys = leadShip.Systems[j];
                 if (sys.TypeData.Category == ShipSystemCategory.Weapon &&
-                    sys.TypeData.ShotType != ShipSystemShotType.None &&
-                    sys.TypeData.FlagshipAbilityType == ShipSystemFlagshipAbilityType.None &&
+                    sys.TypeData.ShotType != ShotType.None &&
+                    sys.TypeData.FlagshipAbilityType == PlayerFlagshipAbilityType.None &&
                     sys.GetDoesTargetPassBasicEligibilityTests(flockLeader))
                 {
                     haveTargetableAttack = true;

@@ -838,10 +838,10 @@ public partial class Game
         // The "in" flag is set from the Zoom_Out binding and the "out" flag from Zoom_In. A mouse
         // source counts as held as well as a keyboard source. Any change to the bindings has to
         // keep this pairing so the direction does not flip.
-        bool ZoomInIsKeyboardHeld = ActiveKeyBinds[ (int)ActiveKeyBindListing.Zoom_Out ] == InputSource.Keyboard
-            || ActiveKeyBinds[ (int)ActiveKeyBindListing.Zoom_Out ] == InputSource.Mouse;
-        bool ZoomOutIsKeyboardHeld = ActiveKeyBinds[ (int)ActiveKeyBindListing.Zoom_In ] == InputSource.Keyboard
-            || ActiveKeyBinds[ (int)ActiveKeyBindListing.Zoom_In ] == InputSource.Mouse;
+        bool ZoomInIsKeyboardHeld = ActiveKeyBinds[ (int)KeyBind.SmoothZoomOut ] == InputSource.Keyboard
+            || ActiveKeyBinds[ (int)KeyBind.SmoothZoomOut ] == InputSource.Mouse;
+        bool ZoomOutIsKeyboardHeld = ActiveKeyBinds[ (int)KeyBind.SmoothZoomIn ] == InputSource.Keyboard
+            || ActiveKeyBinds[ (int)KeyBind.SmoothZoomIn ] == InputSource.Mouse;
         if ( ZoomInIsKeyboardHeld || ZoomOutIsKeyboardHeld )
         {
             // Held zoom keys take priority over a targeted zoom. The target is dropped so the two
@@ -850,7 +850,7 @@ public partial class Game
             this.targetZoomSpeed = 0f;
             this.isTargetZooming = false;
             float ZoomChange = this.GameSettings.KeyboardDirectZoomSpeed;
-            if ( ActiveKeyBinds[ (int)ActiveKeyBindListing.BoostActionKey ] != InputSource.None )
+            if ( ActiveKeyBinds[ (int)KeyBind.ZoomAtDoubleSpeed ] != InputSource.None )
                 ZoomChange = ZoomChange * 2;
             if ( zoom < 0.5f )
             {

@@ -17,9 +17,9 @@ public partial class Game {
 
 		bool hadProblem = false;
 
-		if (!this.CheckForGUIImageInit_GUIStyleStateBackground(MainCameraLogic.Instance.CurrentSkin.textField.normal, this.guiTextboxActive)) hadProblem = true;
-		if (!this.CheckForGUIImageInit_GUIStyleStateBackground(MainCameraLogic.Instance.CurrentSkin.textField.active, this.guiTextboxActive)) hadProblem = true;
-		if (!this.CheckForGUIImageInit_GUIStyleStateBackground(MainCameraLogic.Instance.CurrentSkin.textField.focused, this.guiTextboxActive)) hadProblem = true;
+		if (!this.CheckForGUIImageInit_GUIStyleStateBackground(MainCameraLogic.Instance.CurrentSkin.textField.normal, guiTextboxActive)) hadProblem = true;
+		if (!this.CheckForGUIImageInit_GUIStyleStateBackground(MainCameraLogic.Instance.CurrentSkin.textField.active, guiTextboxActive)) hadProblem = true;
+		if (!this.CheckForGUIImageInit_GUIStyleStateBackground(MainCameraLogic.Instance.CurrentSkin.textField.focused, guiTextboxActive)) hadProblem = true;
 
 		if ( hadProblem ) return;
 
@@ -95,10 +95,10 @@ public partial class Game {
 		this.DrawSingleWholeScreenBackgroundImage( R, background, ColorMath.White, DrawLayer );
 	}
 	public void DrawSingleWholeScreenBackgroundImage( UnityRenderer R, IGameImage background, Color Diffuse, DrawLayer DrawLayer ) {
-		if ( this.BackgroundAlpha >= 1f ) this.BackgroundAlpha = 1f; else this.BackgroundAlpha += this.GameDeltaTime * 1f;
+		if ( BackgroundAlpha >= 1f ) BackgroundAlpha = 1f; else BackgroundAlpha += this.GameDeltaTime * 1f;
 		float width = this.ActualWidth / 1920f;
 		if ( ( width * 1080f ) < this.ActualHeight ) width = this.ActualHeight / 1080f;
-		R.DrawImageScaled( background, 0, 0, ColorMath.FromAlphaAndColor( Diffuse, this.BackgroundAlpha ), ShaderType.Normal, 0f, 0f, width, DrawFrom.UpperLeftScreen, DrawLayer );
+		R.DrawImageScaled( background, 0, 0, ColorMath.FromAlphaAndColor( Diffuse, BackgroundAlpha ), ShaderType.Normal, 0f, 0f, width, DrawFrom.UpperLeftScreen, DrawLayer );
 	}
 
 
@@ -236,7 +236,7 @@ public partial class Game {
 		if ( this.QueuedCrossChunkEffects.Count > 0 ) {
 			CrossChunkEffect Effect = this.QueuedCrossChunkEffects[ 0 ];
 
-			if ( MustBeFadingOut || Game.WaitUntilAllAssetsAreLoadedBeforeTryingToDraw ) {
+			if ( MustBeFadingOut || this.WaitUntilAllAssetsAreLoadedBeforeTryingToDraw ) {
 				if ( !Effect.IsFadingOut ) return; //must wait until the current one is fading out...
 			}
 
@@ -492,7 +492,7 @@ public partial class Game {
 		}
 
 		if ( ZenmevelMouseInput.Instance.ExtendedUseEvent.isMouse && ZenmevelMouseInput.Instance.ExtendedUseEvent.type == EventType.MouseUp ) { //MouseUp implies we were done with the mouse down
-			if ( ZenmevelMouseInput.Instance.ForGUI_GetClickType() != ZenmevelClickType.None && !wasHandled ) {
+			if ( ZenmevelMouseInput.Instance.ForGUI_GetClickType() != ClickType.Unrecognized && !wasHandled ) {
 				if ( ZenmevelRawGUIManager.Instance.LetNextMouseUpListenersProcessMouseUp( ZenmevelMouseInput.Instance ) ) return;
 			}
 		}

@@ -78,6 +78,8 @@ public class AttitudeFactorTypeData {
             case AttitudeFactorType.BetrayedByFederation: IsNegative = true; break;
             case AttitudeFactorType.JointFederationMembership: IsNegative = false; break;
             case AttitudeFactorType.WeNeedToStickTogether: IsNegative = false; break;
+            case AttitudeFactorType.LikesTotalWar: IsNegative = false; break;
+            case AttitudeFactorType.DislikesTotalWar: IsNegative = true; break;
             default:
                 throw new System.Exception( "AttitudeFactorTypeData.ctor: no switch case defined for '" + this.Type.ToString() + "'!" );
         }

@@ -915,8 +915,8 @@ public class GameDisplay
                         if ( runningMessage != "" && Game.Instance.IsSteamVersion )
                         {
                             ConfirmPopup.Instance.Show( Language.Current.GetValue( "SteamExit" ) + Environment.NewLine + runningMessage,
-                                delegate () { Game.Instance.ForceClose() ; },
-                                delegate () { Game.Instance.ForceClose() ; } );
+                                delegate { Game.Instance.ForceClose() ; },
+                                delegate { Game.Instance.ForceClose() ; } );
                         }
                     }
                 }
@@ -1116,7 +1116,7 @@ public class GameDisplay
                 btnSkipCutscene = new ZenmevelButton();
                 btnSkipCutscene.childBounds = skipTutorial;
                 btnSkipCutscene.SetText(Language.Current.GetValue("SkipCutscene"));
-                btnSkipCutscene.SetClickDelegate(delegate () { Game.Instance.CurrentScene.End(); });
+                btnSkipCutscene.SetClickDelegate(delegate { Game.Instance.CurrentScene.End(); });
                 ZenmevelGUIManager.Instance.FloatingControls.Add(btnSkipCutscene);
             }
             btnSkipCutscene.childBounds = skipTutorial;
@@ -1790,14 +1790,14 @@ public class GameDisplay
                 {
                     // Claim victory and admit defeat ask for confirmation first. The pressed flag
                     // is cleared right away so the popup opens only once.
-                    ConfirmPopup.Instance.Show( Language.Current.GetValue( "ClaimVictoryText" ), delegate () { board.ClaimVictoryOrDefeat( true ); }, null );
+                    ConfirmPopup.Instance.Show( Language.Current.GetValue( "ClaimVictoryText" ), delegate { board.ClaimVictoryOrDefeat( true ); }, null );
                     btnClaimVictory.IsMouseDown = false;
                 }
                 if ( btnAdmitDefeat.IsMouseDown && ( !NetworkHandling.Instance.IsNetworkPlay || board.BoardIndex == NetworkHandling.Instance.LocalPlayerNumber ) )
                 {
                     //presently this does pause just because it's already implemented in a pausing way, but forcing you to make a decision means you don't get
                     //frenzy/etc, and also the buttons only render when paused currently.  Maybe remove the pausing guts if we do make unpaused gui stuff
-                    ConfirmPopup.Instance.Show( Language.Current.GetValue( "AdmitDefeatText" ), delegate () { board.ClaimVictoryOrDefeat( false ); }, null );
+                    ConfirmPopup.Instance.Show( Language.Current.GetValue( "AdmitDefeatText" ), delegate { board.ClaimVictoryOrDefeat( false ); }, null );
                     btnAdmitDefeat.IsMouseDown = false;
                 }
 
@@ -1875,7 +1875,7 @@ public class GameDisplay
         {
             btnNextLevel = new ZenmevelButton();
             btnNextLevel.childBounds = new Rect( 0f, 0f, 200, 32f );
-            btnNextLevel.SetClickDelegate( InputHandling.Instance.btnNextLevel_MouseDown );
+            btnNextLevel.SetClickDelegate( _ => InputHandling.Instance.btnNextLevel_MouseDown() );
             btnNextLevel.SetText( Language.NextPuzzle );
             ZenmevelGUIManager.Instance.FloatingControls.Add( btnNextLevel );
         }
@@ -1952,7 +1952,7 @@ public class GameDisplay
         {
             btnViewCompletionStats = new ZenmevelButton();
             btnViewCompletionStats.childBounds = new Rect( 0f, 0f, 200, 32f );
-            btnViewCompletionStats.SetClickDelegate( delegate () { if ( GameOverPopup.Instance.HasInitialized ) GameOverPopup.Instance.IsVisible = true; } );
+            btnViewCompletionStats.SetClickDelegate( delegate { if ( GameOverPopup.Instance.HasInitialized ) GameOverPopup.Instance.IsVisible = true; } );
             btnViewCompletionStats.SetText( Language.Current.GetValue( "ViewCompletionStats" ) );
             ZenmevelGUIManager.Instance.FloatingControls.Add( btnViewCompletionStats );
         }
@@ -1987,7 +1987,7 @@ public class GameDisplay
         {
             btnFullScreen = new ZenmevelCustomButton();
             btnFullScreen.childBounds = new Rect( 0f, 0f, 32f, 32f );
-            btnFullScreen.SetClickDelegate( InputHandling.Instance.btnFullScreen_MouseDown );
+            btnFullScreen.SetClickDelegate( _ => InputHandling.Instance.btnFullScreen_MouseDown() );
             btnFullScreen.Image = imgFullScreenOff;
             ZenmevelGUIManager.Instance.FloatingControls.Add( btnFullScreen );
         }
@@ -2016,7 +2016,7 @@ public class GameDisplay
             btnRestart.childBounds = new Rect(0f, 0f, 110, 32f);
             // Restart after a loss acts at once. Otherwise the game pauses and asks; cancelling
             // resumes only if the game is still paused.
-            btnRestart.SetClickDelegate(delegate() { if ( Game.Instance.CurrentGameBoard != null && Game.Instance.GetIsOverallGameOver( false ) &&
+            btnRestart.SetClickDelegate(delegate { if ( Game.Instance.CurrentGameBoard != null && Game.Instance.GetIsOverallGameOver( false ) &&
                     !Game.Instance.CurrentGameBoard.IsVictory )
                     InputHandling.Instance.btnRestart_MouseDown();
                 else
@@ -2024,8 +2024,8 @@ public class GameDisplay
                     if(Game.Instance.RunStatus == RunStatus.Running)
                         Game.Instance.SetRunStatus( RunStatus.Paused, false, true );
 
-                    ConfirmPopup.Instance.Show(Language.Current.GetValue("AreYouSureYouWantToRestart"), delegate() { InputHandling.Instance.btnRestart_MouseDown(); },
-                        delegate() { if ( Game.Instance.RunStatus == RunStatus.Paused )
+                    ConfirmPopup.Instance.Show(Language.Current.GetValue("AreYouSureYouWantToRestart"), delegate { InputHandling.Instance.btnRestart_MouseDown(); },
+                        delegate { if ( Game.Instance.RunStatus == RunStatus.Paused )
                                 Game.Instance.SetRunStatus( RunStatus.Running, false, true ); }
                     );
                 }
@@ -2055,7 +2055,7 @@ public class GameDisplay
         {
             btnToggleTest = new ZenmevelButton();
             btnToggleTest.childBounds = new Rect(0f, 0f, 130, 32f);
-            btnToggleTest.SetClickDelegate(InputHandling.Instance.btnToggleTest_MouseDown);
+            btnToggleTest.SetClickDelegate(_ => InputHandling.Instance.btnToggleTest_MouseDown());
             ZenmevelGUIManager.Instance.FloatingControls.Add(btnToggleTest);
         }
         #endregion
@@ -2081,7 +2081,7 @@ public class GameDisplay
         {
             btnInGameHelp = new ZenmevelButton();
             btnInGameHelp.childBounds = new Rect(0f, 0f, 110, 32f);
-            btnInGameHelp.SetClickDelegate(InputHandling.Instance.btnInGameHelp_MouseDown);
+            btnInGameHelp.SetClickDelegate(_ => InputHandling.Instance.btnInGameHelp_MouseDown());
             btnInGameHelp.SetText( Language.Current.GetValue( "InGameHelp_Header" ) );
             ZenmevelGUIManager.Instance.FloatingControls.Add(btnInGameHelp);
         }
@@ -2103,7 +2103,7 @@ public class GameDisplay
         {
             btnMainMenu = new ZenmevelButton();
             btnMainMenu.childBounds = new Rect(0f, 0f, 110, 32f);
-            btnMainMenu.SetClickDelegate(InputHandling.Instance.btnMainMenu_MouseDown);
+            btnMainMenu.SetClickDelegate(_ => InputHandling.Instance.btnMainMenu_MouseDown());
             btnMainMenu.SetText( Language.Current.GetValue( "Menu" ) );
             ZenmevelGUIManager.Instance.FloatingControls.Add(btnMainMenu);
         }
@@ -2136,7 +2136,7 @@ public class GameDisplay
         {
             btnCutsceneIndex = new ZenmevelButton();
             btnCutsceneIndex.childBounds = new Rect(0f, 0f, 150, 32f);
-            btnCutsceneIndex.SetClickDelegate(InputHandling.Instance.btnCutsceneIndex_MouseDown);
+            btnCutsceneIndex.SetClickDelegate(_ => InputHandling.Instance.btnCutsceneIndex_MouseDown());
             btnCutsceneIndex.SetText( Language.Current.GetValue( "CutsceneIndex" ) );
             ZenmevelGUIManager.Instance.FloatingControls.Add(btnCutsceneIndex);
         }
@@ -2159,12 +2159,12 @@ public class GameDisplay
         {
             btnAdventureStats = new ZenmevelButton();
             btnAdventureStats.childBounds = new Rect( 0f, 0f, 150, 32f );
-            btnAdventureStats.SetClickDelegate( delegate () {
+            btnAdventureStats.SetClickDelegate( delegate {
                 if ( Game.Instance.GameMode == GameMode.Adventure &&
                         !StatisticsPopup.Instance.IsVisible )
                 {
                     StatisticsPopup.Instance.Show( Language.Current.GetValue( "StatisticsWindowTab_AdventureStats" ),
-                        delegate () { ZenmevelGUIManager.Instance.HideAllWindows(); }, true );
+                        delegate { ZenmevelGUIManager.Instance.HideAllWindows(); }, true );
                 }
 
             } );
@@ -2225,7 +2225,7 @@ public class GameDisplay
             btnBackToTour.Style = MainCameraLogic.Instance.CurrentSkin.customStyles[STYLE_FREESTANDING_SMALL_BUTTON]; //freestanding smallish height
             btnBackToTour.childBounds = new Rect(10, 10f, 134, 44f);
             btnBackToTour.SetText( Language.Current.GetValue("BackToGuidedTour") );
-            btnBackToTour.SetClickDelegate(delegate() { if ( Game.Instance.GameSettings.GuidedTourStage > 0 )
+            btnBackToTour.SetClickDelegate(delegate { if ( Game.Instance.GameSettings.GuidedTourStage > 0 )
                 {
                         ZenmevelGUIManager.Instance.HideAllWindows();
                         ZenmevelGUIManager.Instance.ShowWindow( GuidedTourWindow.Instance );
@@ -2254,7 +2254,7 @@ public class GameDisplay
             btnQuit.Style = MainCameraLogic.Instance.CurrentSkin.customStyles[STYLE_FREESTANDING_SMALL_BUTTON]; //freestanding smallish height
             btnQuit.childBounds = new Rect(5, 0f, 134, 44f);
             btnQuit.SetText( Language.Current.GetValue("MainMenuQuit") );
-            btnQuit.SetClickDelegate(InputHandling.Instance.btnQuit_MouseDown);
+            btnQuit.SetClickDelegate(_ => InputHandling.Instance.btnQuit_MouseDown());
             ZenmevelGUIManager.Instance.FloatingControls.Add(btnQuit);
             bottomButtons.Add( btnQuit );
         }
@@ -2276,7 +2276,7 @@ public class GameDisplay
             btnSettings.Style = MainCameraLogic.Instance.CurrentSkin.customStyles[STYLE_FREESTANDING_SMALL_BUTTON]; //freestanding smallish height
             btnSettings.childBounds = new Rect(5, 0f, 134, 44f);
             btnSettings.SetText( Language.Current.GetValue("MainMenuSettings") );
-            btnSettings.SetClickDelegate(InputHandling.Instance.btnSettings_MouseDown);
+            btnSettings.SetClickDelegate(_ => InputHandling.Instance.btnSettings_MouseDown());
             ZenmevelGUIManager.Instance.FloatingControls.Add(btnSettings);
             bottomButtons.Add( btnSettings );
         }
@@ -2300,7 +2300,7 @@ public class GameDisplay
             btnNumberOfPlayers.SetMouseoverDelegate( delegate() {
                 ZenmevelGUIManager.Instance.AddToolTipLine( Language.MainMenuPlayersTooltip );
             } );
-            btnNumberOfPlayers.SetClickDelegate( delegate () {
+            btnNumberOfPlayers.SetClickDelegate( delegate {
                 if ( !PlayerPreferencesMenu.Instance.IsVisible )
                 {
                     PlayerPreferencesMenu.Instance.ForceOnlyOnePlayer = false;
@@ -2335,7 +2335,7 @@ public class GameDisplay
             btnStats.TextBorderColor = ColorMath.RoyalBlue;
             btnStats.Style = MainCameraLogic.Instance.CurrentSkin.customStyles[STYLE_FREESTANDING_SMALL_BUTTON]; //freestanding smallish height
             btnStats.childBounds = new Rect(5, 0f, 134, 44f);
-            btnStats.SetClickDelegate( delegate () { if ( !StatisticsPopup.Instance.IsVisible )
+            btnStats.SetClickDelegate( delegate { if ( !StatisticsPopup.Instance.IsVisible )
                 {
                         ZenmevelGUIManager.Instance.HideAllWindows();
                         StatisticsPopup.Instance.Show( Language.Current.GetValue( "HighScores" ), null, false ); } } );
@@ -2360,13 +2360,13 @@ public class GameDisplay
             btnCredits.TextBorderColor = ColorMath.RoyalBlue;
             btnCredits.Style = MainCameraLogic.Instance.CurrentSkin.customStyles[STYLE_FREESTANDING_SMALL_BUTTON]; //freestanding smallish height
             btnCredits.childBounds = new Rect(5, 0f, 134, 44f);
-            btnCredits.SetClickDelegate(delegate()
+            btnCredits.SetClickDelegate(delegate
             {
                 Scene.ResetInstanceCollections();
                 if(Scene.DefaultCreditsScene != null)
                 {
                     ZenmevelGUIManager.Instance.PushCurrentVisibleWindowSet();
-                    Scene.DefaultCreditsScene.CallOnEndDelegate = ZenmevelGUIManager.Instance.PopAndShowLastPushedWindowSet;
+                    Scene.DefaultCreditsScene.CallOnEndDelegate = _ => ZenmevelGUIManager.Instance.PopAndShowLastPushedWindowSet();
                     ZenmevelGUIManager.Instance.HideAllWindows();
                     Scene.DefaultCreditsScene.Start(false);
                     Scene.DefaultCreditsScene.IgnoreNextTriggerNextSegment = true;
@@ -2393,7 +2393,7 @@ public class GameDisplay
             btnWhatsNew.TextBorderColor = ColorMath.RoyalBlue;
             btnWhatsNew.Style = MainCameraLogic.Instance.CurrentSkin.customStyles[STYLE_FREESTANDING_SMALL_BUTTON]; //freestanding smallish height
             btnWhatsNew.childBounds = new Rect( 5, 0f, 134, 44f );
-            btnWhatsNew.SetClickDelegate( delegate ()
+            btnWhatsNew.SetClickDelegate( delegate
             {
                 WhatsNew.Instance.IsVisible = true;
             } );
@@ -2419,7 +2419,7 @@ public class GameDisplay
             btnLicenseKey.Style = MainCameraLogic.Instance.CurrentSkin.customStyles[STYLE_FREESTANDING_SMALL_BUTTON]; //freestanding smallish height
             btnLicenseKey.childBounds = new Rect(5, 0f, 134, 44f);
             btnLicenseKey.SetText( Language.Current.GetValue("MainMenuLicenseKey") );
-            btnLicenseKey.SetClickDelegate(InputHandling.Instance.btnLicenseKey_MouseDown);
+            btnLicenseKey.SetClickDelegate(_ => InputHandling.Instance.btnLicenseKey_MouseDown());
             ZenmevelGUIManager.Instance.FloatingControls.Add(btnLicenseKey);
             bottomButtons.Add( btnLicenseKey );
         }
@@ -2495,9 +2495,9 @@ public class GameDisplay
             {
                 btnMultiplayer = new ZenmevelButton();
                 btnMultiplayer.childBounds = new Rect( 5, 0f, 500, 24f );
-                btnMultiplayer.SetClickDelegate( delegate ()
+                btnMultiplayer.SetClickDelegate( delegate
                 {
-                    ConfirmPopup.Instance.Show( Language.Current.GetValue( "AreYouSureYouWantToDisconnect" ), delegate () {
+                    ConfirmPopup.Instance.Show( Language.Current.GetValue( "AreYouSureYouWantToDisconnect" ), delegate {
                         NetworkHandling.Instance.DisconnectNetworking( NetworkDisonnectionPopupType.WeDisonnectedIntentionally ); }, null );
                 } );
                 ZenmevelGUIManager.Instance.FloatingControls.Add( btnMultiplayer );
@@ -2534,7 +2534,7 @@ public class GameDisplay
             {
                 btnUpdates = new ZenmevelButton();
                 btnUpdates.childBounds = new Rect(5, 0f, 300, 24f);
-                btnUpdates.SetClickDelegate( delegate () {
+                btnUpdates.SetClickDelegate( delegate {
                     UpdaterLaunchWindow.Instance.IsVisible = true;
                 } );
                 ZenmevelGUIManager.Instance.FloatingControls.Add(btnUpdates);

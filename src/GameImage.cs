@@ -580,6 +580,8 @@ public class GameImage: IGameImage
         }
     }
 
+    public int Width { get { return this.ImageWidth; } }
+    public int Height { get { return this.ImageHeight; } }
     public int SpriteWidth
     {
         get

@@ -24,6 +24,9 @@ public class GameMusic
     public MusicType MusicType;
     public static int LoadedMusicWWWErrors;
     
+    public GameMusic( String FullFilename, float FadeInPercent, float FadeInIncrement )
+        : this( FullFilename, MusicType.None, FadeInPercent, FadeInIncrement ) { }
+
     public GameMusic( String FullFilename, MusicType MusicType, float FadeInPercent, float FadeInIncrement )
     {
         this.FullFilename = FullFilename;
@@ -114,6 +117,15 @@ public class GameMusic
             this.FadeInPercent = 1.0f;
     }
     
+    /// <summary>
+    /// Plays the track, or, while ShouldBePaused, holds it paused at the start of its fade-in.
+    /// </summary>
+    public void EnsurePlaying( bool ShouldBePaused )
+    {
+        if ( ShouldBePaused ) this.Pause( 0.2f );
+        else this.EnsurePlaying();
+    }
+
     public void EnsurePlaying()
     {
         if ( !CheckBeforeUse() )

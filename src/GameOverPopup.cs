@@ -350,9 +350,9 @@ public class GameOverPopup : AbstractZenmevelWindow
 					if ( Game.Instance.CurrentGameBoard.IsQuickGame || Game.Instance.CurrentGameBoard.IsCustomGame )
 					{
 						AddFreestandingButton( Language.Current.GetValue("PlayAgain"), 2, ColorMath.FreeButtonOrange,
-						  InputHandling.Instance.btnRestart_MouseDown );
+						  _ => InputHandling.Instance.btnRestart_MouseDown() );
 						AddFreestandingButton( Language.Current.GetValue("Menu"), 2, ColorMath.FreeButtonOrange,
-						  InputHandling.Instance.btnMainMenu_MouseDown );
+						  _ => InputHandling.Instance.btnMainMenu_MouseDown() );
 					}
 					else
 					{
@@ -362,22 +362,22 @@ public class GameOverPopup : AbstractZenmevelWindow
 								Game.Instance.CurrentGameBoard.NextBoardPath != "" )
 							{
 								AddFreestandingButton( Language.Current.GetValue("Next"), 2, ColorMath.FreeButtonOrange,
-								  InputHandling.Instance.btnNextLevel_MouseDown );
+								  _ => InputHandling.Instance.btnNextLevel_MouseDown() );
 							}
 							else if ( Game.Instance.GameSettings.GuidedTourStage == 1 &&
 								Game.Instance.CurrentGameBoard.IsTutorialLevel )
 							{
 								AddFreestandingButton( Language.Current.GetValue("BackToGuidedTour"), 2, ColorMath.FreeButtonOrange,
-								  InputHandling.Instance.btnNextLevel_MouseDown );
+								  _ => InputHandling.Instance.btnNextLevel_MouseDown() );
 							}
 							else
 								AddFreestandingButton( Language.Current.GetValue("Menu"), 2, ColorMath.FreeButtonOrange,
-								  InputHandling.Instance.btnMainMenu_MouseDown );
+								  _ => InputHandling.Instance.btnMainMenu_MouseDown() );
 						}
 						else
 						{
 							AddFreestandingButton( Language.Current.GetValue("Continue"), 2, ColorMath.FreeButtonOrange,
-							  InputHandling.Instance.btnNextLevel_MouseDown );
+							  _ => InputHandling.Instance.btnNextLevel_MouseDown() );
 						}
 					}
 				}
@@ -386,18 +386,18 @@ public class GameOverPopup : AbstractZenmevelWindow
 					AddFreestandingButton( Language.Restart, 2, ColorMath.FreeButtonOrange,
 					  InputHandling.Instance.btnRestart_MouseDown );
 					ZenmevelButton toggledButton = AddFreestandingButton( Language.Current.GetValue("Menu"), 2, ColorMath.FreeButtonOrange,
-					  InputHandling.Instance.btnMainMenu_MouseDown );
+					  _ => InputHandling.Instance.btnMainMenu_MouseDown() );
 					if ( Game.Instance.CurrentAdventure == null )
 					{
 						toggledButton.SetText( Language.Current.GetValue("Menu") );
-						toggledButton.SetClickDelegate( InputHandling.Instance.btnMainMenu_MouseDown );
+						toggledButton.SetClickDelegate( _ => InputHandling.Instance.btnMainMenu_MouseDown() );
 					}
 					else
 					{
 						ZenmevelButtonClickDelegate skipDelegate = null;
 						
 						toggledButton.SetText( Language.Current.GetValue("Map") );
-						toggledButton.SetClickDelegate(InputHandling.Instance.btnNextLevel_MouseDown);
+						toggledButton.SetClickDelegate(_ => InputHandling.Instance.btnNextLevel_MouseDown());
 						
 						AdventureMapNode currentNode = null;
 						if ( Game.Instance.CurrentAdventure != null &&
@@ -415,7 +415,7 @@ public class GameOverPopup : AbstractZenmevelWindow
 							int fontType = 2;
 							Color innerColor2 = ColorMath.FreeButtonOrange;
 							if ( skipDelegate == null )
-								skipDelegate = delegate() { 
+								skipDelegate = delegate { 
 									// Skipping marks the node, drops the board and returns to
 									// adventure mode before the next scene plays.
 									if ( currentNode != null )
@@ -446,9 +446,9 @@ public class GameOverPopup : AbstractZenmevelWindow
 			int fontType = 2;
 			Color innerColor2 = ColorMath.FreeButtonOrange;
 			if ( okDelegate == null )
-				okDelegate = delegate() { 
+				okDelegate = delegate { 
 					if ( ConfirmClickedDelegate != null )
-						ConfirmClickedDelegate();
+						ConfirmClickedDelegate(false);
 					this.IsVisible = false;
 			};
 			AddFreestandingButton( iconicText, fontType, innerColor2, okDelegate );
@@ -485,9 +485,9 @@ public class GameOverPopup : AbstractZenmevelWindow
 			int fontType = 3;
 			Color innerColor2 = ColorMath.RoyalBlue;
 			if ( viewBoardDelegate == null )
-				viewBoardDelegate = delegate() { 
+				viewBoardDelegate = delegate { 
 					if ( ConfirmClickedDelegate != null )
-						ConfirmClickedDelegate();
+						ConfirmClickedDelegate(false);
 					this.IsVisible = false;
 			};
 			 vBoardButton = this.AddFreestandingButton( iconicText, fontType, innerColor2, viewBoardDelegate );

@@ -72,6 +72,88 @@ public class GameSettings {
 	public bool SuppressOneLineBootstrappingHints = false;
 	
 	public StatisticSet AllTimeStatistics = null;
+
+	//Puzzle game settings
+	public string LicenseKey = string.Empty;
+	public bool GameHasNotBeenRunBefore = true;		//Cleared when the first-run settings window is closed.
+	public int GuidedTourStage = 1;					//1 and 2 are the tour's two stages; 0 or below means the tour is over.
+	public List<PlayerPreferences> PlayerPreferencesList = new List<PlayerPreferences>();
+	public bool MouseAssignedToLeftBoard = true;
+	public bool KeyboardAssignedToLeftBoard = false;
+	public readonly List<RecordedGame> RecordedGames = new List<RecordedGame>();
+	public readonly List<string> ThemesEncounteredInAdventureMode = new List<string>();
+	private StatisticSet todaysStatistics;
+	/// <summary>
+	/// A new set is started on the first read of each calendar day.
+	/// </summary>
+	public StatisticSet TodaysStatistics {
+		get {
+			if ( todaysStatistics == null || todaysStatistics.YearCreated != DateTime.Now.Year || todaysStatistics.DayOfYearCreated != DateTime.Now.DayOfYear )
+				todaysStatistics = new StatisticSet( StatisticsSetType.PerWorld );
+			return todaysStatistics;
+		}
+	}
+	/// <summary>
+	/// A level counts as completed once a won game of it (same set folder and file name) is recorded.
+	/// </summary>
+	public bool HasCompletedLevel( string LevelSetFolder, string LevelFileName ) {
+		foreach ( RecordedGame game in RecordedGames )
+			if ( game.Won && game.LevelSetName == LevelSetFolder && game.LevelFileName == LevelFileName )
+				return true;
+		return false;
+	}
+
+	public List<GameStyle> LastSelectedGameStyles = new List<GameStyle>();
+	public List<SpecialBlockGroup> LastIncludedSpecialBlocks = new List<SpecialBlockGroup>();
+	public readonly List<UsableItemType> LastIncludedUseableItemTypes = new List<UsableItemType>();
+	public string LastSelectedThemeFolder = string.Empty;
+	public int LastSelectedTimeLimit = 0;
+	public int LastSelectedActionDifficulty = 1;
+	public int LastSelectedAIDifficulty = 1;
+	public PlayerRelationship LastSelectedPlayerRelationship = PlayerRelationship.Normal;
+	public int LastSelectedSpecialBlockFrequency = 1000;
+	public int LastSelectedEmbeddedItemFrequency = 1000;
+	public int LastNumberOfDistinctColors = 6;
+	public int LastBoardWidth = 12;
+	public int LastBoardHeight = 12;
+	public string LastCoreBlockStyle = string.Empty;
+
+	public string NetworkPlayerName = string.Empty;
+	public byte NetworkPlayerSkillLevel = 0;
+	public bool AllowPartnersWithPositiveHandicaps = true;
+	public MatchmakingData NetworkMatchmakingData = new MatchmakingData();
+
+	public int WindowedWindowWidth = 1024;
+	public int WindowedWindowHeight = 768;
+	public bool AllowInGameResolutionConfig = true;
+	public bool ReducedVisualStimulation { get { return ReduceVisualStimulation; } set { ReduceVisualStimulation = value; } }
+	public bool DisableScoreAndComboPopups = false;
+	public bool DisableChainAndComboFanfares = false;
+	public bool DisableAutoMarking = false;
+	public bool DefaultToHintsMode = false;
+	public bool AutoMuteSound = false;				//Developer switch: shows the DEV tag and the developer-only level properties.
+	public bool DeveloperDebugLogging = false;
+
+	//Mouse drag and keyboard cursor handling (drag distances are in sim units, 47000 to a block)
+	public bool SmartDragMode = true;
+	public bool AllowDragAcrossAnyColors = false;
+	public int MinMouseDragDistSim = 10000;
+	public bool UseSpaceTimeVortexMouseDragSensitivityCalculation = false;
+	public int CyclesToRetainHistoricalVectorMagnitudes = 10;
+	public int MinimumPercentOfMajorVectorForDragConsideration = 40;
+	public int MaximumDragSensitivity = 10000;
+	public int DragVectorMagnitudePerDesensitizationIncrement = 10000;
+	public int MaximumDragDesensitization = 5000;
+	public int KeyboardSpeed = 3;					//Game cycles between repeats of a held cursor key.
+
+	public bool IsTwitterEnabled = false;
+	public string Twitter_Login = string.Empty;
+	public string Twitter_Password = string.Empty;
+	public bool Twitter_LocalHighScoreboardOverallAll = false;
+	public bool Twitter_LocalHighScoreboardOverallTop1 = false;
+	public bool Twitter_LocalHighScoreboardOverallTop3 = false;
+	public bool Twitter_LocalHighScoreboardDailyTop1 = false;
+	public bool Twitter_LocalAchievements = false;
 	
 	public ControlMode CurrentControlMode;
 
@@ -450,6 +532,45 @@ public class GameSettings {
             Builder.AppendLine();
         }
         
+        Builder.AppendLine("LicenseKey:" + this.LicenseKey);
+        Builder.AppendLine("GameHasNotBeenRunBefore:" + Configuration.WriteBool(this.GameHasNotBeenRunBefore));
+        Builder.AppendLine("GuidedTourStage:" + this.GuidedTourStage);
+        foreach (PlayerPreferences prefs in this.PlayerPreferencesList) { Builder.AppendLine("PlayerPreferences:" + prefs.SerializeToString()); }
+        Builder.AppendLine("MouseAssignedToLeftBoard:" + Configuration.WriteBool(this.MouseAssignedToLeftBoard));
+        Builder.AppendLine("KeyboardAssignedToLeftBoard:" + Configuration.WriteBool(this.KeyboardAssignedToLeftBoard));
+        foreach (RecordedGame game in this.RecordedGames) { Builder.Append("RecordedGame:"); game.SerializeToStringBuilder(Builder); Builder.AppendLine(); }
+        Builder.AppendLine("ThemesEncounteredInAdventureMode:" + string.Join(",", this.ThemesEncounteredInAdventureMode.ToArray()));
+        Builder.Append("LastSelectedGameStyles:"); for (int i = 0; i < LastSelectedGameStyles.Count; i++) { if (i != 0) Builder.Append(","); Builder.Append((int)LastSelectedGameStyles[i]); } Builder.AppendLine();
+        Builder.Append("LastIncludedSpecialBlocks:"); for (int i = 0; i < LastIncludedSpecialBlocks.Count; i++) { if (i != 0) Builder.Append(","); Builder.Append((int)LastIncludedSpecialBlocks[i]); } Builder.AppendLine();
+        Builder.Append("LastIncludedUseableItemTypes:"); for (int i = 0; i < LastIncludedUseableItemTypes.Count; i++) { if (i != 0) Builder.Append(","); Builder.Append((int)LastIncludedUseableItemTypes[i]); } Builder.AppendLine();
+        Builder.AppendLine("LastSelectedThemeFolder:" + this.LastSelectedThemeFolder);
+        Builder.AppendLine("LastSelectedTimeLimit:" + this.LastSelectedTimeLimit);
+        Builder.AppendLine("LastSelectedActionDifficulty:" + this.LastSelectedActionDifficulty);
+        Builder.AppendLine("LastSelectedAIDifficulty:" + this.LastSelectedAIDifficulty);
+        Builder.AppendLine("LastSelectedPlayerRelationship:" + (int)this.LastSelectedPlayerRelationship);
+        Builder.AppendLine("LastSelectedSpecialBlockFrequency:" + this.LastSelectedSpecialBlockFrequency);
+        Builder.AppendLine("LastSelectedEmbeddedItemFrequency:" + this.LastSelectedEmbeddedItemFrequency);
+        Builder.AppendLine("LastNumberOfDistinctColors:" + this.LastNumberOfDistinctColors);
+        Builder.AppendLine("LastBoardWidth:" + this.LastBoardWidth);
+        Builder.AppendLine("LastBoardHeight:" + this.LastBoardHeight);
+        Builder.AppendLine("LastCoreBlockStyle:" + this.LastCoreBlockStyle);
+        Builder.AppendLine("NetworkPlayerName:" + this.NetworkPlayerName);
+        Builder.AppendLine("NetworkPlayerSkillLevel:" + this.NetworkPlayerSkillLevel);
+        Builder.AppendLine("AllowPartnersWithPositiveHandicaps:" + Configuration.WriteBool(this.AllowPartnersWithPositiveHandicaps));
+        Builder.AppendLine("NetworkMatchmakingData:" + this.NetworkMatchmakingData.SerializeToString());
+        Builder.AppendLine("WindowedWindowWidth:" + this.WindowedWindowWidth);
+        Builder.AppendLine("WindowedWindowHeight:" + this.WindowedWindowHeight);
+        Builder.AppendLine("DisableScoreAndComboPopups:" + Configuration.WriteBool(this.DisableScoreAndComboPopups));
+        Builder.AppendLine("DisableChainAndComboFanfares:" + Configuration.WriteBool(this.DisableChainAndComboFanfares));
+        Builder.AppendLine("DisableAutoMarking:" + Configuration.WriteBool(this.DisableAutoMarking));
+        Builder.AppendLine("DefaultToHintsMode:" + Configuration.WriteBool(this.DefaultToHintsMode));
+        Builder.AppendLine("SmartDragMode:" + Configuration.WriteBool(this.SmartDragMode));
+        Builder.AppendLine("AllowDragAcrossAnyColors:" + Configuration.WriteBool(this.AllowDragAcrossAnyColors));
+        Builder.AppendLine("MinMouseDragDistSim:" + this.MinMouseDragDistSim);
+        Builder.AppendLine("KeyboardSpeed:" + this.KeyboardSpeed);
+        Builder.AppendLine("IsTwitterEnabled:" + Configuration.WriteBool(this.IsTwitterEnabled));
+        Builder.AppendLine("Twitter_Login:" + this.Twitter_Login);
+
         // Writing creates an empty statistics set when none exists, so this method can change the
         // object it serializes.
         if(AllTimeStatistics == null) { AllTimeStatistics = new StatisticSet(StatisticsSetType.PerInstallation); }
@@ -767,6 +888,44 @@ public class GameSettings {
                             }
                         }
                         break;
+                    case "LicenseKey": g.LicenseKey = v; break;
+                    case "GameHasNotBeenRunBefore": g.GameHasNotBeenRunBefore = Configuration.ReadBool(v); break;
+                    case "GuidedTourStage": g.GuidedTourStage = System.Convert.ToInt32(v); break;
+                    case "PlayerPreferences": g.PlayerPreferencesList.Add(PlayerPreferences.DeserializeFromString(v)); break;
+                    case "MouseAssignedToLeftBoard": g.MouseAssignedToLeftBoard = Configuration.ReadBool(v); break;
+                    case "KeyboardAssignedToLeftBoard": g.KeyboardAssignedToLeftBoard = Configuration.ReadBool(v); break;
+                    case "RecordedGame": { RecordedGame game = RecordedGame.Deserialize(v); if (game != null) g.RecordedGames.Add(game); } break;
+                    case "ThemesEncounteredInAdventureMode": if (v.Length > 0) g.ThemesEncounteredInAdventureMode.AddRange(v.Split(',')); break;
+                    case "LastSelectedGameStyles": if (v.Length > 0) foreach (string item in v.Split(',')) g.LastSelectedGameStyles.Add((GameStyle)System.Convert.ToInt32(item)); break;
+                    case "LastIncludedSpecialBlocks": if (v.Length > 0) foreach (string item in v.Split(',')) g.LastIncludedSpecialBlocks.Add((SpecialBlockGroup)System.Convert.ToInt32(item)); break;
+                    case "LastIncludedUseableItemTypes": if (v.Length > 0) foreach (string item in v.Split(',')) g.LastIncludedUseableItemTypes.Add((UsableItemType)System.Convert.ToInt32(item)); break;
+                    case "LastSelectedThemeFolder": g.LastSelectedThemeFolder = v; break;
+                    case "LastSelectedTimeLimit": g.LastSelectedTimeLimit = System.Convert.ToInt32(v); break;
+                    case "LastSelectedActionDifficulty": g.LastSelectedActionDifficulty = System.Convert.ToInt32(v); break;
+                    case "LastSelectedAIDifficulty": g.LastSelectedAIDifficulty = System.Convert.ToInt32(v); break;
+                    case "LastSelectedPlayerRelationship": g.LastSelectedPlayerRelationship = (PlayerRelationship)System.Convert.ToInt32(v); break;
+                    case "LastSelectedSpecialBlockFrequency": g.LastSelectedSpecialBlockFrequency = System.Convert.ToInt32(v); break;
+                    case "LastSelectedEmbeddedItemFrequency": g.LastSelectedEmbeddedItemFrequency = System.Convert.ToInt32(v); break;
+                    case "LastNumberOfDistinctColors": g.LastNumberOfDistinctColors = System.Convert.ToInt32(v); break;
+                    case "LastBoardWidth": g.LastBoardWidth = System.Convert.ToInt32(v); break;
+                    case "LastBoardHeight": g.LastBoardHeight = System.Convert.ToInt32(v); break;
+                    case "LastCoreBlockStyle": g.LastCoreBlockStyle = v; break;
+                    case "NetworkPlayerName": g.NetworkPlayerName = v; break;
+                    case "NetworkPlayerSkillLevel": g.NetworkPlayerSkillLevel = System.Convert.ToByte(v); break;
+                    case "AllowPartnersWithPositiveHandicaps": g.AllowPartnersWithPositiveHandicaps = Configuration.ReadBool(v); break;
+                    case "NetworkMatchmakingData": g.NetworkMatchmakingData = MatchmakingData.DeserializeFromString(v); break;
+                    case "WindowedWindowWidth": g.WindowedWindowWidth = System.Convert.ToInt32(v); break;
+                    case "WindowedWindowHeight": g.WindowedWindowHeight = System.Convert.ToInt32(v); break;
+                    case "DisableScoreAndComboPopups": g.DisableScoreAndComboPopups = Configuration.ReadBool(v); break;
+                    case "DisableChainAndComboFanfares": g.DisableChainAndComboFanfares = Configuration.ReadBool(v); break;
+                    case "DisableAutoMarking": g.DisableAutoMarking = Configuration.ReadBool(v); break;
+                    case "DefaultToHintsMode": g.DefaultToHintsMode = Configuration.ReadBool(v); break;
+                    case "SmartDragMode": g.SmartDragMode = Configuration.ReadBool(v); break;
+                    case "AllowDragAcrossAnyColors": g.AllowDragAcrossAnyColors = Configuration.ReadBool(v); break;
+                    case "MinMouseDragDistSim": g.MinMouseDragDistSim = System.Convert.ToInt32(v); break;
+                    case "KeyboardSpeed": g.KeyboardSpeed = System.Convert.ToInt32(v); break;
+                    case "IsTwitterEnabled": g.IsTwitterEnabled = Configuration.ReadBool(v); break;
+                    case "Twitter_Login": g.Twitter_Login = v; break;
                     case "BeginningOfStatisticSet":
                         if (v == "AllTime")
                         {

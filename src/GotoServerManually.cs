@@ -28,8 +28,8 @@ public class GotoServerManually : AbstractZenmevelWindow
         EndRow();
         AddLabel(100, 20, "");
         BeginRow();
-        AddButton(100, 26, Language.Current.GetValue("Cancel"), ProcessClick_Back);
-        AddButton(100, 26, Language.Current.GetValue("Connect"), ProcessClick_Connect);
+        AddButton(100, 26, Language.Current.GetValue("Cancel"), _ => ProcessClick_Back());
+        AddButton(100, 26, Language.Current.GetValue("Connect"), _ => ProcessClick_Connect());
         EndRow();
 
         SetFromControls();

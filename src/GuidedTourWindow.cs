@@ -33,7 +33,7 @@ public class GuidedTourWindow : AbstractZenmevelWindow
         stage1Controls.Add(this.AddLabel(200, 20, Language.Current.GetValue("GuidedTour"), FontType.BlackSemiSmall));
 
         stage1Controls.Add(this.AddAutosizedMultiLineLabel(Language.Current.GetValue("GuidedTour_BasicTutorialsLabel"), FontType.BlackSmall, LABEL_WIDTH));
-        stage1Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_BasicTutorialsButton"), 2, ColorMath.FreeButtonOrange, delegate() {
+        stage1Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_BasicTutorialsButton"), 2, ColorMath.FreeButtonOrange, delegate {
 
             GameLevelSet set = GameLevelSet.TutorialsBasic;
             if (set == null)
@@ -57,7 +57,7 @@ public class GuidedTourWindow : AbstractZenmevelWindow
         }));
 
         stage1Controls.Add(this.AddAutosizedMultiLineLabel(Language.Current.GetValue("GuidedTour_SkipTutorialsLabel"), FontType.BlackSmall, LABEL_WIDTH));
-        stage1Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_SkipTutorialsButton"), 2, ColorMath.FreeButtonOrange, delegate() {
+        stage1Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_SkipTutorialsButton"), 2, ColorMath.FreeButtonOrange, delegate {
 
             // Stage 2 is saved at once so the tour resumes at the second page after a restart.
             // Re-showing this window makes the stage 2 controls appear on the next render.
@@ -81,7 +81,7 @@ public class GuidedTourWindow : AbstractZenmevelWindow
         stage2Controls.Add(this.AddLabel(200, 20, Language.Current.GetValue("GuidedTour"), FontType.BlackSemiSmall));
 
         stage2Controls.Add(this.AddAutosizedMultiLineLabel(Language.Current.GetValue("GuidedTour_AdventureLabel"), FontType.BlackSmall, LABEL_WIDTH));
-        stage2Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_AdventureButton"), 2, ColorMath.FreeButtonOrange, delegate() {
+        stage2Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_AdventureButton"), 2, ColorMath.FreeButtonOrange, delegate {
 
             // With saved adventures the player chooses one to continue; otherwise a new adventure
             // starts directly when there is only one.
@@ -101,7 +101,7 @@ public class GuidedTourWindow : AbstractZenmevelWindow
         }));
 
         stage2Controls.Add(this.AddAutosizedMultiLineLabel(Language.Current.GetValue("GuidedTour_PuzzleLabel"), FontType.BlackSmall, LABEL_WIDTH));
-        stage2Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_PuzzleButton"), 2, ColorMath.FreeButtonOrange, delegate() {
+        stage2Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_PuzzleButton"), 2, ColorMath.FreeButtonOrange, delegate {
 
             GameLevelSet set = GameLevelSet.DemoPuzzles;
             if (set == null)
@@ -121,7 +121,7 @@ public class GuidedTourWindow : AbstractZenmevelWindow
         }));
 
         stage2Controls.Add(this.AddAutosizedMultiLineLabel(Language.Current.GetValue("GuidedTour_SamplerLabel"), FontType.BlackSmall, LABEL_WIDTH));
-        stage2Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_SamplerButton"), 2, ColorMath.FreeButtonOrange, delegate() {
+        stage2Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_SamplerButton"), 2, ColorMath.FreeButtonOrange, delegate {
 
             GameLevelSet set = GameLevelSet.Sampler;
             if (set == null)
@@ -141,7 +141,7 @@ public class GuidedTourWindow : AbstractZenmevelWindow
         }));
 
         stage2Controls.Add(this.AddAutosizedMultiLineLabel(Language.Current.GetValue("GuidedTour_StopGuidedTourLabel"), FontType.BlackSmall, LABEL_WIDTH));
-        stage2Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_StopGuidedTour"), 3, ColorMath.RoyalBlue, delegate() {
+        stage2Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_StopGuidedTour"), 3, ColorMath.RoyalBlue, delegate {
 
 			// Leaves GuidedTourStage as it is, so the tour comes back on later launches; only the
 			// next button ends it permanently.
@@ -151,7 +151,7 @@ public class GuidedTourWindow : AbstractZenmevelWindow
         }));
 
         stage2Controls.Add(this.AddAutosizedMultiLineLabel(Language.Current.GetValue("GuidedTour_StopGuidedTourForGoodLabel"), FontType.BlackSmall, LABEL_WIDTH));
-        stage2Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_StopGuidedTourForGood"), 3, ColorMath.RoyalBlue, delegate() {
+        stage2Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_StopGuidedTourForGood"), 3, ColorMath.RoyalBlue, delegate {
 
             // -1 is never greater than 0, so neither the license menu nor the first-run menu will
             // route back to the tour.
@@ -165,7 +165,7 @@ public class GuidedTourWindow : AbstractZenmevelWindow
         this.CenterWindow();
     }
 
-    protected override void SubclassPreRender()
+    protected override bool SubclassPreRender()
     {
         // Refit every frame so the overlay follows window resizes.
         this.FillScreen();
@@ -179,6 +179,7 @@ public class GuidedTourWindow : AbstractZenmevelWindow
             control.IsVisible = Game.Instance.GameSettings.GuidedTourStage == 2;
 
         this.StaggerControlsFromBottomBottomRight(GameDisplay.Instance.bottomButtonMinY, 600, 130, 45, 15, 200, 60, true, true, true);
+        return true;
     }
     protected override void SubclassPreShow()
     {

@@ -64,10 +64,10 @@ public class InGameHelpPopup : AbstractZenmevelWindow
         // resumes the game only if it is still paused, which leaves a game that someone else
         // already resumed untouched. Otherwise closing restores the window set that was pushed
         // before the help opened.
-        ZenmevelButtonClickDelegate nextClickedDelegate = ShouldUnpauseWhenHelpIsClosed ? (ZenmevelButtonClickDelegate)(() =>
+        ZenmevelButtonClickDelegate nextClickedDelegate = ShouldUnpauseWhenHelpIsClosed ? (ZenmevelButtonClickDelegate)(_ =>
         {
             if (Game.Instance.RunStatus == RunStatus.Paused) Game.Instance.SetRunStatus(RunStatus.Running, false, true);
-        }) : (() =>
+        }) : (_ =>
         {
             ZenmevelGUIManager.Instance.PopAndShowLastPushedWindowSet();
         });
@@ -572,9 +572,9 @@ public class InGameHelpPopup : AbstractZenmevelWindow
             this.AmendVerticallyScrollableAreaHeightOfInternalPlane((Int32)y);
             #endregion
             this.btnClose = this.AddButton(200, 26, Language.Current.GetValue("Close")
-                , new ZenmevelButtonClickDelegate(() => { 
+                , new ZenmevelButtonClickDelegate(_ => { 
                     // The stored close action runs first and the window is hidden afterwards.
-                    if (closeClickedDelegate != null) closeClickedDelegate();
+                    if (closeClickedDelegate != null) closeClickedDelegate(false);
                     this.IsVisible = false;
                 }));
             btnClose.childBounds.x = ((this.Bounds.width / 2) - (btnClose.childBounds.width / 2));

@@ -35,7 +35,13 @@ public enum InputContext : byte
     /// </summary>
     InGameEvenWhileOnKeyboardNavigableMenu = 2,
     OnKeyboardNavigableMenu = 3,
-    InGameOrOnMultiplayerServer = 4
+    InGameOrOnMultiplayerServer = 4,
+    // Names the per-frame context switch (Game.CheckInput) uses for the contexts above.
+    Fixed = UtilityAnytime,
+    Textbox = OnKeyboardNavigableMenu,
+    Running = InGameEvenWhileOnKeyboardNavigableMenu,
+    RunningWithoutTextbox = InGame,
+    DirectControl = InGameOrOnMultiplayerServer
 }
 
 public enum InputContextRelationship : byte

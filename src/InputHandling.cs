@@ -2135,7 +2135,7 @@ public class InputHandling {
         }
     }
     public void btnQuit_MouseDown() {
-        ConfirmPopup.Instance.Show( Language.Current.GetValue( "AreYouSureYouWantToQuit" ), ( delegate () {
+        ConfirmPopup.Instance.Show( Language.Current.GetValue( "AreYouSureYouWantToQuit" ), ( delegate {
             Game.Instance.ForceClose();
         } ), null );
     }

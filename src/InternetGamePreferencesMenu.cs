@@ -255,7 +255,7 @@ public class InternetGamePreferencesMenu : AbstractZenmevelWindow
 
 		this.BeginRow();
 
-		btnPostAndSearch = this.AddButton(180, 26, Language.Current.GetValue("PostAndSearch"), delegate()
+		btnPostAndSearch = this.AddButton(180, 26, Language.Current.GetValue("PostAndSearch"), delegate
 		{
 			// Posting needs a running host, so one is started only when none is running yet, and
 			// before the settings are saved.
@@ -267,7 +267,7 @@ public class InternetGamePreferencesMenu : AbstractZenmevelWindow
 			ZenmevelGUIManager.Instance.AddToolTipLine(Language.Current.GetValue("PostAndSearch_ToolTip"));
 		});
 
-		btnSearchOnly = this.AddButton(180, 26, Language.Current.GetValue("SearchOnly"), delegate()
+		btnSearchOnly = this.AddButton(180, 26, Language.Current.GetValue("SearchOnly"), delegate
 		{
 			// Search only stops any running host silently, so this player is not left posted, then
 			// saves the same way as posting.
@@ -283,7 +283,7 @@ public class InternetGamePreferencesMenu : AbstractZenmevelWindow
 		
 		this.AddLabel(100, 20, "");
 		
-		btnCancel = this.AddButton(180, 26, Language.Current.GetValue("Cancel"), this.ProcessClick_Back);
+		btnCancel = this.AddButton(180, 26, Language.Current.GetValue("Cancel"), _ => this.ProcessClick_Back());
 		
 		// Sizes the window from the controls just added; it must follow the last AddButton so
 		// every control is counted.

@@ -78,13 +78,13 @@ public class LayerProperties : AbstractZenmevelWindow {
 
 		AddLabel( 100, 26, "" );
 		BeginRow();
-		AddButton( 70, 26, Language.Current.GetValue( "Back" ), delegate() {
+		AddButton( 70, 26, Language.Current.GetValue( "Back" ), delegate {
 			// Back throws away a newly created layer, since it was already added to the theme
 			// before this dialog opened.
 			if ( this.IsNewLayer ) Game.Instance.CurrentTheme.Layers.Remove( this.Layer );
 			ZenmevelGUIManager.Instance.HideAllWindows();
 		} );
-		AddButton( 70, 26, Language.Current.GetValue( "Save" ), delegate() {
+		AddButton( 70, 26, Language.Current.GetValue( "Save" ), delegate {
 			if ( this.Layer == null )
 			{
 				GameDisplay.Instance.ShowInternalPopup( Language.Current.GetValue( "Err_GeneralH" ), Language.Current.GetValue( "EditLayerErrNoLayer" ) );
@@ -112,7 +112,7 @@ public class LayerProperties : AbstractZenmevelWindow {
 				ZenmevelGUIManager.Instance.HideAllWindows();
 			}
 		} );
-		AddButton( 70, 26, Language.Current.GetValue( "Delete" ), delegate() {
+		AddButton( 70, 26, Language.Current.GetValue( "Delete" ), delegate {
 			// Delete removes the layer whether it is new or existing.
 			Game.Instance.CurrentTheme.Layers.Remove( this.Layer );
 			ZenmevelGUIManager.Instance.HideAllWindows();
@@ -124,7 +124,7 @@ public class LayerProperties : AbstractZenmevelWindow {
 		
 		EndLayoutColumnAndStartAnother();
 		AddLabel( 100, 26, Language.Current.GetValue( "ThemePaletteSprites" ) );
-		this.spriteButtonSet = AddButtonSet<GameThemeSprite>( 150, 260, 26, null, delegate( GameThemeSprite clickedItem ) {
+		this.spriteButtonSet = AddButtonSet<GameThemeSprite>( 150, 260, 26, null, delegate( GameThemeSprite clickedItem, bool IsDoubleClick, bool IsRightClick ) {
 			if ( clickedItem == null ) return;
 			// First click marks a sprite; clicking it again unmarks it; clicking another swaps the
 			// two in the working list.

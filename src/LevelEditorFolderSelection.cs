@@ -21,7 +21,7 @@ public class LevelEditorFolderSelection : AbstractZenmevelWindow
 		ToolbarText = Language.Current.GetValue("LevelEditor");
 
 		AddButton( 100, 26, Language.Current.GetValue("Back"),
-										  delegate ()
+										  delegate
 										  {
 											ZenmevelGUIManager.Instance.HideAllWindows();
 											ZenmevelGUIManager.Instance.ShowWindow(EditorsMenu.Instance);
@@ -30,7 +30,7 @@ public class LevelEditorFolderSelection : AbstractZenmevelWindow
 		AddLabel(100, 20, "");
 		levelSetSelect =
 			AddButtonSet<GameLevelSet>(400, 468, 26, null,
-			(GameLevelSet item) =>
+			(GameLevelSet item, bool IsDoubleClick, bool IsRightClick) =>
 			{
 			  // All windows are hidden before the editor opens, so the picker does not stay on
 			  // screen under it.

@@ -52,7 +52,7 @@ public class LevelEditorMenu : AbstractZenmevelWindow
         this.EndRow();
         this.AddLabel(100, 20, "");
 
-        this.puzzleFilenames = this.AddButtonSet<string>(400, 468, 26, null, delegate(string item)
+        this.puzzleFilenames = this.AddButtonSet<string>(400, 468, 26, null, delegate(string item, bool IsDoubleClick, bool IsRightClick)
         {
             if (item == null)
                 return;

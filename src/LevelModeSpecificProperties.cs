@@ -39,8 +39,8 @@ public class LevelModeSpecificProperties : AbstractZenmevelWindow
 
         this.BeginRow();
         // Back closes all windows without saving.
-        this.AddButton( 70, 26, Language.Current.GetValue( "Back" ), new ZenmevelButtonClickDelegate( () => ZenmevelGUIManager.Instance.HideAllWindows() ) );
-        this.AddButton( 70, 26, Language.Current.GetValue( "Save" ), new ZenmevelButtonClickDelegate( () =>
+        this.AddButton( 70, 26, Language.Current.GetValue( "Back" ), new ZenmevelButtonClickDelegate( _ => ZenmevelGUIManager.Instance.HideAllWindows() ) );
+        this.AddButton( 70, 26, Language.Current.GetValue( "Save" ), new ZenmevelButtonClickDelegate( _ =>
         {
             // With no current board, nothing is saved and the window stays open.
             if ( Game.Instance.CurrentGameBoard == null )

@@ -242,11 +242,11 @@ public class LevelProperties : AbstractZenmevelWindow
 		AddLabel( 100, 50, "" );//blank label for spacing
 		BeginRow();
 		{
-			AddButton( 70, 26, Language.Current.GetValue( "Back" )/*Back, from ~/Display.txt*/, delegate()
+			AddButton( 70, 26, Language.Current.GetValue( "Back" )/*Back, from ~/Display.txt*/, delegate
 			{
 				ZenmevelGUIManager.Instance.HideAllWindows();
 			} );
-			AddButton( 70, 26, Language.Current.GetValue( "Save" )/*Save, from ~/Display.txt*/, this.ProcessClick_Save );
+			AddButton( 70, 26, Language.Current.GetValue( "Save" )/*Save, from ~/Display.txt*/, _ => this.ProcessClick_Save() );
 		}
 		EndRow();
 

@@ -141,11 +141,11 @@ public class LevelProperties_CustomDifficulty : AbstractZenmevelWindow
         //Save or cancel buttons
         this.AddLabel(100, 50, "");
         this.BeginRow();
-        this.AddButton(70, 26, Language.Current.GetValue("Back"), delegate()
+        this.AddButton(70, 26, Language.Current.GetValue("Back"), delegate
         {
             ZenmevelGUIManager.Instance.HideAllWindows();
         });
-        this.AddButton(70, 26, Language.Current.GetValue("Save"), ProcessClick_Save);
+        this.AddButton(70, 26, Language.Current.GetValue("Save"), _ => ProcessClick_Save());
         this.EndRow();
 
         // Runs once all controls are added, so it includes the Back/Save row.

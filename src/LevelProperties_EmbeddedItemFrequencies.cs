@@ -75,14 +75,14 @@ public class LevelProperties_EmbeddedItemFrequencies : AbstractZenmevelWindow
 		EndRow();
 		AddLabel(20, 20, "");
 
-		AddButton(280, 26, Language.Current.GetValue("LevelProperties_ClearEmbeddedItemFrequencies"), () =>
+		AddButton(280, 26, Language.Current.GetValue("LevelProperties_ClearEmbeddedItemFrequencies"), _ =>
 		{
 			Game.Instance.CurrentGameBoard.EmbeddedItemFrequencies = null;
 			ZenmevelGUIManager.Instance.HideAllWindows();
 		});
 		BeginRow();
-		AddButton(70, 26, Language.Current.GetValue("Back"), () => { ZenmevelGUIManager.Instance.HideAllWindows(); });
-		AddButton(70, 26, Language.Current.GetValue("Save"), () =>
+		AddButton(70, 26, Language.Current.GetValue("Back"), _ => { ZenmevelGUIManager.Instance.HideAllWindows(); });
+		AddButton(70, 26, Language.Current.GetValue("Save"), _ =>
 		{
 			if (Game.Instance.CurrentGameBoard.EmbeddedItemFrequencies == null)
 				Game.Instance.CurrentGameBoard.EmbeddedItemFrequencies = new int[UsableItemTypeData.NonCoOpDefinitionList.Count];

@@ -55,7 +55,7 @@ public class LevelProperties_Objectives : AbstractZenmevelWindow
 
     }
 
-    private static ZenmevelButtonClickDelegate bgButtonClickDelegate = (() =>
+    private static ZenmevelButtonClickDelegate bgButtonClickDelegate = (_ =>
     {
         ZenmevelGUIManager.Instance.HideAllWindows();
     });
@@ -104,7 +104,7 @@ public class LevelProperties_Objectives : AbstractZenmevelWindow
         this.AddLabel(300, 26, Language.Current.GetValue("SpecialWinObjectives"));
 
         // The win and loss lists use the same 3 × 56 = 168 pixel height, with 56-pixel rows.
-        winObjectiveButtonSet = this.AddButtonSet<LevelObjective>(250, labelHeight * numLabels, labelHeight, null, (item) =>
+        winObjectiveButtonSet = this.AddButtonSet<LevelObjective>(250, labelHeight * numLabels, labelHeight, null, (item, IsDoubleClick, IsRightClick) =>
         {
             selectedObjective = item;
 
@@ -117,7 +117,7 @@ public class LevelProperties_Objectives : AbstractZenmevelWindow
 
         // Starting an add drops the current selection and clears the type dropdown; no blank
         // objective exists until a type is picked.
-        this.AddButton(50, 26, Language.Current.GetValue("LevelProperties_AddSpecialObjective"), () =>
+        this.AddButton(50, 26, Language.Current.GetValue("LevelProperties_AddSpecialObjective"), _ =>
         {
             selectedObjective = null;
 
@@ -133,7 +133,7 @@ public class LevelProperties_Objectives : AbstractZenmevelWindow
 
         this.AddLabel(300, 26, Language.Current.GetValue("SpecialLossObjectives"));
 
-        lossObjectiveButtonSet = this.AddButtonSet<LevelObjective>(250, labelHeight * numLabels, labelHeight, null, (item) =>
+        lossObjectiveButtonSet = this.AddButtonSet<LevelObjective>(250, labelHeight * numLabels, labelHeight, null, (item, IsDoubleClick, IsRightClick) =>
         {
             selectedObjective = item;
 
@@ -144,7 +144,7 @@ public class LevelProperties_Objectives : AbstractZenmevelWindow
             ShowElementsForLevelObjective(selectedObjective);
         }, objectivesButtonSetItemToGUIContent);
 
-        this.AddButton(50, 26, Language.Current.GetValue("LevelProperties_AddSpecialObjective"), () =>
+        this.AddButton(50, 26, Language.Current.GetValue("LevelProperties_AddSpecialObjective"), _ =>
         {
             selectedObjective = null;
 
@@ -160,7 +160,7 @@ public class LevelProperties_Objectives : AbstractZenmevelWindow
 
         this.BeginRow();
         this.AddButton(70, 26, Language.Current.GetValue("Back"), bgButtonClickDelegate);
-        this.AddButton(70, 26, Language.Current.GetValue("Save"), ProcessClick_Save);
+        this.AddButton(70, 26, Language.Current.GetValue("Save"), _ => ProcessClick_Save());
         this.EndRow();
 
         EndLayoutColumnAndStartAnother();
@@ -263,7 +263,7 @@ public class LevelProperties_Objectives : AbstractZenmevelWindow
         this.ObjectiveEditorControlSet.Toggle3 = this.selectedObjectiveToggle3;
 
         this.BeginRow();
-        cancelEditObjectiveButton = this.AddButton(70, 26, Language.Current.GetValue("EditObjective_Cancel"), () =>
+        cancelEditObjectiveButton = this.AddButton(70, 26, Language.Current.GetValue("EditObjective_Cancel"), _ =>
         {
             selectedObjective = null;
 
@@ -277,7 +277,7 @@ public class LevelProperties_Objectives : AbstractZenmevelWindow
         // Because the same instance is added, the state copied next still ends up in the list.
         // When editing, the object already in the list is updated in place. A null selection, such
         // as pressing Save while adding before any type is chosen, adds nothing.
-        saveEditObjectiveButton = this.AddButton(140, 26, Language.Current.GetValue("EditObjective_Save"), () =>
+        saveEditObjectiveButton = this.AddButton(140, 26, Language.Current.GetValue("EditObjective_Save"), _ =>
         {
             if (selectedObjective != null)
             {
@@ -299,7 +299,7 @@ public class LevelProperties_Objectives : AbstractZenmevelWindow
         });
         this.EndRow();
         this.AddLabel(50, 26, "");
-        deleteObjectiveButton = this.AddButton(155, 26, Language.Current.GetValue("EditObjective_Delete"), () =>
+        deleteObjectiveButton = this.AddButton(155, 26, Language.Current.GetValue("EditObjective_Delete"), _ =>
         {
             // Only an existing objective being edited can be removed. While adding, the selected
             // objective has not been added to either list, so nothing is removed.
@@ -539,7 +539,7 @@ public class LevelProperties_Objectives : AbstractZenmevelWindow
             if (control is ZenmevelLabel)
             {
                 ZenmevelLabel label = (ZenmevelLabel)control;
-                ZenmevelSize size = ZenmevelGUIManager.Instance.MeasureTextViaRenderer(label.GetText(), label.FontType);
+                ZenmevelSize size = label.GetTextSize();
                 label.childBounds.width = size.Width;
                 label.childBounds.height = size.Height;
             }

@@ -51,7 +51,7 @@ public class LevelProperties_Text : AbstractZenmevelWindow
 			{
 				ZenmevelGUIManager.Instance.HideAllWindows( );
 			} );
-			AddButton( 70, 26, Language.Current.GetValue( "Save" )/*Save, from ~/Display.txt*/, this.ProcessClick_Save );
+			AddButton( 70, 26, Language.Current.GetValue( "Save" )/*Save, from ~/Display.txt*/, _ => this.ProcessClick_Save() );
 		}
 		EndRow( );
 

@@ -39,7 +39,7 @@ public class LevelTextDisplay : AbstractZenmevelWindow
     {
         this.label.ResetScrolling();
     }
-    protected override void SubclassPreRender()
+    protected override bool SubclassPreRender()
     {
         bool gameBoardExists = Game.Instance.CurrentGameBoard != null;
         // With no board, the window keeps its previous position and text, and only the board flag
@@ -47,7 +47,7 @@ public class LevelTextDisplay : AbstractZenmevelWindow
         if (!gameBoardExists)
         {
             this.gameBoardExistedLastTime = false;
-            return;
+            return true;
         }
         bool inGameMode = Game.Instance.GameMode == GameMode.Normal || Game.Instance.GameMode == GameMode.LevelEditorTest;
         bool gameIsOver = Game.Instance.GetIsOverallGameOver(false);
@@ -100,5 +100,6 @@ public class LevelTextDisplay : AbstractZenmevelWindow
         this.gameBoardExistedLastTime = gameBoardExists;
         this.wasInGameModeLastTime = inGameMode;
         this.gameWasOverLastTime = gameIsOver;
+        return true;
     }
 }

@@ -29,11 +29,11 @@ public class LicenseKeyMenu : AbstractZenmevelWindow
         licenseKeyTextbox = AddTextbox(500, 26, "");
         
 		BeginRow();
-		AddButton(250, 26, Language.Current.GetValue("UnlockFullVersion"), this.ProcessClick_Unlock);
-		AddButton(250, 26, Language.Current.GetValue("ContinueTrial"), this.ProcessClick_Continue);
+		AddButton(250, 26, Language.Current.GetValue("UnlockFullVersion"), _ => this.ProcessClick_Unlock());
+		AddButton(250, 26, Language.Current.GetValue("ContinueTrial"), _ => this.ProcessClick_Continue());
 		EndRow();
 
-        AddButton(500, 26, Language.Current.GetValue("BuyFullVersion"), this.ProcessClick_Buy);
+        AddButton(500, 26, Language.Current.GetValue("BuyFullVersion"), _ => this.ProcessClick_Buy());
 
         this.SetFromControls();
         this.CenterWindow();

@@ -164,7 +164,7 @@ public class LoadProfileWindow : AbstractZenmevelWindow {
 		tempProfileList.AddRange(this.profileToggleSet.GetSelectedItems());
 		if (tempProfileList.Count == 1) {
 			// Loading is refused while a game is running; the window stays open.
-			if (Game.Instance.RunStatus != GameRunStatus.None) {
+			if (Game.Instance.RunStatus != RunStatus.GameStart) {
 				return false;
 			}
 			this.ShouldBeDrawnNextGUIFrame = false;

@@ -117,6 +117,17 @@ public class MersenneTwister {
         return Next(maxValue - minValue) + minValue;
     }
 
+    /// <summary>
+    /// The draws the licence check (Startup.IsValidLicenseKey) is built on; they come from this
+    /// generator's Next.
+    /// </summary>
+    public int NextOldStyle() {
+        return Next();
+    }
+    public int NextOldStyle(int minValue, int maxValue) {
+        return Next(minValue, maxValue);
+    }
+
     public int NextInclus(int minValue, int maxValue) {
         // This gives the same result as NextWithInclusiveUpperBound. maxValue equal to
         // Int32.MaxValue overflows to a negative bound, so the range is treated as empty.

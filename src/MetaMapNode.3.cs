@@ -194,7 +194,7 @@ public partial class MetaMapNode
             }
             // Each building's monthly logic runs once per copy, so three of a building run it
             // three times.
-            for (NodeBuildingType nodeBuildingType = NodeBuildingType.SolarShield; nodeBuildingType < NodeBuildingType.ENUM_END; nodeBuildingType += 1)
+            for (NodeBuildingType nodeBuildingType = NodeBuildingType.SolarShield; nodeBuildingType < NodeBuildingType.Length; nodeBuildingType += 1)
             {
                 for (int j = 0; j < this.Buildings[nodeBuildingType]; j++)
                 {
@@ -253,7 +253,7 @@ public partial class MetaMapNode
                 deaths = Mathf.RoundToInt((float)deaths * actionDeathRateMultiplier);
             }
             this.KillPopulation(deaths, false, true, false, false);
-            for (RaceType raceType = RaceType.Acutian; raceType < RaceType.ENUM_END; raceType += 1)
+            for (RaceType raceType = RaceType.Acutian; raceType < RaceType.Length; raceType += 1)
             {
                 if (this.GetTotalMinorityPopulation(raceType) > 0)
                 {
@@ -306,7 +306,7 @@ public partial class MetaMapNode
             // All children mature every month, so children never carry over from one month to the
             // next.
             this.MatureThisManyChildren(this.Population[ProfessionType.Children]);
-            for (RaceType raceType2 = RaceType.Acutian; raceType2 < RaceType.ENUM_END; raceType2 += 1)
+            for (RaceType raceType2 = RaceType.Acutian; raceType2 < RaceType.Length; raceType2 += 1)
             {
                 if (this.GetTotalMinorityPopulation(raceType2) > 0)
                 {
@@ -383,7 +383,7 @@ public partial class MetaMapNode
                 // refugees.
                 if (this.GetTotalMinorityPopulation() * 10 < this.GetTotalPopulation(true) && this.GetTotalPopulation(true) < this.GetEquilibriumPopulation())
                 {
-                    for (RaceType raceType3 = RaceType.Acutian; raceType3 < RaceType.ENUM_END; raceType3 += 1)
+                    for (RaceType raceType3 = RaceType.Acutian; raceType3 < RaceType.Length; raceType3 += 1)
                     {
                         if (this.GetTotalMinorityPopulation(raceType3) > 0)
                         {
@@ -411,7 +411,7 @@ public partial class MetaMapNode
                     }
                 }
             }
-            for (PlanetRawResourceType planetRawResourceType = PlanetRawResourceType.Cesium; planetRawResourceType < PlanetRawResourceType.ENUM_END; planetRawResourceType += 1)
+            for (PlanetRawResourceType planetRawResourceType = PlanetRawResourceType.Cesium; planetRawResourceType < PlanetRawResourceType.Length; planetRawResourceType += 1)
             {
                 this.ResourceStores[planetRawResourceType] += this.GetMonthlyDirectResourceIncome(planetRawResourceType);
             }
@@ -447,12 +447,12 @@ public partial class MetaMapNode
             if (this.Owner.IsRobotic)
             {
                 int totalPopulation = this.GetTotalPopulation(false);
-                for (ProfessionType professionType = ProfessionType.Children; professionType < ProfessionType.ENUM_END; professionType += 1)
+                for (ProfessionType professionType = ProfessionType.Children; professionType < ProfessionType.Length; professionType += 1)
                 {
                     this.Population[professionType] = 0;
                 }
                 this.Population[ProfessionType.Children] = totalPopulation;
-                for (ProfessionType professionType2 = ProfessionType.Children; professionType2 < ProfessionType.ENUM_END; professionType2 += 1)
+                for (ProfessionType professionType2 = ProfessionType.Children; professionType2 < ProfessionType.Length; professionType2 += 1)
                 {
                     float desiredPortion = this.GetDesiredPortion(professionType2);
                     int assigned = Mathf.FloorToInt((float)totalPopulation * desiredPortion);
@@ -627,7 +627,7 @@ public partial class MetaMapNode
                                 break;
                             }
                         }
-                        for (NodeBuildingType nodeBuildingType2 = NodeBuildingType.SolarShield; nodeBuildingType2 < NodeBuildingType.ENUM_END; nodeBuildingType2 += 1)
+                        for (NodeBuildingType nodeBuildingType2 = NodeBuildingType.SolarShield; nodeBuildingType2 < NodeBuildingType.Length; nodeBuildingType2 += 1)
                         {
                             if (this.Buildings[nodeBuildingType2] > 0 && nodeBuildingType2.GetData().HalvesNegativeTrendsOfThis == this.TrendingRCIValue)
                             {
@@ -670,7 +670,7 @@ public partial class MetaMapNode
                 if (this.TrendingRCIValue == RCIBarType.None)
                 {
                     List<RCIBarType> list = new List<RCIBarType>();
-                    for (RCIBarType rcibarType = RCIBarType.Economic; rcibarType < RCIBarType.ENUM_END; rcibarType += 1)
+                    for (RCIBarType rcibarType = RCIBarType.Economic; rcibarType < RCIBarType.Length; rcibarType += 1)
                     {
                         // Bars immune in both directions cannot trend. Immunity to negative forces
                         // a negative trend flag, which suggests the flag's meaning is inverted in
@@ -828,7 +828,7 @@ public partial class MetaMapNode
                     this.ExtraConstructionProjectType = NodeBuildingType.None;
                 }
             }
-            for (PlanetRawResourceType planetRawResourceType2 = PlanetRawResourceType.Cesium; planetRawResourceType2 < PlanetRawResourceType.ENUM_END; planetRawResourceType2 += 1)
+            for (PlanetRawResourceType planetRawResourceType2 = PlanetRawResourceType.Cesium; planetRawResourceType2 < PlanetRawResourceType.Length; planetRawResourceType2 += 1)
             {
                 // For each resource, the AI either buys a building or unlocks a related tech with
                 // that resource. Stores are clamped at zero afterwards.
@@ -906,7 +906,7 @@ public partial class MetaMapNode
                     }
                 }
             }
-            for (RaceType raceType4 = RaceType.Acutian; raceType4 < RaceType.ENUM_END; raceType4 += 1)
+            for (RaceType raceType4 = RaceType.Acutian; raceType4 < RaceType.Length; raceType4 += 1)
             {
                 int probes = this.SpyProbesByRace[raceType4];
                 // Probes on a node that is no longer a valid target are re-sent by their owning

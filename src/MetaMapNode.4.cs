@@ -573,7 +573,7 @@ public partial class MetaMapNode
     /// The result is clamped to [-100, 100], raised to the race floor, and then clamped again in
     /// case the floor is outside the range.
     /// </summary>
-    public void ShiftRCIValue( RCIBarType Bar, int Amount, bool DoPredictionOnly )
+    public void ShiftRCIValue( RCIBarType Bar, int Amount, bool DoPredictionOnly = false )
     {
         if ( GetImmuneToRCINegative( Bar ) )
         {

@@ -240,13 +240,13 @@ public partial class MetaMapNode
                 return;
             }
 
-            double endRadians = MathPlus.AngleBetweenPointsRadiansDouble( this.Location.x, this.Location.y,
+            double endRadians = Mat.AngleBetweenPointsRadiansDouble( this.Location.x, this.Location.y,
                                                                           location.x, location.y );
             double startRadians;
             // A negative angle marks a heading that has never been set. Such a fleet snaps
             // straight to the target bearing instead of turning from an arbitrary one.
             if ( this.CurrentAngleRadians < 0 ) //is it uninitialized?
-                startRadians = MathPlus.SetAngleAndEnsureWithinRange( endRadians, Math.PI * 2 );
+                startRadians = Mat.SetAngleAndEnsureWithinRange( endRadians, Math.PI * 2 );
             else
             {
                 // Heading math works on angles in [0, 2π): "direct" is the counter-clockwise sweep
@@ -288,7 +288,7 @@ public partial class MetaMapNode
                 if ( !goDirect )
                     distToTurnThisFrame = -distToTurnThisFrame;
                 
-                startRadians = MathPlus.SetAngleAndEnsureWithinRange(this.CurrentAngleRadians + distToTurnThisFrame, maxAngle);
+                startRadians = Mat.SetAngleAndEnsureWithinRange(this.CurrentAngleRadians + distToTurnThisFrame, maxAngle);
 
                 //slow down while you turn
                 double angleTurned = Math.Abs(angleLeftToTurn);
@@ -586,7 +586,7 @@ public partial class MetaMapNode
         tempStatic_DestroyRandomBuilding.Clear();
         // Iteration starts at SolarShield, so any building types ordered before it are neither
         // counted nor destroyed.
-        for ( NodeBuildingType i = NodeBuildingType.SolarShield; i < NodeBuildingType.EQ_Max; i++ )
+        for ( NodeBuildingType i = NodeBuildingType.SolarShield; i < NodeBuildingType.Length; i++ )
         {
             if ( this.Buildings[i] > 0 )
                 tempStatic_DestroyRandomBuilding.Add( i );
@@ -601,7 +601,7 @@ public partial class MetaMapNode
     public int GetTotalNumberOfBuildings()
     {
         int num = 0;
-        for ( NodeBuildingType i = NodeBuildingType.SolarShield; i < NodeBuildingType.EQ_Max; i++ )
+        for ( NodeBuildingType i = NodeBuildingType.SolarShield; i < NodeBuildingType.Length; i++ )
         {
             num += this.Buildings[i];
         }
@@ -689,12 +689,12 @@ public partial class MetaMapNode
     {
         // The loops add onto the target before zeroing the source, so calling this with Other ==
         // this would wipe everything.
-        for ( ProfessionType type = ProfessionType.Children; type < ProfessionType.EQ_Max; type++ )
+        for ( ProfessionType type = ProfessionType.Children; type < ProfessionType.Length; type++ )
         {
             Other.Population[type] += this.Population[type];
             this.Population[type] = 0;
         }
-        for ( StockpileItemType type = StockpileItemType.UncolonizedMoons; type < StockpileItemType.EQ_Max; type++ )
+        for ( StockpileItemType type = StockpileItemType.UncolonizedMoons; type < StockpileItemType.Length; type++ )
         {
             Other.Stockpile[type] += this.Stockpile[type];
             this.Stockpile[type] = 0;

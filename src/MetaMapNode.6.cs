@@ -445,7 +445,7 @@ public partial class MetaMapNode {
                 // capture, has a non-empty RequiredRaces list, and that list does not include the
                 // new owner. The loop starts at SolarShield, so building types below it are never
                 // checked.
-                for (NodeBuildingType i = NodeBuildingType.SolarShield; i < NodeBuildingType.MAX; i++) {
+                for (NodeBuildingType i = NodeBuildingType.SolarShield; i < NodeBuildingType.Length; i++) {
                     if ( Buildings[i] <= 0 ) continue;
                     if ( i.GetData().DestroyedOnCaptureByRaceWhichCannotBuildIt == false ) continue;
                     if ( i.GetData().RequiredRaces.Count <= 0 || i.GetData().RequiredRaces.Contains( Owner.Type ) ) continue;
@@ -571,18 +571,18 @@ public partial class MetaMapNode {
             BirthRateDoubledForXMonths = 0;
             AcutianCEOs.Clear();
             BoarineRegent = null;
-            for ( PlanetaryBudgetCategory i = PlanetaryBudgetCategory.None; i < PlanetaryBudgetCategory.MAX; i++ ) {
+            for ( PlanetaryBudgetCategory i = PlanetaryBudgetCategory.None; i < PlanetaryBudgetCategory.Length; i++ ) {
                 BudgetPercentages[i] = 0;
                 BudgetPriorities[i] = PlanetaryBudgetPriority.None;
             }
-            for ( NodeBuildingType i = NodeBuildingType.None; i < NodeBuildingType.MAX; i++ ) {
+            for ( NodeBuildingType i = NodeBuildingType.None; i < NodeBuildingType.Length; i++ ) {
                 Buildings[i] = 0;
             }
             BurlustWarlords.Clear();
-            for ( PlanetRawResourceType i = PlanetRawResourceType.None; i < PlanetRawResourceType.MAX; i++ ) {
+            for ( PlanetRawResourceType i = PlanetRawResourceType.None; i < PlanetRawResourceType.Length; i++ ) {
                 ColonizedMoonsForResources[i] = 0;
             }
-            for ( RaceType i = RaceType.None; i < RaceType.MAX; i++ ) {
+            for ( RaceType i = RaceType.None; i < RaceType.Length; i++ ) {
                 SpyProbesByRace[i] = 0;
             }
             Contracts.Clear();
@@ -598,7 +598,7 @@ public partial class MetaMapNode {
             HasDoubledShipConstructionRateForXMonths = 0;
             HasHadDiseases.Clear();
             HiveQueen = null;
-            for ( ContractType i = ContractType.None; i < ContractType.MAX; i++ ) {
+            for ( ContractType i = ContractType.None; i < ContractType.Length; i++ ) {
                 HiveQueenDealCostMultipliers[i] = 1;
             }
             HiveQueenLocalAssassinations = 0;
@@ -610,8 +610,8 @@ public partial class MetaMapNode {
             LastDestinationOffsetFromMouse = false;
             LastDX = 0;
             LastDY = 0;
-            for ( RaceType i = RaceType.None; i < RaceType.MAX; i++ ) {
-                for ( MinorityPopulationType j = MinorityPopulationType.None; j < MinorityPopulationType.MAX; j++ ) {
+            for ( RaceType i = RaceType.None; i < RaceType.Length; i++ ) {
+                for ( MinorityPopulationType j = MinorityPopulationType.None; j < MinorityPopulationType.Length; j++ ) {
                     MinorityPopulation[i][j] = 0;
                 }
             }
@@ -630,11 +630,11 @@ public partial class MetaMapNode {
             OverrideImageType = NodeImageType.None;
             OverrideImageWidth = -1;
             PeltianVotingProxies = 0;
-            for ( ProfessionType i = ProfessionType.Children; i < ProfessionType.MAX; i++ ) {
+            for ( ProfessionType i = ProfessionType.Children; i < ProfessionType.Length; i++ ) {
                 Population[i] = 0;
             }
             ProgressTowardsNextUnitOfUsableLand = 0;
-            for ( RCIBarType i = RCIBarType.Economic; i < RCIBarType.MAX; i++ ) {
+            for ( RCIBarType i = RCIBarType.Economic; i < RCIBarType.Length; i++ ) {
                 RCIValues[i] = 0;
             }
             RemainingCiviliansLeftToKillBeforePOW = 0;
@@ -644,7 +644,7 @@ public partial class MetaMapNode {
             SpaceJunkBuildup = 0;
             SpecialImageType = NodeImageType.None;
             Spokespeltian = null;
-            for ( StockpileItemType i = StockpileItemType.UncolonizedMoons; i < StockpileItemType.MAX; i++ ) {
+            for ( StockpileItemType i = StockpileItemType.UncolonizedMoons; i < StockpileItemType.Length; i++ ) {
                 Stockpile[i] = 0;
             }
             TrendingPositive = false;
@@ -717,7 +717,7 @@ public partial class MetaMapNode {
             // Callers must copy it if they need to keep it.
             tempStatic_GetEligibleDiseases.Clear();
             // The loop starts at MaggotPox, so any disease types below it are never eligible.
-            for ( DiseaseType i = DiseaseType.MaggotPox; i < DiseaseType.MAX; i++ ) {
+            for ( DiseaseType i = DiseaseType.MaggotPox; i < DiseaseType.Length; i++ ) {
                 if ( !i.GetData().GetIsEligibleFor( this, false ) ) {
                     continue;
                 }
@@ -751,7 +751,7 @@ public partial class MetaMapNode {
         }
         public float GetWellbeingMultiplier() {
             int postiveBonusTotal = 400;
-            for ( RCIBarType i = RCIBarType.Economic; i < RCIBarType.MAX; i++ ) {
+            for ( RCIBarType i = RCIBarType.Economic; i < RCIBarType.Length; i++ ) {
                 postiveBonusTotal += GetRCIValue( i );
             }
             // Worked example: with a base of 400, RCI values summing to 0 give 400/800 = 0.5, and

@@ -13,7 +13,7 @@ public partial class MetaMapNode
 		// the returned list contents across another call on this node.
 		eligibleBuildingTypes.Clear();
 		BuildingPriority highestPriority = BuildingPriority.None;
-		for (NodeBuildingType nodeBuildingType = NodeBuildingType.SolarShield; nodeBuildingType < NodeBuildingType.EndOfList; nodeBuildingType++)
+		for (NodeBuildingType nodeBuildingType = NodeBuildingType.SolarShield; nodeBuildingType < NodeBuildingType.Length; nodeBuildingType++)
 		{
 			if (nodeBuildingType.GetData().GetIsValidFor(this, IsForRandomBuildingConstruction, false))
 			{
@@ -52,7 +52,7 @@ public partial class MetaMapNode
 			return NodeBuildingType.None;
 		}
 		eligibleBuildingTypes.Clear();
-		for (NodeBuildingType nodeBuildingType = NodeBuildingType.SolarShield; nodeBuildingType < NodeBuildingType.EndOfList; nodeBuildingType++)
+		for (NodeBuildingType nodeBuildingType = NodeBuildingType.SolarShield; nodeBuildingType < NodeBuildingType.Length; nodeBuildingType++)
 		{
 			if (nodeBuildingType.GetData().NotEligibleForAIInitiatedPaidConstruction || nodeBuildingType.GetData().ResourceTypeRequiredForPaidConstruction != Resource || !nodeBuildingType.GetData().GetIsValidFor(this, false, false))
 			{
@@ -77,7 +77,7 @@ public partial class MetaMapNode
 			return TechType.None;
 		}
 		eligibleTechTypes.Clear();
-		for (NodeBuildingType nodeBuildingType = NodeBuildingType.SolarShield; nodeBuildingType < NodeBuildingType.EndOfList; nodeBuildingType++)
+		for (NodeBuildingType nodeBuildingType = NodeBuildingType.SolarShield; nodeBuildingType < NodeBuildingType.Length; nodeBuildingType++)
 		{
 			if (nodeBuildingType.GetData().TechPrereq == TechType.None || nodeBuildingType.GetData().NotEligibleForAIInitiatedPaidConstruction || nodeBuildingType.GetData().ResourceTypeRequiredForPaidConstruction != Resource || !nodeBuildingType.GetData().GetIsValidFor(this, false, true))
 			{
@@ -146,10 +146,10 @@ public partial class MetaMapNode
 	public NodeBuildingType GetAcutianIndustryBuildingToBuild()
 	{
 		eligibleBuildingTypes.Clear();
-		for (AcutianIndustryType acutianIndustryType = AcutianIndustryType.Transportation; acutianIndustryType < AcutianIndustryType.EndOfEnum; acutianIndustryType++)
+		for (AcutianIndustryType acutianIndustryType = AcutianIndustryType.Transportation; acutianIndustryType < AcutianIndustryType.Length; acutianIndustryType++)
 		{
 			tempStatic_GetAcutianIndustryBuildingToBuild.Clear();
-			for (NodeBuildingType nodeBuildingType = NodeBuildingType.SolarShield; nodeBuildingType < NodeBuildingType.EndOfList; nodeBuildingType++)
+			for (NodeBuildingType nodeBuildingType = NodeBuildingType.SolarShield; nodeBuildingType < NodeBuildingType.Length; nodeBuildingType++)
 			{
 				if (nodeBuildingType.GetData().RelatedAcutianIndustry == acutianIndustryType)
 				{
@@ -246,7 +246,7 @@ public partial class MetaMapNode
 		if (!DoPredictionOnly)
 		{
 			tempList_DoColonizeMoon.Clear();
-			for (PlanetRawResourceType planetRawResourceType = PlanetRawResourceType.Cesium; planetRawResourceType < PlanetRawResourceType.EndOfList; planetRawResourceType++)
+			for (PlanetRawResourceType planetRawResourceType = PlanetRawResourceType.Cesium; planetRawResourceType < PlanetRawResourceType.Length; planetRawResourceType++)
 			{
 				tempList_DoColonizeMoon.Add(planetRawResourceType);
 			}
@@ -417,14 +417,14 @@ public partial class MetaMapNode
 			return false;
 		}
 		List<PlanetRawResourceType> acceptableResources = new List<PlanetRawResourceType>();
-		for (PlanetRawResourceType planetRawResourceType = PlanetRawResourceType.Cesium; planetRawResourceType < PlanetRawResourceType.EndOfList; planetRawResourceType++)
+		for (PlanetRawResourceType planetRawResourceType = PlanetRawResourceType.Cesium; planetRawResourceType < PlanetRawResourceType.Length; planetRawResourceType++)
 		{
 			if (Other.GetWillAcceptIncomingTradeRoutesOfType(planetRawResourceType))
 			{
 				acceptableResources.Add(planetRawResourceType);
 			}
 		}
-		for (PlanetRawResourceType planetRawResourceType2 = PlanetRawResourceType.Cesium; planetRawResourceType2 < PlanetRawResourceType.EndOfList; planetRawResourceType2++)
+		for (PlanetRawResourceType planetRawResourceType2 = PlanetRawResourceType.Cesium; planetRawResourceType2 < PlanetRawResourceType.Length; planetRawResourceType2++)
 		{
 			if (GetOutgoingTradeRouteMax(planetRawResourceType2) > GetOutgoingTradeRouteCount(planetRawResourceType2) && acceptableResources.Contains(planetRawResourceType2))
 			{
@@ -437,14 +437,14 @@ public partial class MetaMapNode
 			return false;
 		}
 		List<PlanetRawResourceType> acceptableResources2 = new List<PlanetRawResourceType>();
-		for (PlanetRawResourceType planetRawResourceType3 = PlanetRawResourceType.Cesium; planetRawResourceType3 < PlanetRawResourceType.EndOfList; planetRawResourceType3++)
+		for (PlanetRawResourceType planetRawResourceType3 = PlanetRawResourceType.Cesium; planetRawResourceType3 < PlanetRawResourceType.Length; planetRawResourceType3++)
 		{
 			if (GetWillAcceptIncomingTradeRoutesOfType(planetRawResourceType3))
 			{
 				acceptableResources2.Add(planetRawResourceType3);
 			}
 		}
-		for (PlanetRawResourceType planetRawResourceType4 = PlanetRawResourceType.Cesium; planetRawResourceType4 < PlanetRawResourceType.EndOfList; planetRawResourceType4++)
+		for (PlanetRawResourceType planetRawResourceType4 = PlanetRawResourceType.Cesium; planetRawResourceType4 < PlanetRawResourceType.Length; planetRawResourceType4++)
 		{
 			if (Other.GetOutgoingTradeRouteMax(planetRawResourceType4) > Other.GetOutgoingTradeRouteCount(planetRawResourceType4) && acceptableResources2.Contains(planetRawResourceType4))
 			{
@@ -513,7 +513,7 @@ public partial class MetaMapNode
 	{
 		if (!DoPredictionOnly)
 		{
-			for (ContractType contractType = ContractType.SurpriseAttackFleet; contractType < ContractType.EndOfEnum; contractType++)
+			for (ContractType contractType = ContractType.SurpriseAttackFleet; contractType < ContractType.Length; contractType++)
 			{
 				// Deal cost multipliers are reset only on the real path. A prediction must leave
 				// the hive queen state untouched.
@@ -557,7 +557,7 @@ public partial class MetaMapNode
 
 	public void DoHiveQueenInstallationLogic()
 	{
-		for (ContractType contractType = ContractType.SurpriseAttackFleet; contractType < ContractType.EndOfEnum; contractType++)
+		for (ContractType contractType = ContractType.SurpriseAttackFleet; contractType < ContractType.Length; contractType++)
 		{
 			HiveQueenDealCostMultipliers[contractType] = 1f;
 		}
@@ -732,7 +732,7 @@ public partial class MetaMapNode
 				totalNegativeEconAndEnvironment += node.GetRCIValue(RCIBarType.Environmental);
 			}
 		});
-		for (ThoraxianHiveQueenMood thoraxianHiveQueenMood = ThoraxianHiveQueenMood.Warlike; thoraxianHiveQueenMood < ThoraxianHiveQueenMood.EndOfEnum; thoraxianHiveQueenMood++)
+		for (ThoraxianHiveQueenMood thoraxianHiveQueenMood = ThoraxianHiveQueenMood.Warlike; thoraxianHiveQueenMood < ThoraxianHiveQueenMood.Length; thoraxianHiveQueenMood++)
 		{
 			int weight = 0;
 			switch (thoraxianHiveQueenMood)
@@ -804,7 +804,7 @@ public partial class MetaMapNode
 		}
 		if (HiveQueenMood == ThoraxianHiveQueenMood.Brooding)
 		{
-			for (ContractType contractType = ContractType.SurpriseAttackFleet; contractType < ContractType.EndOfEnum; contractType++)
+			for (ContractType contractType = ContractType.SurpriseAttackFleet; contractType < ContractType.Length; contractType++)
 			{
 				// While Brooding, each contract independently gets a 15% chance to cost double, a
 				// 33% chance to cost half, and a 52% chance to stay normal.
@@ -825,7 +825,7 @@ public partial class MetaMapNode
 			return;
 		}
 		// Any mood other than Brooding restores all multipliers to 1.
-		for (ContractType contractType2 = ContractType.SurpriseAttackFleet; contractType2 < ContractType.EndOfEnum; contractType2++)
+		for (ContractType contractType2 = ContractType.SurpriseAttackFleet; contractType2 < ContractType.Length; contractType2++)
 		{
 			HiveQueenDealCostMultipliers[contractType2] = 1f;
 		}
@@ -838,12 +838,12 @@ public partial class MetaMapNode
 	public void ReevaluateBudget(int Month)
 	{
 		RaceState state = Owner.State;
-		for (PlanetaryBudgetCategory planetaryBudgetCategory = PlanetaryBudgetCategory.ArmadaImprovement; planetaryBudgetCategory < PlanetaryBudgetCategory.EndOfList; planetaryBudgetCategory++)
+		for (PlanetaryBudgetCategory planetaryBudgetCategory = PlanetaryBudgetCategory.ArmadaImprovement; planetaryBudgetCategory < PlanetaryBudgetCategory.Length; planetaryBudgetCategory++)
 		{
 			BudgetPriorities[planetaryBudgetCategory] = HelperGetBudgetPriority(planetaryBudgetCategory, state);
 		}
 		int totalPriorityValue = 0;
-		for (PlanetaryBudgetCategory planetaryBudgetCategory2 = PlanetaryBudgetCategory.ArmadaImprovement; planetaryBudgetCategory2 < PlanetaryBudgetCategory.EndOfList; planetaryBudgetCategory2++)
+		for (PlanetaryBudgetCategory planetaryBudgetCategory2 = PlanetaryBudgetCategory.ArmadaImprovement; planetaryBudgetCategory2 < PlanetaryBudgetCategory.Length; planetaryBudgetCategory2++)
 		{
 			totalPriorityValue += HelperGetBudgetPriorityValue(BudgetPriorities[planetaryBudgetCategory2]);
 			BudgetPercentages[planetaryBudgetCategory2] = 0f;
@@ -851,7 +851,7 @@ public partial class MetaMapNode
 		// If every priority maps to 0, all percentages stay 0 and no division by zero occurs.
 		if (totalPriorityValue > 0)
 		{
-			for (PlanetaryBudgetCategory planetaryBudgetCategory3 = PlanetaryBudgetCategory.ArmadaImprovement; planetaryBudgetCategory3 < PlanetaryBudgetCategory.EndOfList; planetaryBudgetCategory3++)
+			for (PlanetaryBudgetCategory planetaryBudgetCategory3 = PlanetaryBudgetCategory.ArmadaImprovement; planetaryBudgetCategory3 < PlanetaryBudgetCategory.Length; planetaryBudgetCategory3++)
 			{
 				BudgetPercentages[planetaryBudgetCategory3] = (float)HelperGetBudgetPriorityValue(BudgetPriorities[planetaryBudgetCategory3]) / (float)totalPriorityValue;
 			}

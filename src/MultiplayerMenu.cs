@@ -32,7 +32,7 @@ public class MultiplayerMenu : AbstractZenmevelWindow
 
         this.BeginRow();
         this.lblNetworkPlayerName = this.AddLabel( 400, 26, Language.Current.GetValue( "MultiplayerMenuPlayerName" ) );
-        this.btnChangeName = this.AddButton( 150, 26, Language.Current.GetValue( "MultiplayerMenuChangeName" ), new ZenmevelButtonClickDelegate( () =>
+        this.btnChangeName = this.AddButton( 150, 26, Language.Current.GetValue( "MultiplayerMenuChangeName" ), new ZenmevelButtonClickDelegate( _ =>
         {
             // Limits the preferences window to a single player so it edits only the network name,
             // then returns here when it closes.
@@ -43,7 +43,7 @@ public class MultiplayerMenu : AbstractZenmevelWindow
 
         this.AddLabel( 100, 15, "" );        // spacing
 
-        this.btnHost = this.AddButton( 550, 26, Language.Current.GetValue( "MultiplayerMenuHost" ), new ZenmevelButtonClickDelegate( () =>
+        this.btnHost = this.AddButton( 550, 26, Language.Current.GetValue( "MultiplayerMenuHost" ), new ZenmevelButtonClickDelegate( _ =>
         {
             // MainMenu is made visible before hosting starts or stops, so the main menu is on
             // screen whichever branch runs.
@@ -58,14 +58,14 @@ public class MultiplayerMenu : AbstractZenmevelWindow
 
         this.AddLabel( 100, 15, "" );        // spacing
 
-        this.AddButton( 550, 26, Language.Current.GetValue( "MultiplayerMenuFindLAN" ), new ZenmevelButtonClickDelegate( () =>
+        this.AddButton( 550, 26, Language.Current.GetValue( "MultiplayerMenuFindLAN" ), new ZenmevelButtonClickDelegate( _ =>
         {
             FindLANGames.Instance.IsVisible = true;
         } ) );
 
         this.AddLabel( 100, 5, "" );        // spacing
 
-        this.AddButton( 550, 26, Language.Current.GetValue( "MultiplayerMenuFindInternet" ), new ZenmevelButtonClickDelegate( () =>
+        this.AddButton( 550, 26, Language.Current.GetValue( "MultiplayerMenuFindInternet" ), new ZenmevelButtonClickDelegate( _ =>
         {
             // Trial mode shows a popup and returns early, so the preferences window never opens.
             if ( Game.Instance.IsTrialModeEffective )
@@ -79,14 +79,14 @@ public class MultiplayerMenu : AbstractZenmevelWindow
 
         this.AddLabel( 100, 5, "" );        // spacing
 
-        this.AddButton( 550, 26, Language.Current.GetValue( "MultiplayerMenuDirectConnect" ), new ZenmevelButtonClickDelegate( () =>
+        this.AddButton( 550, 26, Language.Current.GetValue( "MultiplayerMenuDirectConnect" ), new ZenmevelButtonClickDelegate( _ =>
         {
             GotoServerManually.Instance.IsVisible = true;
         } ) );
 
         this.AddLabel( 100, 15, "" );        // spacing
 
-        this.AddButton( 550, 26, Language.Current.GetValue( "MultiplayerMenuNetworkSettings" ), new ZenmevelButtonClickDelegate( () =>
+        this.AddButton( 550, 26, Language.Current.GetValue( "MultiplayerMenuNetworkSettings" ), new ZenmevelButtonClickDelegate( _ =>
         {
             // Network settings cannot be edited during a networked game; a popup explains this
             // instead.
@@ -100,7 +100,7 @@ public class MultiplayerMenu : AbstractZenmevelWindow
 
         this.AddLabel( 100, 15, "" );        // spacing
 
-        this.AddButton( 100, 26, Language.Current.GetValue( "Back" ), new ZenmevelButtonClickDelegate( () =>
+        this.AddButton( 100, 26, Language.Current.GetValue( "Back" ), new ZenmevelButtonClickDelegate( _ =>
         {
             ZenmevelGUIManager.Instance.HideAllWindows();
             ZenmevelGUIManager.Instance.ShowWindow( MainMenu.Instance );

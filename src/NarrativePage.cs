@@ -39,7 +39,7 @@ public class NarrativePage {
     private NarrativePage() { //private ctor
     }
 
-    public static NarrativePage Create( string BackgroundImageName, string Text, ZenmevelRectangle TextAreaWithXYFromBottomLeft, NarrativeBackgroundBoxStyle TextBackgroundBox, OptOutType OptOutType, NarrativeGUILayoutStyle GUILayout, MusicTypeData Music, string OptOutString ) {
+    public static NarrativePage Create( string BackgroundImageName, string Text, ZenmevelRectangle TextAreaWithXYFromBottomLeft, NarrativeBackgroundBoxStyle TextBackgroundBox, OptOutType OptOutType, NarrativeGUILayoutStyle GUILayout, MusicTypeData Music, string OptOutString = "" ) {
         NarrativePage toReturn = new NarrativePage();
         toReturn.BackgroundImageName = BackgroundImageName;
         toReturn.Text = Text;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Zenmevel.HotM.Core;
 
 
 public class NetworkHandling
@@ -560,7 +561,7 @@ public class NetworkHandling
                     {
                         if (isFirstConnection)
                             Game.Instance.PlaySound("Message");
-                        ConfirmPopup.Instance.Show(Language.Current.GetValue("PlayerUpdateHeader") + player.Name + Environment.NewLine + (isTrialNotify ? Language.Current.GetValue("PlayerUpdateTrial") + Environment.NewLine + Environment.NewLine : "") + (isHandicapDown ? Language.Current.GetValue("PlayerUpdatePositiveHandicap") + player.HandicapPercent + "%" + Environment.NewLine + Environment.NewLine : "") + Language.Current.GetValue("PlayerUpdatePositiveConfirm"), null, () =>
+                        ConfirmPopup.Instance.Show(Language.Current.GetValue("PlayerUpdateHeader") + player.Name + Environment.NewLine + (isTrialNotify ? Language.Current.GetValue("PlayerUpdateTrial") + Environment.NewLine + Environment.NewLine : "") + (isHandicapDown ? Language.Current.GetValue("PlayerUpdatePositiveHandicap") + player.HandicapPercent + "%" + Environment.NewLine + Environment.NewLine : "") + Language.Current.GetValue("PlayerUpdatePositiveConfirm"), null, _ =>
                         {
                             DisconnectNetworking(NetworkDisonnectionPopupType.WeDisonnectedIntentionally);
                         });

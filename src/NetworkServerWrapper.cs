@@ -132,6 +132,14 @@ public sealed class NetworkServerWrapper
         }
     }
 
+    public bool HasAnyConnections
+    {
+        get
+        {
+            return this.connections.Count > 0;
+        }
+    }
+
     public bool IsServerRunning
     {
         get
@@ -392,6 +400,12 @@ public sealed class NetworkServerWrapper
         }
     }
 
+    public void KillAllConnections()
+    {
+        while ( this.connections.Count > 0 )
+            this.KillConnection( this.connections[0] );
+    }
+
     private void KillConnection(NetConnectionData Connection)
     {
         if (Connection.Connection != null )
@@ -567,6 +581,24 @@ public sealed class NetworkServerWrapper
             foreach ( NetConnectionData data in this.connections )
             {
                 if ( data.ConnectionIndex == ConnectionIndex )
+                {
+                    this.StartSendingData( data, PlayerMessage.Create(Type, CompressedData), true );
+                    break;
+                }
+            }
+        }
+    }
+    /// <summary>
+    /// Like SendPerConnectionIndexMessage, for the first connection that holds the player number.
+    /// </summary>
+    public void SendPerPlayerMessage( bool SendDirectlyToSelf, NetworkMessageType Type, string Message, int PlayerNumber )
+    {
+        if ( this.IsServerRunning )
+        {
+            string CompressedData = Compressor.CompressStringGZip( Message, true );
+            foreach ( NetConnectionData data in this.connections )
+            {
+                if ( data.PlayerNumber == PlayerNumber )
                 {
                     this.StartSendingData( data, PlayerMessage.Create(Type, CompressedData), true );
                     break;

@@ -29,8 +29,8 @@ public class NetworkSettingsMenu : AbstractZenmevelWindow
     this.EndRow();
     this.AddLabel(100, 20, "");
     this.BeginRow();
-    this.AddButton(100, 26, Language.Current.GetValue("Cancel"), new ZenmevelButtonClickDelegate(this.ProcessClick_Back));
-    this.AddButton(100, 26, Language.Current.GetValue("Save"), new ZenmevelButtonClickDelegate(this.ProcessClick_Save));
+    this.AddButton(100, 26, Language.Current.GetValue("Cancel"), new ZenmevelButtonClickDelegate(_ => this.ProcessClick_Back()));
+    this.AddButton(100, 26, Language.Current.GetValue("Save"), new ZenmevelButtonClickDelegate(_ => this.ProcessClick_Save()));
     this.EndRow();
     this.SetFromControls();
     this.CenterWindow();

@@ -38,6 +38,12 @@ public sealed class NetworkClientWrapper
     public bool IsDiscovering;
     public DateTime discoveryStartTime;
 
+    /// <summary>
+    /// A server chosen while another step was running; NetworkHandling.DoNetworkHandling connects to it
+    /// on its next call and clears it.
+    /// </summary>
+    public string SchduledToConnectTo = string.Empty;
+
     public bool IsDisconnectedAndNotDiscovering = false;
     /// <summary>
     /// Start of the current disconnected-and-not-discovering stretch; CheckClient kills the
@@ -180,6 +186,13 @@ public sealed class NetworkClientWrapper
         this.IsDiscovering = false;
         this.workingMessageType = NetworkMessageType.None;
         this.workingMessageData = string.Empty;
+    }
+    /// <summary>
+    /// The form the multiplayer screens call; the second flag changes nothing in the shutdown itself.
+    /// </summary>
+    public void ShutDown(bool IsClosingApplication, bool IsIntentional)
+    {
+        this.ShutDown(IsClosingApplication);
     }
     /// <summary>
     /// Polled once per frame. Drains every queued Lidgren message, then checks for a lasting
@@ -327,6 +340,14 @@ public sealed class NetworkClientWrapper
         }
     }
 
+    /// <summary>
+    /// Connects on the network port from the settings.
+    /// </summary>
+    public void ConnectClient(string Server)
+    {
+        this.ConnectClient(Server, Game.Instance.GameSettings.NetworkPort);
+    }
+
     /// <summary>Try to find an IP address for a given URL or DNS name You can use it to get the IP address, then establish
     /// socket connection</summary>
     /// <param name="serverName">Server url or address</param>
@@ -427,7 +448,7 @@ public sealed class NetworkClientWrapper
         }
     }
 
-    private void KillConnection(string Message)
+    public void KillConnection(string Message)
     {
         Game.Instance.ClientDisconnectedFromServer( Message );
         this.ShutDown(false);

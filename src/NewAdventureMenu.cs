@@ -23,9 +23,9 @@ public class NewAdventureMenu : AbstractZenmevelWindow
             ZenmevelGUIManager.Instance.ShowWindow(SinglePlayerMenu.Instance);
         });
 
-        adventureButtonSet = AddButtonSet(190, 336, 56,
+        adventureButtonSet = AddButtonSet<GameAdventure>(190, 336, 56,
             null,
-            item => StartAdventure(item, false, "") ,
+            (item, IsDoubleClick, IsRightClick) => StartAdventure(item, false, "") ,
             item => {
                 // A null item still gets empty content. An icon that is not loaded yet is queued
                 // and shown on a later draw.

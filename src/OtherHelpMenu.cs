@@ -34,7 +34,7 @@ public class OtherHelpMenu : AbstractZenmevelWindow
 					GameDisplay.Instance.ShowInternalPopup( Language.Current.GetValue( "Err_GeneralH" ), Language.Current.GetValue( "OtherHelpMenu_GameManualError" ) );
 			}
 		} );
-		this.AddFreestandingButton( Language.Current.GetValue( "Back" ), 3, ColorMath.RoyalBlue, new ZenmevelButtonClickDelegate( ProcessClick_Back ) );
+		this.AddFreestandingButton( Language.Current.GetValue( "Back" ), 3, ColorMath.RoyalBlue, new ZenmevelButtonClickDelegate( _ => ProcessClick_Back() ) );
 		AddLabel( 200, 60, "", FontType.BlackSemiSmall );
 		AddLabel( 200, 60, "", FontType.BlackSemiSmall );
 		
@@ -42,10 +42,11 @@ public class OtherHelpMenu : AbstractZenmevelWindow
 		FillScreen();
 	}
 	
-	protected override void SubclassPreRender() {
+	protected override bool SubclassPreRender() {
 		// Sizing and placement repeat every render so the buttons follow screen size changes.
 		FillScreen();
 		StaggerControlsFromBottomBottomRight( GameDisplay.Instance.bottomButtonMinY, 600, 130, 45, 15, 200, 60, true, false, false );
+		return true;
 	}
 	
     private void ProcessClick_Back()

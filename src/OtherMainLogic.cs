@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class MainCameraLogic : MonoBehaviour
 {
-    public GUIStyle StyleLightNormal, StyleLightNormalNowrap, StyleLightSmall, StyleBlackSemiSmall, StyleBlackSmall, StyleBlackTiny, StyleBlackSemiTiny, StyleChatText;
+    public GUIStyle StyleLightNormal, StyleLightNormalNowrap, StyleLightSmall, StyleBlackSemiSmall, StyleBlackSmall, StyleBlackTiny, StyleBlackSemiTiny, StyleChatText, StyleBlackNormal, StyleBlackMedium, StyleBlackBig;
 
     public GUISkin CurrentSkin;
 
@@ -314,7 +314,7 @@ public class MainCameraLogic : MonoBehaviour
             {
                 Game.Instance.HasLoggedUnhandledException = true;
 
-                if (Game.Instance.ProcessMode == ProcessingMode.ServerOnly)
+                if (Game.Instance.ProcessMode == ProcessMode.ServerOnly)
                 {
                     //notify the players!
                     ZenmevelSerializationBuffer buffer = new ZenmevelSerializationBuffer();

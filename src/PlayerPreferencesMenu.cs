@@ -166,8 +166,8 @@ public class PlayerPreferencesMenu : AbstractZenmevelWindow
         AddLabel(100, 20, "");
 
         BeginRow();
-        btnCancel = AddButton(100, 26, Language.Current.GetValue("Cancel"), ProcessClick_Back);
-        btnSave = AddButton(100, 26, Language.Current.GetValue("Save"), ProcessClick_Save);
+        btnCancel = AddButton(100, 26, Language.Current.GetValue("Cancel"), _ => ProcessClick_Back());
+        btnSave = AddButton(100, 26, Language.Current.GetValue("Save"), _ => ProcessClick_Save());
         EndRow();
 
         SetFromControls();

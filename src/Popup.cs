@@ -29,6 +29,10 @@ public class Popup : AbstractZenmevelWindow
     ZenmevelButton btnOKAndOptOut;
     public bool ShouldApplyDoNotWorryConditions;
     private string content = string.Empty;
+    /// <summary>
+    /// The body text laid out on the next PreShow.
+    /// </summary>
+    public string Content { get { return content; } set { content = value; } }
     private OptOutType OptOutType = OptOutType.None;
     private ZenmevelButtonClickDelegate OkClickedDelegate;
     protected override void SubclassInit()
@@ -79,6 +83,11 @@ public class Popup : AbstractZenmevelWindow
         if ( ZenmevelGUIManager.Instance.ActiveTextbox != null )
             ZenmevelGUIManager.Instance.ActiveTextbox = null;
         return base.SubclassPreRender();
+    }
+
+    public bool Show( string Caption, string Content )
+    {
+        return this.Show( Caption, Content, false, OptOutType.None );
     }
 
     public bool Show( string Caption, string Content, bool ApplyDoNotWorryConditions, OptOutType OptOutType )

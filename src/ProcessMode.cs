@@ -7,5 +7,15 @@ using UnityEngine;
 public enum ProcessMode
 {
 	SinglePlayerOrMultiplayerHost,
-	MultiplayerClient
+	MultiplayerClient,
+	/// <summary>
+	/// Hosts for remote players only, with no local player.
+	/// </summary>
+	ServerOnly,
+	/// <summary>
+	/// The host and single player under the names other callers use: the simulation runs here and
+	/// there is no connection to a server of its own.
+	/// </summary>
+	MultiplayerServer = SinglePlayerOrMultiplayerHost,
+	Free = SinglePlayerOrMultiplayerHost
 }

@@ -29,7 +29,7 @@ public class PuzzleFolderSelection : AbstractZenmevelWindow
     // This empty label only adds vertical space between the Back button and the set list.
     this.AddLabel(100, 20, "");
 
-    this.levelSetSelect = this.AddButtonSet<GameLevelSet>(400, 520, 26, null, delegate(GameLevelSet item)
+    this.levelSetSelect = this.AddButtonSet<GameLevelSet>(400, 520, 26, null, delegate(GameLevelSet item, bool IsDoubleClick, bool IsRightClick)
     {
       // Every window, including this one, is hidden before the puzzle menu opens for the chosen
       // set.

@@ -39,7 +39,7 @@ public class PuzzleMenu : AbstractZenmevelWindow {
 			}
 		} );
 		this.AddLabel( 100, 20, "" );
-		this.puzzleFilenames = this.AddButtonSet<string>( 400, 520, 26, null, delegate ( string item ) {
+		this.puzzleFilenames = this.AddButtonSet<string>( 400, 520, 26, null, delegate ( string item, bool IsDoubleClick, bool IsRightClick ) {
 			if ( item == null ) return;
 			// Items are display names; clicks on names missing from the mapping are ignored.
 			if ( !this.levelSet.levelDisplayNamesToFilenameMapping.ContainsKey( item ) ) return;

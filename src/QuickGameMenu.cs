@@ -152,11 +152,11 @@ public class QuickGameMenu : AbstractZenmevelWindow {
         }
 
         this.BeginRow(); {
-            this.AddButton( 70, 26, Language.Current.GetValue( "Back" ), () => {
+            this.AddButton( 70, 26, Language.Current.GetValue( "Back" ), _ => {
                 ZenmevelGUIManager.Instance.HideAllWindows();
                 ZenmevelGUIManager.Instance.ShowWindow( SinglePlayerMenu.Instance );
             } );
-            this.AddButton( 70, 26, Language.Current.GetValue( "Play" ), ProcessClick_Start );
+            this.AddButton( 70, 26, Language.Current.GetValue( "Play" ), _ => ProcessClick_Start() );
         } EndRow();
 
         this.SetFromControls();

@@ -2311,7 +2311,7 @@ public class RaceState {
     if (Factor == InfluenceFactorType.None)
       ZenmevelDebugging.ZenmevelDebugLog("Error! ShiftInfluence called with Factor of None");
 
-    if (World.Instance.DifficultyStrategic.Difficulty == StrategicDifficultyLevel.Easy
+    if (World.Instance.DifficultyStrategic.Difficulty == StrategicDifficultyType.Easy
       && Factor.GetData().IsDisabledOnEasyMode)
       return;
     if (Amount == 0)

@@ -5,5 +5,12 @@ public enum RunStatus
 {
 	GameStart,
 	Running,
-	Paused
+	Paused,
+	// Names the puzzle code uses for GameStart: no game under way, the start/main menu showing.
+	New = GameStart,
+	NotStarted = GameStart,
+	NotRunning = GameStart,
+	Main = GameStart,
+	MainMenu = GameStart,
+	StartMenu = GameStart
 }

@@ -164,7 +164,7 @@ public class SaveGameWindow : AbstractZenmevelWindow
     if ( !Configuration.ValidateFilename(fileName)) return;
 
     // Nothing is saved before a game has started.
-    if ( Game.Instance.RunStatus != GameRunStatus.NotStarted )
+    if ( Game.Instance.RunStatus != RunStatus.GameStart )
     {
       string target = Configuration.CurrentDirectory + "Save/" + fileName + ".save";
       // Only manual saves ask before overwriting an existing file.

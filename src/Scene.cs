@@ -42,8 +42,8 @@ public class Scene
       return null; //don't check for scenes NOT in an adventure
     foreach ( AdventureMapNode node in Game.Instance.CurrentAdventure.MapNodes )
     {
-      if ( node.CurrentState == AdventureMapNodeState.Available ||
-           node.CurrentState == AdventureMapNodeState.Complete )
+      if ( node.CurrentState == AdventureMapNodeMarkerState.REVEALED_BUT_NOT_COMPLETED ||
+           node.CurrentState == AdventureMapNodeMarkerState.COMPLETED )
       { // keep going
       }
       else
@@ -466,7 +466,7 @@ public class Scene
     // The delegate is cleared after it runs, so it only fires once per assignment.
     if ( CallOnEndDelegate != null )
     {
-      CallOnEndDelegate();
+      CallOnEndDelegate( false );
       CallOnEndDelegate = null;
     }
   }
@@ -636,49 +636,49 @@ public class Scene
       {
         // The sprite steps toward its computed position by at most AverageSpeed per axis each
         // frame, then snaps to it once closer than that.
-        int offsetX = displayXNow - ssd.TransitionalCoordinates.X;
-        int offsetY = displayYNow - ssd.TransitionalCoordinates.Y;
+        int offsetX = displayXNow - (int)ssd.TransitionalCoordinates.x;
+        int offsetY = displayYNow - (int)ssd.TransitionalCoordinates.y;
 
         if ( offsetX < 0 )
         {
           if ( -offsetX < ssd.AverageSpeed )
-            ssd.TransitionalCoordinates.X = displayXNow;
+            ssd.TransitionalCoordinates.x = displayXNow;
           else
-            ssd.TransitionalCoordinates.X -= ssd.AverageSpeed;
+            ssd.TransitionalCoordinates.x -= ssd.AverageSpeed;
         }
         else if ( offsetX > 0 )
         {
           if ( offsetX < ssd.AverageSpeed )
-            ssd.TransitionalCoordinates.X = displayXNow;
+            ssd.TransitionalCoordinates.x = displayXNow;
           else
-            ssd.TransitionalCoordinates.X += ssd.AverageSpeed;
+            ssd.TransitionalCoordinates.x += ssd.AverageSpeed;
         }
 
         if ( offsetY < 0 )
         {
           if ( -offsetY < ssd.AverageSpeed )
-            ssd.TransitionalCoordinates.Y = displayYNow;
+            ssd.TransitionalCoordinates.y = displayYNow;
           else
-            ssd.TransitionalCoordinates.Y -= ssd.AverageSpeed;
+            ssd.TransitionalCoordinates.y -= ssd.AverageSpeed;
         }
         else if ( offsetY > 0 )
         {
           if ( offsetY < ssd.AverageSpeed )
-            ssd.TransitionalCoordinates.Y = displayYNow;
+            ssd.TransitionalCoordinates.y = displayYNow;
           else
-            ssd.TransitionalCoordinates.Y += ssd.AverageSpeed;
+            ssd.TransitionalCoordinates.y += ssd.AverageSpeed;
         }
 
-        if ( ssd.TransitionalCoordinates.X == displayXNow && ssd.TransitionalCoordinates.Y == displayYNow )
+        if ( ssd.TransitionalCoordinates.x == displayXNow && ssd.TransitionalCoordinates.y == displayYNow )
           ssd.InTransition = false;
 
-        displayXNow = ssd.TransitionalCoordinates.X;
-        displayYNow = ssd.TransitionalCoordinates.Y;
+        displayXNow = ssd.TransitionalCoordinates.x;
+        displayYNow = ssd.TransitionalCoordinates.y;
       }
 
       // Stored so the next segment can start a glide from here.
-      ssd.LastCoordinatesDrawnAt.X = displayXNow;
-      ssd.LastCoordinatesDrawnAt.Y = displayYNow;
+      ssd.LastCoordinatesDrawnAt.x = displayXNow;
+      ssd.LastCoordinatesDrawnAt.y = displayYNow;
 
       float alphaNow;
       if ( CurrentFrameWithinSegment < ssd.FramesUntilFadeInStarts )

@@ -6,5 +6,10 @@ public enum SceneSpriteMovementType
 	STRAIGHT_LINE,
 	TRIGONOMETRIC_WAVE_X,
 	TRIGONOMETRIC_WAVE_Y,
-	TRIGONOMETRIC_WAVE_BOTH
+	TRIGONOMETRIC_WAVE_BOTH,
+	/// <summary>
+	/// Plain interpolation from start to end, with no wave: the straight line.
+	/// </summary>
+	Interpolated = STRAIGHT_LINE,
+	NO_MOVEMENT = STRAIGHT_LINE
 }

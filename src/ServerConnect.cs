@@ -12,7 +12,7 @@ public class ServerConnect : AbstractZenmevelWindow
 	{
 		//We want this window centered and not to have the first row indented like normal
 		AddLabel( 300, 20, Language.Current.GetValue( "ConnectingToServer" )/*Connecting To Server: from ~/Display.txt*/ );
-		AddButton( 300, 26, Language.Current.GetValue( "CancelConnect" )/*Cancel Connect from ~/Display.txt*/, this.ProcessClick_CancelConnect );
+		AddButton( 300, 26, Language.Current.GetValue( "CancelConnect" )/*Cancel Connect from ~/Display.txt*/, _ => this.ProcessClick_CancelConnect() );
 
 		SetFromControls( );
 		CenterWindow( );

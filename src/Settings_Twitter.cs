@@ -30,8 +30,8 @@ public class Settings_Twitter : AbstractZenmevelWindow
 		AddLabel(100, 20, "");
 
 		BeginRow();
-		AddButton(70, 26, Language.Current.GetValue("Back"), () => { ZenmevelGUIManager.Instance.HideAllWindows(); SettingsMenu.Instance.DoNotReinitializeOnNextPreShow = true; ZenmevelGUIManager.Instance.ShowWindow(SettingsMenu.Instance); });
-		AddButton(100, 26, Language.Current.GetValue("Save"), this.ProcessClick_Save);
+		AddButton(70, 26, Language.Current.GetValue("Back"), _ => { ZenmevelGUIManager.Instance.HideAllWindows(); SettingsMenu.Instance.DoNotReinitializeOnNextPreShow = true; ZenmevelGUIManager.Instance.ShowWindow(SettingsMenu.Instance); });
+		AddButton(100, 26, Language.Current.GetValue("Save"), _ => this.ProcessClick_Save());
 		EndRow();
 
         this.SetFromControls();

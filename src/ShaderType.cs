@@ -23,5 +23,9 @@ public enum ShaderType
 	HSVAdditive,
 	NormalImmuneToDiffuseOffsets,
 	InvisibleAffectsLighting,
-	InverseSubtractive
+	InverseSubtractive,
+	/// <summary>
+	/// The hue-shifting shader (NextHueShift): the HSV one.
+	/// </summary>
+	HueShift = HSV
 }

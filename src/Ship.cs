@@ -673,7 +673,7 @@ public class Ship
             if ( parentNode != null )
                 parentNode.SpaceJunkBuildup += this.Design.TypeData.SpaceJunkBuildupOnDeath;
         }
-        if ( this.Design.TypeData.SpaceJunkSizeOnDeath > DebrisSize.None && !DoPredictionOnly )
+        if ( this.Design.TypeData.SpaceJunkSizeOnDeath > SpaceJunkSize.None && !DoPredictionOnly )
         {
             // Three debris pieces of the configured size are spawned, each within ±30 on each axis
             // of the wreck.

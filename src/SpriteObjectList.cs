@@ -363,6 +363,18 @@ public class SpriteObject {
 /// </summary>
 public class SpriteObjectList {
 
+    /// <summary>
+    /// Halves are Width/2 and Height/2; InitialCount objects are made up front instead of 300.
+    /// </summary>
+    public SpriteObjectList( int FixedWidth, int FixedHeight, int InitialCount ) {
+        this.FixedWidth = FixedWidth;
+        this.FixedHalfWidth = FixedWidth / 2;
+        this.FixedHeight = FixedHeight;
+        this.FixedHalfHeight = FixedHeight / 2;
+        for ( int i = 0; i < InitialCount; i++ ) GetNextSpriteObject();
+        RegisteredSpriteObjectLists.Add( this );
+    }
+
     public SpriteObjectList( int FixedWidth, int FixedHalfWidth, int FixedHeight, int FixedHalfHeight ) {
         this.FixedWidth = FixedWidth;
         this.FixedHalfWidth = FixedHalfWidth;

@@ -132,7 +132,7 @@ public class SpriteProperties : AbstractZenmevelWindow
         // Row 14: buttons
         AddLabel(100, 26, "");
         BeginRow();
-        AddButton(70, 26, Language.Current.GetValue("Back"), ()
+        AddButton(70, 26, Language.Current.GetValue("Back"), _
             =>
             {
                 // A new sprite was already added to its layer before the dialog opened, so backing
@@ -145,7 +145,7 @@ public class SpriteProperties : AbstractZenmevelWindow
                 ZenmevelGUIManager.Instance.HideAllWindows();
             });
 
-        AddButton(70, 26, Language.Current.GetValue("Save"), ()
+        AddButton(70, 26, Language.Current.GetValue("Save"), _
             =>
             {
                 // A sprite whose layer belongs to another theme than the current one is refused,
@@ -195,7 +195,7 @@ public class SpriteProperties : AbstractZenmevelWindow
                 ZenmevelGUIManager.Instance.HideAllWindows();
             });
 
-        AddButton(70, 26, Language.Current.GetValue("Delete"), ()
+        AddButton(70, 26, Language.Current.GetValue("Delete"), _
             =>
         {
             // Deleting only detaches the sprite from its layer's list; the dialog still holds the

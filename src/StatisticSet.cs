@@ -19,10 +19,108 @@ public class StatisticSet
     this.YearCreated = DateTime.Now.Year;
     this.DayOfYearCreated = DateTime.Now.DayOfYear;
     this.Type = Type;
-    if ( Type == StatisticsSetType.AllTime )
+    if ( Type == StatisticsSetType.PerInstallation )
       this.Achievements = new Dictionary<AchievementType, DateTime>();
   }
   public static DateTime TimeOfLastSaveAllSetsToDisk = DateTime.Now;
+
+  #region Puzzle game statistics
+  /// <summary>
+  /// One counter per statistic; the summary ones come first (through HighestBoardScore), the
+  /// detailed ones after. Labels are the language keys "Statistic_" + name.
+  /// </summary>
+  enum PuzzleStat { GamesPlayed, GamesWon, GamesLost, SinglePlayerGames, CoOpGames, VsGames, TotalBoardScore, HighestBoardScore,
+    BlocksAddedToBoard, BlocksCleared, SpecialBlocksCleared, BlockRotations, Chains, ChainsStartedByPlayer, LongestChain, TotalChainScore,
+    Combos, LargestCombo, MostChainsInCombo, DeepestCombo, HighestComboScore, LinesCleared, StreamsCreated, StreamsCreatedByPlayer,
+    StreamTravelDistance, Length }
+  const PuzzleStat FirstDetailedStat = PuzzleStat.BlocksAddedToBoard;
+  readonly Int64[] Values = new Int64[(int)PuzzleStat.Length];
+
+  public void PopulateLabels( List<String> ListToPopulate, Boolean IncludeSummaryStats, Boolean IncludeDetailedStats )
+  {
+    if ( IncludeSummaryStats )
+      ListToPopulate.Add( Language.Current.GetValue( "Statistic_TimePlayed" ) );
+    for ( PuzzleStat stat = 0; stat < PuzzleStat.Length; stat++ )
+      if ( stat < FirstDetailedStat ? IncludeSummaryStats : IncludeDetailedStats )
+        ListToPopulate.Add( Language.Current.GetValue( "Statistic_" + stat ) );
+  }
+  /// <summary>
+  /// Same rows, in the same order, as PopulateLabels with the same flags.
+  /// </summary>
+  public void PopulateValues( List<String> ListToPopulate, Boolean IncludeSummaryStats, Boolean IncludeDetailedStats )
+  {
+    if ( IncludeSummaryStats )
+      ListToPopulate.Add( TimeSpan.FromSeconds( SecondsPlayed ).ToString() );
+    for ( PuzzleStat stat = 0; stat < PuzzleStat.Length; stat++ )
+      if ( stat < FirstDetailedStat ? IncludeSummaryStats : IncludeDetailedStats )
+        ListToPopulate.Add( Values[(int)stat].ToString( "N0" ) );
+  }
+
+  /// <summary>
+  /// Every set that is being kept right now: all time, today, this session, and the current
+  /// adventure's.
+  /// </summary>
+  static IEnumerable<StatisticSet> CurrentSets()
+  {
+    if ( Game.Instance.GameSettings.AllTimeStatistics != null ) yield return Game.Instance.GameSettings.AllTimeStatistics;
+    yield return Game.Instance.GameSettings.TodaysStatistics;
+    yield return Game.Instance.CurrentSessionStatistics;
+    if ( Game.Instance.CurrentAdventureState != null && Game.Instance.CurrentAdventureState.Statistics != null )
+      yield return Game.Instance.CurrentAdventureState.Statistics;
+  }
+  static void Add( PuzzleStat Stat, Int64 Amount ) { foreach ( StatisticSet set in CurrentSets() ) set.Values[(int)Stat] += Amount; }
+  static void Max( PuzzleStat Stat, Int64 Amount ) { foreach ( StatisticSet set in CurrentSets() ) if ( set.Values[(int)Stat] < Amount ) set.Values[(int)Stat] = Amount; }
+
+  static Int32 lastRecordedGameSessionIndex = Int32.MinValue;
+  /// <summary>
+  /// Counts a finished game. The game's result (score, level, players) goes into the high-score
+  /// list once per game session, however many boards report it.
+  /// </summary>
+  public static void RecordGame( String RankedScoreboard, Boolean Won, Boolean IsSinglePlayer, Boolean IsCoOp, Boolean IsVs )
+  {
+    Add( PuzzleStat.GamesPlayed, 1 );
+    Add( Won ? PuzzleStat.GamesWon : PuzzleStat.GamesLost, 1 );
+    if ( IsSinglePlayer ) Add( PuzzleStat.SinglePlayerGames, 1 );
+    if ( IsCoOp ) Add( PuzzleStat.CoOpGames, 1 );
+    if ( IsVs ) Add( PuzzleStat.VsGames, 1 );
+    GameBoard board = Game.Instance.CurrentGameBoard;
+    if ( board != null && board.GameSessionIndex != lastRecordedGameSessionIndex )
+    {
+      lastRecordedGameSessionIndex = board.GameSessionIndex;
+      Game.Instance.GameSettings.RecordedGames.Add( new RecordedGame( Game.Instance.GameBoards ) );
+    }
+  }
+  public static void RecordBoardScore( Int64 Score ) { Add( PuzzleStat.TotalBoardScore, Score ); Max( PuzzleStat.HighestBoardScore, Score ); }
+  public static void RecordBlockAddedToBoard() { Add( PuzzleStat.BlocksAddedToBoard, 1 ); }
+  public static void RecordBlockClear( BlockColor Color, SpecialBlockType Special, BlockClearingMethod? Method )
+  {
+    Add( PuzzleStat.BlocksCleared, 1 );
+    if ( Special != SpecialBlockType.None ) Add( PuzzleStat.SpecialBlocksCleared, 1 );
+  }
+  public static void RecordBlockRotation() { Add( PuzzleStat.BlockRotations, 1 ); }
+  public static void RecordChain( Int32 BlocksInChain, Boolean StartedByPlayer )
+  {
+    Add( PuzzleStat.Chains, 1 );
+    if ( StartedByPlayer ) Add( PuzzleStat.ChainsStartedByPlayer, 1 );
+    Max( PuzzleStat.LongestChain, BlocksInChain );
+  }
+  public static void RecordChainScore( Int64 Score ) { Add( PuzzleStat.TotalChainScore, Score ); }
+  public static void RecordCombo( Int32 BlocksInCombo, Int32 ChainsInCombo, Int32 GreatestDepth, Int64 ComboScore, Int32 Unused, Int32 GreatestTotalDepth )
+  {
+    Add( PuzzleStat.Combos, 1 );
+    Max( PuzzleStat.LargestCombo, BlocksInCombo );
+    Max( PuzzleStat.MostChainsInCombo, ChainsInCombo );
+    Max( PuzzleStat.DeepestCombo, GreatestDepth );
+    Max( PuzzleStat.HighestComboScore, ComboScore );
+  }
+  public static void RecordLinesCleared( Int32 Lines ) { Add( PuzzleStat.LinesCleared, Lines ); }
+  public static void RecordStreamCameIntoBeing( Boolean StartedByPlayer )
+  {
+    Add( PuzzleStat.StreamsCreated, 1 );
+    if ( StartedByPlayer ) Add( PuzzleStat.StreamsCreatedByPlayer, 1 );
+  }
+  public static void RecordStreamTravelDistance( Int32 Distance, Int32 ColorIndex ) { Add( PuzzleStat.StreamTravelDistance, Distance ); }
+  #endregion
 
 
   public static void RecordSecondPlayed( Int32 Seconds )
@@ -68,7 +166,7 @@ public class StatisticSet
   /// </summary>
   Boolean AddAchievement_Instance( AchievementType AchievementType )
   {
-    if ( Type == StatisticsSetType.AllTime )
+    if ( Type == StatisticsSetType.PerInstallation )
     {
       if ( !this.Achievements.ContainsKey( AchievementType ) )
       {
@@ -84,7 +182,7 @@ public class StatisticSet
     // on ':' and keeps only the first two parts, so names and values must not contain a colon.
     Builder.Append( "BeginningOfStatisticSet:" ).AppendLine( StatisticSetName );
     Builder.Append( "StatsVersion:" ).AppendLine( STATS_VERSION.ToString() );
-    if ( Type == StatisticsSetType.AllTime )
+    if ( Type == StatisticsSetType.PerInstallation )
     {
       SerializeIntToStringBuilder( Builder, "YearCreated:", YearCreated );
       SerializeIntToStringBuilder( Builder, "DayOfYearCreated:", DayOfYearCreated );
@@ -95,6 +193,7 @@ public class StatisticSet
         SerializeIntToDateTimeDictionaryToStringBuilder( Builder, "Achievements", Achievements );
     }
 
+    SerializeLongArrayToStringBuilder( Builder, "PuzzleStats", Values );
     Builder.AppendLine( "EndOfStatisticSet:1" );
   }
   void SerializeIntToStringBuilder( System.Text.StringBuilder Builder, String IntName, Int32 Int )
@@ -182,10 +281,13 @@ public class StatisticSet
         case "SecondsPlayed":
           Result.SecondsPlayed = Convert.ToInt32( LineValue );
           break;
+        case "PuzzleStats":
+          DeserializeSemicolonDelimitedListOfCommaDelimitedPairsIntoLongArray( LineValue, Result.Values );
+          break;
         // Achievements found on a non-AllTime set are ignored, because only AllTime has a
         // dictionary to fill.
         case "Achievements":
-          if ( Result.Type == StatisticsSetType.AllTime )
+          if ( Result.Type == StatisticsSetType.PerInstallation )
             DeserializeSemicolonDelimitedListOfCommaDelimitedPairsIntoIntToDateTimeDictionary( LineValue, Result.Achievements );
           break;
 
@@ -206,9 +308,8 @@ public class StatisticSet
     {
       String[] Pair = Item.Split( ',' );
       Int32 Index = Convert.ToInt32( Pair[0] );
-      // Index 0 is rejected by this check as well as indices out of range, so slot 0 never gets a
-      // value back from the file.
-      if ( Index > 0 && Index < Array.Length )
+      // Indices out of range are skipped.
+      if ( Index >= 0 && Index < Array.Length )
         Array[Index] = Convert.ToInt32( Pair[1] );
     }
   }
@@ -219,7 +320,7 @@ public class StatisticSet
     {
       String[] Pair = Item.Split( ',' );
       Int32 Index = Convert.ToInt32( Pair[0] );
-      if ( Index > 0 && Index < Array.Length )
+      if ( Index >= 0 && Index < Array.Length )
         Array[Index] = Convert.ToInt64( Pair[1] );
     }
   }

@@ -90,7 +90,7 @@ public class StatisticsPopup : AbstractZenmevelWindow {
       // A tab whose enum name ends in "_2x" gets double width, 320 instead of 160. The enum name
       // also forms the localization key "StatisticsWindowTab_" + name, so renaming a member
       // changes both its width and its label lookup.
-      tabButtons[(int)i] = AddButton(i.ToString().EndsWith("_2x") ? (160 * 2) : 160, 26, Language.Current.GetValue("StatisticsWindowTab_" + i.ToString()), delegate() {
+      tabButtons[(int)i] = AddButton(i.ToString().EndsWith("_2x") ? (160 * 2) : 160, 26, Language.Current.GetValue("StatisticsWindowTab_" + i.ToString()), delegate {
         SwitchToTab(tabForDelegate);
       });
       if ( i == StatisticsWindowTab.AdventureStats ) adventureTabButton = tabButtons[(int)i];
@@ -339,9 +339,9 @@ public class StatisticsPopup : AbstractZenmevelWindow {
     
     // OK runs the delegate passed to Show when there is one. Otherwise it hides every window and
     // returns to the main menu.
-    btnConfirm = AddButton(200, 26, Language.Current.GetValue("OK"), delegate () {
+    btnConfirm = AddButton(200, 26, Language.Current.GetValue("OK"), delegate {
       if (ConfirmClickedDelegate != null) {
-        ConfirmClickedDelegate();
+        ConfirmClickedDelegate(false);
       } else {
         ZenmevelGUIManager.Instance.HideAllWindows();
         ZenmevelGUIManager.Instance.ShowWindow(MainMenu.Instance);

@@ -112,6 +112,16 @@ public class TextLine
       return this;
     }
 
+    /// <summary>
+    /// Draws the line's text with its upper left corner at X, Y on the screen.
+    /// </summary>
+    public void Render(int X, int Y)
+    {
+      if (string.IsNullOrEmpty(this.DrawnText)) return;
+      Game.Instance.renderer.DrawSpriteText(this.DrawnText, X, Y, this.TextSize.Width, this.TextSize.Height, this.DrawnFontCharacterSize,
+        this.InnerColor, this.DrawnFontType, DrawIn.ScreenUnits, DrawLayer.GUI_MessagesWindow);
+    }
+
     public void SetDrawnText(string NewText)
     {
       // Returning early skips remeasuring when the text is unchanged. Because wrapping rewrites

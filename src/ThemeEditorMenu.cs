@@ -19,9 +19,9 @@ public class ThemeEditorMenu : AbstractZenmevelWindow
     protected override void SubclassInit()
     {
         AddLabel(190, 20, Language.Current.GetValue("ThemeEditor"));
-        AddButton(190, 26, Language.Current.GetValue("Back"), this.ProcessClick_Back);
+        AddButton(190, 26, Language.Current.GetValue("Back"), _ => this.ProcessClick_Back());
 
-        themeButtonSet = this.AddButtonSet<GameTheme>(190, 56 * 6, 56, null, this.ProcessItemClicked_Theme, this.ItemToGUIContent_Theme);
+        themeButtonSet = this.AddButtonSet<GameTheme>(190, 56 * 6, 56, null, (Theme, IsDoubleClick, IsRightClick) => this.ProcessItemClicked_Theme(Theme), this.ItemToGUIContent_Theme);
         SetFromControls();
         this.CenterWindow();
     }

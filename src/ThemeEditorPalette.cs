@@ -63,12 +63,12 @@ public class ThemeEditorPalette : AbstractZenmevelWindow
 
     BeginRow();
 
-    AddButton( 50, 26, Language.Current.GetValue( "Add" ), delegate ()
+    AddButton( 50, 26, Language.Current.GetValue( "Add" ), delegate
     {
       LayerProperties.Instance.Show( new GameThemeLayer( Game.Instance.CurrentTheme ), true );
     } );
 
-    AddButton( 50, 26, Language.Current.GetValue( "Edit" ), delegate ()
+    AddButton( 50, 26, Language.Current.GetValue( "Edit" ), delegate
     {
       if ( layerSelect.GetSelectedItem() != null )
         LayerProperties.Instance.Show( layerSelect.GetSelectedItem(), false );
@@ -93,13 +93,13 @@ public class ThemeEditorPalette : AbstractZenmevelWindow
 
     BeginRow();
 
-    AddButton( 50, 26, Language.Current.GetValue( "Add" ), delegate ()
+    AddButton( 50, 26, Language.Current.GetValue( "Add" ), delegate
     {
       if ( layerSelect.GetSelectedItem() != null )
         SpriteProperties.Instance.Show( new GameThemeSprite( layerSelect.GetSelectedItem() ), true );
     } );
 
-    AddButton( 50, 26, Language.Current.GetValue( "Edit" ), delegate ()
+    AddButton( 50, 26, Language.Current.GetValue( "Edit" ), delegate
     {
       if ( spriteSelect.GetSelectedItem() != null )
         SpriteProperties.Instance.Show( spriteSelect.GetSelectedItem(), false );
@@ -108,14 +108,14 @@ public class ThemeEditorPalette : AbstractZenmevelWindow
     EndRow();
 
     AddLabel( 100, 20, "" );
-    AddButton( 150, 26, Language.Current.GetValue( "EditThemeDetails" ), delegate ()
+    AddButton( 150, 26, Language.Current.GetValue( "EditThemeDetails" ), delegate
     {
         ZenmevelGUIManager.Instance.ShowWindow( ThemeProperties.Instance );
     } );
 
 
     AddLabel( 100, 20, "" );
-    btnSaveAndTest = AddButton( 150, 26, Language.Current.GetValue( "SaveAndTest" ), delegate ()
+    btnSaveAndTest = AddButton( 150, 26, Language.Current.GetValue( "SaveAndTest" ), delegate
     {
       if ( Game.Instance.CurrentTheme == null )
         return;
@@ -145,7 +145,7 @@ public class ThemeEditorPalette : AbstractZenmevelWindow
       }
     } );
 
-    AddButton( 150, 26, Language.Current.GetValue( "Save" ), delegate ()
+    AddButton( 150, 26, Language.Current.GetValue( "Save" ), delegate
     {
       Game.Instance.CurrentTheme.Save( true );
     } );

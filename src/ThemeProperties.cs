@@ -70,7 +70,7 @@ public class ThemeProperties : AbstractZenmevelWindow
         this.AddLabel( 100, 26, Language.Current.GetValue( "ThemePaletteLayers" ) );
         // Reordering takes two clicks. The first marks a layer, clicking the same one again
         // unmarks it, and clicking a different one swaps the two.
-        this.layerButtonSet = this.AddButtonSet<GameThemeLayer>( 150, 260, 26, null, ( GameThemeLayer clickedItem ) =>
+        this.layerButtonSet = this.AddButtonSet<GameThemeLayer>( 150, 260, 26, null, ( GameThemeLayer clickedItem, bool IsDoubleClick, bool IsRightClick ) =>
         {
             if ( clickedItem == null )
                 return;
@@ -101,8 +101,8 @@ public class ThemeProperties : AbstractZenmevelWindow
         } );
 
         this.BeginRow();
-        this.AddButton( 70, 26, Language.Current.GetValue( "Back" ), () => ZenmevelGUIManager.Instance.HideAllWindows() );
-        this.AddButton( 70, 26, Language.Current.GetValue( "Save" ), () =>
+        this.AddButton( 70, 26, Language.Current.GetValue( "Back" ), _ => ZenmevelGUIManager.Instance.HideAllWindows() );
+        this.AddButton( 70, 26, Language.Current.GetValue( "Save" ), _ =>
         {
             Game.Instance.CurrentTheme.Alignment = this.alignmentSelect.GetSelectedItem();
             Game.Instance.CurrentTheme.Weather = this.weatherSelect.GetSelectedItem();

@@ -47,11 +47,12 @@ public class TutorialsMenu : AbstractZenmevelWindow
     /// <summary>
     /// Refilled and re-laid out on every render so the layout follows changes in screen size.
     /// </summary>
-    protected override void SubclassPreRender()
+    protected override bool SubclassPreRender()
     {
         this.FillScreen();
         this.StaggerControlsFromBottomBottomRight(GameDisplay.Instance.bottomButtonMinY, 600,
             130, 45, 15, 200, 60, true, false, false);
+        return true;
     }
 
     #region Click Handling

@@ -770,9 +770,124 @@ public class UnityRenderer
             case FontType.BlackTiny:
                 Returner = MainCameraLogic.Instance.StyleBlackTiny;
                 break;
+            case FontType.BlackNormal:
+                Returner = MainCameraLogic.Instance.StyleBlackNormal;
+                break;
+            case FontType.BlackMedium:
+                Returner = MainCameraLogic.Instance.StyleBlackMedium;
+                break;
+            case FontType.BlackBig:
+                Returner = MainCameraLogic.Instance.StyleBlackBig;
+                break;
         }
 
         return Returner;
+    }
+
+    /// <summary>
+    /// The style text of the given font is measured and drawn with; a font whose style the camera
+    /// has not been given falls back to the skin's label style.
+    /// </summary>
+    private static GUIStyle GetGUIStyleOrLabel(FontType Type)
+    {
+        return GetGUIStyle(Type) ?? GUI.skin.label;
+    }
+    private static readonly GUIContent measureContent = new GUIContent();
+
+    /// <summary>
+    /// The measured size includes the border on both sides, e.g. 40x16 text with offset 2 gives 44x20.
+    /// </summary>
+    public ZenmevelSize MeasureGUIText(string Text, FontType Type, int BorderOffset)
+    {
+        measureContent.text = Text ?? string.Empty;
+        Vector2 size = GetGUIStyleOrLabel(Type).CalcSize(measureContent);
+        return ZenmevelSize.Create(Mathf.CeilToInt(size.x) + BorderOffset * 2, Mathf.CeilToInt(size.y) + BorderOffset * 2);
+    }
+
+    /// <summary>
+    /// As above, with the text wrapped at MaxWidth: the width is at most MaxWidth plus the border.
+    /// </summary>
+    public ZenmevelSize MeasureGUIText(string Text, int MaxWidth, FontType Type, int BorderOffset)
+    {
+        measureContent.text = Text ?? string.Empty;
+        GUIStyle style = GetGUIStyleOrLabel(Type);
+        float width = Mathf.Min(style.CalcSize(measureContent).x, MaxWidth);
+        float height = style.CalcHeight(measureContent, width);
+        return ZenmevelSize.Create(Mathf.CeilToInt(width) + BorderOffset * 2, Mathf.CeilToInt(height) + BorderOffset * 2);
+    }
+
+    public void DrawGUITextBordered(string Text, int X, int Y, int Width, int Height, Color InnerColor, Color OuterColor, FontType Type, bool IncludeCorners)
+    {
+        DrawGUITextBorderedOffset(Text, X, Y, Width, Height, InnerColor, OuterColor, Type, IncludeCorners, 1);
+    }
+
+    /// <summary>
+    /// Only valid within OnGUI. The outline is the text in OuterColor at Offset pixels left, right,
+    /// up and down (and diagonally when IncludeCorners), with the InnerColor text on top.
+    /// </summary>
+    public void DrawGUITextBorderedOffset(string Text, int X, int Y, int Width, int Height, Color InnerColor, Color OuterColor, FontType Type, bool IncludeCorners, int Offset)
+    {
+        GUIStyle style = GetGUIStyleOrLabel(Type);
+        Color oldColor = style.normal.textColor;
+        style.normal.textColor = OuterColor;
+        for (int dx = -Offset; Offset > 0 && dx <= Offset; dx += Offset)
+            for (int dy = -Offset; dy <= Offset; dy += Offset)
+                if ((dx != 0 || dy != 0) && (IncludeCorners || dx == 0 || dy == 0))
+                    GUI.Label(new Rect(X + dx, Y + dy, Width, Height), Text, style);
+        style.normal.textColor = InnerColor;
+        GUI.Label(new Rect(X, Y, Width, Height), Text, style);
+        style.normal.textColor = oldColor;
+    }
+
+    /// <summary>
+    /// While UseRenderScale is on, the text is scaled by RenderScale around BaseX,BaseY (the
+    /// origin of the board being drawn), like the board's images.
+    /// </summary>
+    public void DrawGUITextBorderedPossiblyScaledFromBase(string Text, int X, int Y, int Width, int Height, Color InnerColor, Color OuterColor, FontType Type, bool IncludeCorners = false)
+    {
+        Matrix4x4 oldMatrix = GUI.matrix;
+        if (UseRenderScale && RenderScale != 1f)
+            GUIUtility.ScaleAroundPivot(new Vector2(RenderScale, RenderScale), new Vector2(BaseX, BaseY));
+        DrawGUITextBorderedOffset(Text, X, Y, Width, Height, InnerColor, OuterColor, Type, IncludeCorners, 1);
+        GUI.matrix = oldMatrix;
+    }
+
+    /// <summary>
+    /// Origin of the board being drawn, set by GameDisplay before each board.
+    /// </summary>
+    public int BaseX, BaseY;
+
+    /// <summary>
+    /// "Raw" text may be queued outside OnGUI: it goes through DelayedGUIText and is drawn by
+    /// DelayedGUIText.RenderAll in the next OnGUI.
+    /// </summary>
+    public void DrawRawText(string Text, int X, int Y, Color TextColor, FontType Type)
+    {
+        ZenmevelSize size = MeasureGUIText(Text, Type, 0);
+        DelayedGUIText.GetNextFree().SetTextToDisplay(Text, X, Y, size.Width, size.Height, TextColor, Type, -1);
+    }
+
+    public void DrawRawTextBordered(string Text, int X, int Y, Color InnerColor, Color OuterColor, FontType Type, bool IncludeCorners, bool SkipEffectivePositioning)
+    {
+        for (int dx = -1; dx <= 1; dx++)
+            for (int dy = -1; dy <= 1; dy++)
+                if ((dx != 0 || dy != 0) && (IncludeCorners || dx == 0 || dy == 0))
+                    DrawRawText(Text, X + dx, Y + dy, OuterColor, Type);
+        DrawRawText(Text, X, Y, InnerColor, Type);
+    }
+
+    /// <summary>
+    /// The position is scaled by RenderScale from BaseX,BaseY while UseRenderScale is on, unless
+    /// SkipEffectivePositioning.
+    /// </summary>
+    public void DrawRawTextBorderedPossiblyScaledFromBase(string Text, int X, int Y, Color InnerColor, Color OuterColor, FontType Type, bool IncludeCorners = false, bool SkipEffectivePositioning = false)
+    {
+        if (UseRenderScale && !SkipEffectivePositioning)
+        {
+            X = BaseX + Mathf.RoundToInt((X - BaseX) * RenderScale);
+            Y = BaseY + Mathf.RoundToInt((Y - BaseY) * RenderScale);
+        }
+        DrawRawTextBordered(Text, X, Y, InnerColor, OuterColor, Type, IncludeCorners, SkipEffectivePositioning);
     }
 
     /// <summary>

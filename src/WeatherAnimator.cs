@@ -29,6 +29,8 @@ public class WeatherAnimator
 	public const int DRAW_WIDTH = TILE_SIZE * 3;
 	public const int DRAW_HEIGHT = TILE_SIZE * 2;
 
+	public WeatherAnimator( WeatherType Type, PrecipitationDirection Direction ) : this( (SceneWeatherType)Type, Direction ) { }
+
 	public WeatherAnimator( SceneWeatherType Type, PrecipitationDirection Direction )
 	{
 		this.Type = Type;

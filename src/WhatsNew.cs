@@ -17,7 +17,7 @@ public class WhatsNew : AbstractZenmevelWindow
     {
         ToolbarText = Language.Current.GetValue("WhatsNewH");
 
-        gameVersionHistorySelect = this.AddButtonSet<Pair<string, string>>(740, 520, 26, null, delegate (Pair<string, string> item)
+        gameVersionHistorySelect = this.AddButtonSet<Pair<string, string>>(740, 520, 26, null, delegate (Pair<string, string> item, bool IsDoubleClick, bool IsRightClick)
         {
 			if(item.RightItem.StartsWith("http://"))
 			{
@@ -38,7 +38,7 @@ public class WhatsNew : AbstractZenmevelWindow
         this.gameVersionHistorySelect.SetItems(gameVersionHistoryButtonTexts);
         this.gameVersionHistorySelect.CenterTextHorizontally = false;
 
-        AddButton(100, 26, Language.Current.GetValue("Back"), () => { ZenmevelGUIManager.Instance.HideAllWindows(); ZenmevelGUIManager.Instance.ShowWindow(SinglePlayerMenu.Instance); });
+        AddButton(100, 26, Language.Current.GetValue("Back"), _ => { ZenmevelGUIManager.Instance.HideAllWindows(); ZenmevelGUIManager.Instance.ShowWindow(SinglePlayerMenu.Instance); });
 
         SetFromControls();
         CenterWindow();

@@ -12,7 +12,9 @@ public delegate void ZenmevelButtonSetItemClicked<ItemType>( ItemType ClickedIte
 /// </summary>
 public delegate bool ZenmevelButtonSetItemClickedReversible<ItemType>( ItemType ClickedItem, bool PreviousValue );
 public delegate void ZenmevelButtonSetItemMouseoverDelegate<ItemType>( ItemType Item );
+#if DUPLICATE_DEFINITION
 /// <summary>
 /// Maps an item to what its button displays.
 /// </summary>
 public delegate ZenmevelGUIContent ZenmevelButtonSetItemToGUIContentDelegate<ItemType>( ItemType Item );
+#endif

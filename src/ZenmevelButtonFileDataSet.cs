@@ -445,7 +445,7 @@ public class ZenmevelButtonFileDataSet : AbstractZenmevelControl {
                         + item.LastUpdated.ToShortTimeString()
                     );
             } else {
-                content = this.itemToGUIContentDelegate.Invoke(item);
+                content = ZenmevelGUIContent.GetNextFree( this.itemToGUIContentDelegate.Invoke(item) );
             }
             
 

@@ -5,10 +5,14 @@ using System.Collections.Generic;
 
 //this will give you a set of selectable buttons, almost like a toggle selection list, except each button is clickable on its own without requiring the 
 // others to get toggled in any way at all.
+#if DUPLICATE_DEFINITION
 public delegate void ZenmevelButtonSetItemClicked<ItemType>( ItemType ClickedItem );
+#endif
 public delegate GUIContent ZenmevelButtonSetItemToGUIContentDelegate<ItemType>( ItemType Item );
+#if DUPLICATE_DEFINITION
 public delegate void ZenmevelButtonSetItemMouseoverDelegate<ItemType>( ItemType Item );
 public delegate GUIStyle ZenmevelGetGUIStyleForItemDelegate<ItemType>( ItemType Item );
+#endif
 public class ZenmevelButtonSet<ItemType> : AbstractZenmevelControl
 {
     private Rect scrollViewRect;
@@ -165,7 +169,7 @@ public class ZenmevelButtonSet<ItemType> : AbstractZenmevelControl
         {
             ItemType itemType = item;
             if ( itemClickedDelegate != null )
-                itemClickedDelegate(itemType); //do this afterwards in case it destroys the control it's on, since that's a natural thing to do
+                itemClickedDelegate(itemType, false, false); //do this afterwards in case it destroys the control it's on, since that's a natural thing to do
         }
     }
 }

@@ -49,7 +49,7 @@ public class ZenmevelButtonToggle : AbstractZenmevelControl {
             if (clickDelegate != null) {
                 // With no click delegate, a click plays a buzz instead of the click sound.
                 Game.Instance.PlaySound("ButtonClick");
-                clickDelegate();
+                clickDelegate(false);
             }
             else
                 Game.Instance.PlaySound("Buzz");

@@ -319,7 +319,7 @@ public class ZenmevelButtonToggleSet<ItemType> : AbstractZenmevelControl
             item = items[i];
             if ( this.itemToGUIContentDelegate == null )
                 guiContent = ZenmevelGUIContent.GetNextFree( item.ToString() );
-            else guiContent = itemToGUIContentDelegate( item );
+            else guiContent = ZenmevelGUIContent.GetNextFree( itemToGUIContentDelegate( item ) );
 
             currentlySelected = selectionStates[count];
             if ( guiContent.Style != null )

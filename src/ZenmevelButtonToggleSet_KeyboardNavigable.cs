@@ -219,7 +219,7 @@ public class ZenmevelButtonToggleSet_KeyboardNavigable<ItemType> : AbstractZenme
                 content = ZenmevelGUIContent.GetNextFree( item.ToString() );
             }
             else {
-                content = itemToGUIContentDelegate( item );
+                content = ZenmevelGUIContent.GetNextFree( itemToGUIContentDelegate( item ) );
             }
 
             isSelected = ZenmevelGUIManager.Instance.GetDoesThisControlHaveKeyboardFocus( this.SubControls[ i ] );

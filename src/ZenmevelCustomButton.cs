@@ -1,6 +1,8 @@
 using UnityEngine;
 
+#if DUPLICATE_DEFINITION
 public delegate void ZenmevelButtonClickDelegate();
+#endif
 
 /// <summary>
 /// Button drawn with an empty label in custom style 1; the text is drawn afterwards through the GUI
@@ -45,7 +47,7 @@ public class ZenmevelCustomButton : AbstractZenmevelControl
             {
                 this.IsMouseDown = true;
                 if (this.clickDelegate != null)
-                    this.clickDelegate();
+                    this.clickDelegate(false);
                 // If the event was marked used by the time the delegate returns, IsMouseDown is
                 // reset at once.
                 if (Event.current.type == EventType.Used)
@@ -58,7 +60,7 @@ public class ZenmevelCustomButton : AbstractZenmevelControl
             {
                 this.IsMouseDown = true;
                 if (this.clickDelegate != null)
-                    this.clickDelegate();
+                    this.clickDelegate(false);
             }
             else if (Event.current.type == EventType.MouseUp)
                 this.IsMouseDown = false;

@@ -188,7 +188,12 @@ public enum EvuckCouncilMemberDisposition {
 };
 public enum Expansion {
     None = 0,
-    Length = 1
+    Length = 1,
+    /// <summary>
+    /// The base game, always installed; later expansions follow it.
+    /// </summary>
+    ArchipelagoWorldsVastAndWide = None,
+    _TheMax = Length
 };
 public enum ExpansionsStatus {
     Missing = 0,
@@ -264,7 +269,10 @@ public enum FontType {
     BlackSmall = 4,
     BlackTiny = 5,
     LightNormalNowrap = 6,
-    BlackSemiTiny = 7
+    BlackSemiTiny = 7,
+    BlackNormal = 8,
+    BlackMedium = 9,
+    BlackBig = 10
 };
 public enum FourDirection {
     North = 0,
@@ -432,6 +440,7 @@ public enum InfluenceRangeType {
     Love3 = 7,
     Length = 8
 };
+#if DUPLICATE_DEFINITION
 /// <summary>
 /// The explicit int base and fixed values let contexts be used as indexes below Length.
 /// </summary>
@@ -452,6 +461,7 @@ public enum InputContextRelationship : int {
 	Overrides,
 	OverridedBy
 };
+#endif
 /// <summary>
 /// Stored as short to keep the type small. New sources must fit in that range.
 /// </summary>
@@ -534,8 +544,76 @@ public enum KeyBind : int {
     ToggleMinimapSize = 53,
     ToggleMinimapMode = 54,
     BuyRepairs = 55,
-    Length = 56
+    // The puzzle game's binds; the key-bindings menu lists Escape up to Length.
+    Escape = 56,
+    Control = 57,
+    MoveModifierKey = 58,
+    LeftClickActsAsRightClick_UKB1 = 59,
+    HintsModeToggle = 60,
+    ReviveBoard = 61,
+    TertiaryReviveBoard = 62,
+    SimSpeedPlus = 63,
+    SimSpeedMinus = 64,
+    EditorSave = 65,
+    ExportDynamicTextForTranslation = 66,
+    DebugAuthCycles = 67,
+    DebugMustAuthCyclesIncrement = 68,
+    MouseManuallyMarkBlock_4 = 69,
+    UseItemPaletteSlot_1 = 70,
+    UseItemPaletteSlot_2 = 71,
+    UseItemPaletteSlot_3 = 72,
+    UseItemPaletteSlot_4 = 73,
+    UseItemPaletteSlot_5 = 74,
+    SwitchSecondaryCursorBoard = 75,
+    SecondaryCursorMoveUp = 76,
+    SecondaryCursorMoveDown = 77,
+    SecondaryCursorMoveLeft = 78,
+    SecondaryCursorMoveRight = 79,
+    SecondarySetDirectionUp = 80,
+    SecondarySetDirectionDown = 81,
+    SecondarySetDirectionLeft = 82,
+    SecondarySetDirectionRight = 83,
+    SecondaryBlockDrag = 84,
+    SecondaryBlockReverseDrag = 85,
+    SecondaryBlockEmit = 86,
+    SecondaryClearMarks = 87,
+    SecondaryManuallyMarkBlock = 88,
+    SecondaryManuallyMarkBlock_2 = 89,
+    SecondaryManuallyMarkBlock_3 = 90,
+    SecondaryGoBackToLastMark_1 = 91,
+    SecondaryGoBackToLastMark_2 = 92,
+    SecondaryGoBackToLastMark_3 = 93,
+    SecondaryGoBackToLastMark_4 = 94,
+    SwitchTertiaryCursorBoard = 95,
+    TertiaryCursorMoveUp = 96,
+    TertiaryCursorMoveDown = 97,
+    TertiaryCursorMoveLeft = 98,
+    TertiaryCursorMoveRight = 99,
+    TertiarySetDirectionUp = 100,
+    TertiarySetDirectionDown = 101,
+    TertiarySetDirectionLeft = 102,
+    TertiarySetDirectionRight = 103,
+    TertiaryBlockDrag = 104,
+    TertiaryBlockReverseDrag = 105,
+    TertiaryBlockEmit = 106,
+    TertiaryClearMarks = 107,
+    TertiaryManuallyMarkBlock = 108,
+    TertiaryManuallyMarkBlock_2 = 109,
+    TertiaryManuallyMarkBlock_3 = 110,
+    TertiaryGoBackToLastMark_1 = 111,
+    TertiaryGoBackToLastMark_2 = 112,
+    TertiaryGoBackToLastMark_3 = 113,
+    TertiaryGoBackToLastMark_4 = 114,
+    TertiaryUseItemPaletteSlot_1 = 115,
+    TertiaryUseItemPaletteSlot_2 = 116,
+    TertiaryUseItemPaletteSlot_3 = 117,
+    TertiaryUseItemPaletteSlot_4 = 118,
+    TertiaryUseItemPaletteSlot_5 = 119,
+    Length = 120,
+    COUNT = Length,
+    OpenChatPopup = OpenChatPopup_UKB3
 };
+#if DUPLICATE_DEFINITION
 public enum KeyBindMappingType {
     None,
     Keyboard1,
@@ -545,6 +623,7 @@ public enum KeyBindMappingType {
     Mouse,
     JoystickOrAxis
 };
+#endif
 public enum LastDestinationFromType {
 	Normal,
 	Keybind,
@@ -746,6 +825,60 @@ public enum NetworkMessageType : byte {
     C_NotifyOfAdminKickDueToSomeoneElseConnectingWithSameName = 64,
     C_Heartbeat = 65,
     S_Heartbeat = 66,
+    // Puzzle-board protocol (NetworkHandling, GameLoop, the level and adventure windows); new codes go on from 67.
+    C_BoardHasViewedStartingScreen = 67,
+    S_BoardHasViewedStartingScreen = 68,
+    C_BoardStartCheckIn = 69,
+    S_BoardStartCheckIn = 70,
+    C_BoardTurnChange = 71,
+    S_BoardTurnChange = 72,
+    S_ClearEntireGame = 73,
+    C_DefinitelyPlayAdventure = 74,
+    S_DefinitelyPlayAdventure = 75,
+    C_DefinitelyPlayBoard = 76,
+    S_DefinitelyPlayBoard = 77,
+    C_DefinitelyPlayCutscene = 78,
+    S_DefinitelyPlayCutscene = 79,
+    C_HadDesync = 80,
+    S_HadDesync = 81,
+    S_Ping = 82,
+    C_PlayerHasLoadedBoard = 83,
+    S_PlayerHasLoadedBoard = 84,
+    C_ReceivingProgress = 85,
+    S_Reconnect = 86,
+    C_RejectAdventure = 87,
+    S_RejectAdventure = 88,
+    C_RejectBoard = 89,
+    S_RejectBoard = 90,
+    C_ReportHelpOpened = 91,
+    S_ReportHelpOpened = 92,
+    C_ReportRunStatusChange = 93,
+    S_ReportRunStatusChange = 94,
+    C_ReportSimSpeedChange = 95,
+    S_ReportSimSpeedChange = 96,
+    C_RequestPlayAdventure = 97,
+    S_RequestPlayAdventure = 98,
+    C_RequestPlayBoard = 99,
+    S_RequestPlayBoard = 100,
+    C_ReviveBoard = 101,
+    S_ReviveBoard = 102,
+    C_SendGameCommandForBoardPlayback = 103,
+    S_SendGameCommandForBoardPlayback = 104,
+    C_SendGameCommandToBoardHost = 105,
+    S_SendGameCommandToBoardHost = 106,
+    // The same messages as the members named, under the names that the puzzle-board code sends or reads.
+    C_PlayerNameCheck = C_ReceiveRequestForCustomerID,
+    S_PlayerConnecting = S_LobbyPlayerConnecting,
+    C_VersionCheck = C_LobbyVersionCheck,
+    C_PlayerUpdate = C_LobbyPlayerUpdate,
+    S_PlayerUpdate = S_LobbyPlayerUpdate,
+    C_ConnectPlayer = C_ReconnectPlayer,
+    C_GameIsFull = C_LobbyGameIsFull,
+    C_Ping = C_PingResponse,
+    CS_Ping = C_Ping,
+    SC_PlayerHasLoadedBoard = C_PlayerHasLoadedBoard,
+    S_OpenHelp = C_ReportHelpOpened,
+    C_SendAbilityUse = S_RequestAbilityUse,
 }
 /// <summary>
 /// Some values come in per-race variants, such as the broadcast towers and terraforming kits. Each

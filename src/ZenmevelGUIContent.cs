@@ -58,4 +58,21 @@ public struct ZenmevelGUIContent {
     result.Text = Text;
     return result;
   }
+
+  private static readonly System.Collections.Generic.Dictionary<Texture2D, GameImage> imagesByTexture = new System.Collections.Generic.Dictionary<Texture2D, GameImage>();
+  /// <summary>
+  /// Carries a Unity GUIContent's text and image over, for item delegates that return GUIContent;
+  /// each texture is wrapped in a GameImage once.
+  /// </summary>
+  public static ZenmevelGUIContent GetNextFree( GUIContent Content ) {
+    ZenmevelGUIContent result = GetNextFree( Content.text );
+    Texture2D texture = Content.image as Texture2D;
+    if ( texture != null ) {
+      GameImage image;
+      if ( !imagesByTexture.TryGetValue( texture, out image ) )
+        imagesByTexture[texture] = image = new GameImage( texture );
+      result.BottomImage = image;
+    }
+    return result;
+  }
 }

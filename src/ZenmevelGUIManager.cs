@@ -286,7 +286,7 @@ public class ZenmevelGUIManager
 		shouldShowFloatingControls = true;
 	}
 
-	public bool GetHasOpenWindow(bool IncludePaletteStyleWindows, bool IncludeWindowsThatAllowTitleScreenWindowOpeningButtons, bool IncludeWindwosThatAllowSettingsButton)
+	public bool GetHasOpenWindow(bool IncludePaletteStyleWindows = true, bool IncludeWindowsThatAllowTitleScreenWindowOpeningButtons = true, bool IncludeWindwosThatAllowSettingsButton = true)
 	{
 		for (int i = 0; i < AllWindows.Count; i++)
 		{
@@ -1122,6 +1122,109 @@ public class ZenmevelGUIManager
 			LocalMessages.RemoveAt(LocalMessages.Count - 1);
 		}
 		LocalMessages.Insert(0, MessageTextLine);
+	}
+
+	/// <summary>
+	/// A message for the local log; with suppressIfLoading it is dropped while the game waits for
+	/// its assets to load.
+	/// </summary>
+	public void AddMessage(string Message, bool suppressIfLoading)
+	{
+		if (suppressIfLoading && Game.Instance.WaitUntilAllAssetsAreLoadedBeforeTryingToDraw)
+		{
+			return;
+		}
+		AddLocalMessage(Message, ColorMath.White);
+	}
+
+	public void AddToolTipLine(string Line)
+	{
+		AddLineToNextTooltip(Line, TooltipLinePriorityType.Normal);
+	}
+
+	/// <summary>
+	/// IsDropdownItem gives the line dropdown-item priority; AnchorUp anchors the tooltip above.
+	/// </summary>
+	public void AddToolTipLine(string Line, bool IsDropdownItem, bool AnchorUp)
+	{
+		AddLineToNextTooltip(Line, IsDropdownItem ? TooltipLinePriorityType.DropdownItem : TooltipLinePriorityType.Normal, AnchorUp ? TooltipAnchoringType.Up : TooltipAnchoringType.None);
+	}
+
+	/// <summary>
+	/// Pool of GUIContent for item delegates: take one with GetNextFreeGUIContent, hand it back
+	/// with ReleaseGUIContent once drawn. BlankContent is shared and never pooled.
+	/// </summary>
+	private readonly Stack<GUIContent> freeGUIContents = new Stack<GUIContent>();
+	public static readonly GUIContent BlankContent = new GUIContent();
+
+	public GUIContent GetNextFreeGUIContent(string Text)
+	{
+		GUIContent content = freeGUIContents.Count > 0 ? freeGUIContents.Pop() : new GUIContent();
+		content.text = Text;
+		content.image = null;
+		content.tooltip = string.Empty;
+		return content;
+	}
+
+	public GUIContent GetNextFreeGUIContent(Texture Image)
+	{
+		GUIContent content = GetNextFreeGUIContent(string.Empty);
+		content.image = Image;
+		return content;
+	}
+
+	public void ReleaseGUIContent(GUIContent Content)
+	{
+		if (Content != null && Content != BlankContent && !freeGUIContents.Contains(Content))
+		{
+			freeGUIContents.Push(Content);
+		}
+	}
+
+	/// <summary>
+	/// GUI-font text within Bounds (GUI pass only), outlined by BorderOffset.
+	/// </summary>
+	public void DrawTextViaRenderer(Rect Bounds, string Text, FontType FontType, bool CenterHorizontally, bool CenterVertically, bool IncludeCorners)
+	{
+		DrawTextViaRenderer(Bounds, Text, FontType, CenterHorizontally, CenterVertically, IncludeCorners, ColorMath.AlmostWhite, ColorMath.AlmostBlack, 1);
+	}
+
+	public void DrawTextViaRenderer(Rect Bounds, string Text, FontType FontType, bool CenterHorizontally, bool CenterVertically, bool IncludeCorners, Color Inner, Color Outer, int BorderOffset)
+	{
+		ZenmevelSize size = Game.Instance.renderer.MeasureGUIText(Text, Mathf.RoundToInt(Bounds.width), FontType, BorderOffset);
+		float x = Bounds.x + BorderOffset, y = Bounds.y + BorderOffset;
+		if (CenterHorizontally)
+			x += (Bounds.width - size.Width) / 2f;
+		if (CenterVertically)
+			y += (Bounds.height - size.Height) / 2f;
+		Game.Instance.renderer.DrawGUITextBorderedOffset(Text, Mathf.RoundToInt(x), Mathf.RoundToInt(y), Mathf.RoundToInt(Bounds.width), Mathf.RoundToInt(Bounds.height), Inner, Outer, FontType, IncludeCorners, BorderOffset);
+	}
+
+	public ZenmevelSize MeasureTextViaRenderer(string Text, FontType FontType)
+	{
+		return Game.Instance.renderer.MeasureGUIText(Text, FontType, 1);
+	}
+
+	public ZenmevelSize MeasureTextViaRenderer(string Text, FontType FontType, int MaxWidth)
+	{
+		return Game.Instance.renderer.MeasureGUIText(Text, MaxWidth, FontType, 1);
+	}
+
+	/// <summary>
+	/// IDs of the GUI windows the tooltip and an expanded dropdown are drawn in; -1 while no
+	/// dropdown is expanded.
+	/// </summary>
+	public const int TOOLTIP_WINDOW_ID = 1000000;
+	public int TooltipWindowID { get { return TOOLTIP_WINDOW_ID; } }
+	public int ExpandedDropdownWindowID { get { return ExpandedDropdown == null ? -1 : TOOLTIP_WINDOW_ID + 1; } }
+
+	public void CloseExpandedDropdown()
+	{
+		if (ExpandedDropdown != null)
+		{
+			LastDropdownExpandedChangedTime = DateTime.Now;
+		}
+		ExpandedDropdown = null;
 	}
 
 	public void AddLocalMessage(string MessageText, Color TextColor)

@@ -37,7 +37,27 @@ public class ZenmevelLabel : AbstractZenmevelControl {
         this.text = NewText;
         this.fType = FType;
         this.characterSize = CharacterSize;
+        this.guiFontType = null;
     }
+    /// <summary>
+    /// Text in one of the GUI fonts: drawn in the GUI pass (Render), InnerColor outlined in
+    /// OuterColor by BorderOffset pixels, in place of the sprite text.
+    /// </summary>
+    public void SetText( string NewText, FontType FType ) {
+        this.text = NewText;
+        this.guiFontType = FType;
+    }
+    private FontType? guiFontType;
+    public Color OuterColor = ColorMath.AlmostBlack;
+    public int BorderOffset = 1;
+    public bool UseScrolling;
+    private Vector2 scrollPosition;
+    public void ResetScrolling() { scrollPosition = Vector2.zero; }
+    private Texture2D texture;
+    /// <summary>
+    /// A texture drawn (GUI pass) at the label's upper left; null removes it.
+    /// </summary>
+    public void SetTexture( Texture2D NewTexture ) { texture = NewTexture; }
     public void SetSizeToText() {
         ZenmevelSize size = Game.Instance.renderer.MeasureSpriteText( this.text, FontType, CharacterSize );
         SetWidth( size.Width );
@@ -71,6 +91,8 @@ public class ZenmevelLabel : AbstractZenmevelControl {
     public BitmapFontType FontType { get { return this.fType; } }
     public float CharacterSize { get { return this.characterSize; } }
     public ZenmevelSize GetTextSize() {
+        if ( guiFontType != null )
+            return Game.Instance.renderer.MeasureGUIText( this.text, guiFontType.Value, BorderOffset );
         return ZenmevelGUIManager.Instance.MeasureSpriteTextViaRenderer( this.text, this.fType, this.characterSize );
     }
     public void AutosizeToImage() {
@@ -150,7 +172,7 @@ public class ZenmevelLabel : AbstractZenmevelControl {
             shownColor *= DrawColor;
 
         if ( Image == null || this.ShouldDrawTextEvenWhenImageNotNull) {
-            if ( !string.IsNullOrEmpty( this.text ) ) {
+            if ( !string.IsNullOrEmpty( this.text ) && guiFontType == null ) {
                 innerRect.y += TextOffsetY;
                 innerRect.x += TextOffsetX;
                 innerRect.width += this.AllowedOverflowWidthBuffer; //avoid cutting off text that's higher than the predicted size
@@ -192,5 +214,27 @@ public class ZenmevelLabel : AbstractZenmevelControl {
         }
     }
 
-    public override void Render( Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft ) { }
+    /// <summary>
+    /// Draws the texture and the GUI-font text. innerRect gets the text's full wrapped height; with
+    /// UseScrolling a taller text scrolls within the label's bounds.
+    /// </summary>
+    public override void Render( Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft ) {
+        Rect bounds = this.GetBounds( ParentBounds );
+        if ( texture != null )
+            GUI.DrawTexture( new Rect( bounds.x + TextureOffsetX, bounds.y + TextureOffsetY, texture.width, texture.height ), texture );
+        if ( guiFontType == null || string.IsNullOrEmpty( this.text ) )
+            return;
+        ZenmevelSize size = Game.Instance.renderer.MeasureGUIText( text, Mathf.RoundToInt( bounds.width ), guiFontType.Value, BorderOffset );
+        innerRect = new Rect( 0, 0, bounds.width, size.Height );
+        int x = BorderOffset + TextOffsetX, y = BorderOffset + TextOffsetY;
+        if ( UseScrolling ) {
+            scrollPosition = GUI.BeginScrollView( bounds, scrollPosition, new Rect( 0, 0, bounds.width - 20, size.Height ), false, false );
+            Game.Instance.renderer.DrawGUITextBorderedOffset( text, x, y, Mathf.RoundToInt( bounds.width - 20 ), size.Height, InnerColor, OuterColor, guiFontType.Value, false, BorderOffset );
+            GUI.EndScrollView();
+        } else {
+            if ( CenterHorizontally ) x += Mathf.RoundToInt( ( bounds.width - size.Width ) / 2 );
+            if ( CenterVertically ) y += Mathf.RoundToInt( ( bounds.height - size.Height ) / 2 );
+            Game.Instance.renderer.DrawGUITextBorderedOffset( text, Mathf.RoundToInt( bounds.x ) + x, Mathf.RoundToInt( bounds.y ) + y, Mathf.RoundToInt( bounds.width ), Mathf.RoundToInt( bounds.height ), InnerColor, OuterColor, guiFontType.Value, false, BorderOffset );
+        }
+    }
 }

@@ -44,7 +44,7 @@ public static class ZenmevelMainCameraImplementations {
             Log("FixedUpdate: " + e, e.StackTrace, LogType.Error, e);
         }
 
-        if ( Game.Instance.CurrentMultiStageProcess != MultiStageProcess.None ) {
+        if ( Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None ) {
             Game.Instance.ContinueMultiStageProcess();
 
             // While a multi-stage process runs, music and ambience are paused again on every

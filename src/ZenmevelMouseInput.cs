@@ -87,7 +87,7 @@ public class ZenmevelMouseInput {
 	/// that key bind is set. Buttons above 2 give Unrecognized.
 	/// </summary>
 	public ClickType GetOriginalEventClickType() {
-		if ( Game.Instance.ActiveKeyBinds[ InputKey.MouseSwapLeftRight ] != 0 ) {
+		if ( Game.Instance.ActiveKeyBinds[ (int)KeyBind.SwapLeftAndRightMouseButtons ] != 0 ) {
 			switch ( OriginalEvent.button ) {
 				case 0: return ClickType.Right;
 				case 1: return ClickType.Left;
@@ -271,7 +271,7 @@ public class ZenmevelMouseInput {
 		}
 	}
 	public ClickType ForGUI_GetClickType() {
-		if ( Game.Instance.ActiveKeyBinds[ InputKey.MouseSwapLeftRight ] != 0 ) {
+		if ( Game.Instance.ActiveKeyBinds[ (int)KeyBind.SwapLeftAndRightMouseButtons ] != 0 ) {
 			// Reads Event.current directly, so this must only be called from inside a GUI event.
 			switch (Event.current.button) {
 				case 0: return ClickType.Right;

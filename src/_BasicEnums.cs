@@ -3,7 +3,7 @@
 /// before Length and raise Length by one, or anything keyed on the numbers shifts. Length (47)
 /// equals the count of members, None included, so it can size an array indexed by this enum.
 /// </summary>
-public enum AttitudeFactorType: int{ None=0, OriginalInherentDislike=1, OriginalInherentLike=2, War=3, PirateAttack=4, ShipKillOutsideWar=5, Pity=6, InvertedPity=7, PoorPublicOrder=8, OurCoupPositive=9, OurCoupNegative=10, DeclarationOfWar=11, EnemyOfMyEnemy=12, FriendOfMyFriend=13, GratefulForTechnology=14, PlanetEnvy=15, Warmonger=16, Weakling=17, WellbeingAdmiration=18, CommercePartner=19, FoundingPartner=20, FuzzyPacifism=21, TheQueenIsDead=22, SuspicionOfConspiracy=23, HatesWimps=24, FearsBullies=25, HappyToAssist=26, GratefulForAssistance=27, ResentfulOfAssistance=28, ResentfulOfIntrusionIntoLocalSpace=29, DestroyedOurSpaceInstallations=30, HeardRumorsPositive=31, HeardRumorsNegative=32, ActsOfTerrorism=33, AnnoyedAtEscapingPOWs=34, ImpressedByEscapingPOWs=35, AngryAtPOWDeaths=36, DisgustedAtWarCrimes=37, ImpressedByWarCrimes=38, TheyHateUs=39, TheyLikeUs=40, GasGiantIgnitionAttempt=41, FearEmpire=42, SmugglerEmpire=43, BetrayedByFederation=44, JointFederationMembership=45, WeNeedToStickTogether=46, Length=47}
+public enum AttitudeFactorType: int{ None=0, OriginalInherentDislike=1, OriginalInherentLike=2, War=3, PirateAttack=4, ShipKillOutsideWar=5, Pity=6, InvertedPity=7, PoorPublicOrder=8, OurCoupPositive=9, OurCoupNegative=10, DeclarationOfWar=11, EnemyOfMyEnemy=12, FriendOfMyFriend=13, GratefulForTechnology=14, PlanetEnvy=15, Warmonger=16, Weakling=17, WellbeingAdmiration=18, CommercePartner=19, FoundingPartner=20, FuzzyPacifism=21, TheQueenIsDead=22, SuspicionOfConspiracy=23, HatesWimps=24, FearsBullies=25, HappyToAssist=26, GratefulForAssistance=27, ResentfulOfAssistance=28, ResentfulOfIntrusionIntoLocalSpace=29, DestroyedOurSpaceInstallations=30, HeardRumorsPositive=31, HeardRumorsNegative=32, ActsOfTerrorism=33, AnnoyedAtEscapingPOWs=34, ImpressedByEscapingPOWs=35, AngryAtPOWDeaths=36, DisgustedAtWarCrimes=37, ImpressedByWarCrimes=38, TheyHateUs=39, TheyLikeUs=40, GasGiantIgnitionAttempt=41, FearEmpire=42, SmugglerEmpire=43, BetrayedByFederation=44, JointFederationMembership=45, WeNeedToStickTogether=46, LikesTotalWar=47, DislikesTotalWar=48, Length=49}
 /// <summary>
 /// The values run from most hostile (Hate3=1) to most friendly (Love3=7), with Neutral=4 in the
 /// middle. Numeric comparisons therefore order attitudes. For example, Hate1 (3) &lt; Neutral (4)
@@ -110,13 +110,13 @@ public enum ControlMode: int{ KeyboardAction=0, GamepadAction=1}
 /// so the two directions of one axis are adjacent values. The scrollwheel also has its two
 /// directions as separate members.
 /// </summary>
-public enum CustomAxis: int{ None=0, Left=1, Right=2, Up=3, Down=4, Positive3rd=5, Negative3rd=6, Positive4th=7, Negative4th=8, Positive5th=9, Negative5th=10, Positive6th=11, Negative6th=12, Positive7th=13, Negative7th=14, Positive8th=15, Negative8th=16, ScrollwheelUp=17, ScrollwheelDown=18, Length=19}
+public enum CustomAxis: int{ None=0, Left=1, Right=2, Up=3, Down=4, Positive3rd=5, Negative3rd=6, Positive4th=7, Negative4th=8, Positive5th=9, Negative5th=10, Positive6th=11, Negative6th=12, Positive7th=13, Negative7th=14, Positive8th=15, Negative8th=16, ScrollwheelUp=17, ScrollwheelDown=18, Length=19, _TheMax=Length}
 /// <summary>
 /// This lists one member per axis, where CustomAxis lists each direction separately. The numbered
 /// members' values equal their ordinal, so a3rd=3 through a8th=8. Scrollwheel is 9 and Length is
 /// 10.
 /// </summary>
-public enum CustomAxisInternal: int{ None=0, Horizontal=1, Vertical=2, a3rd=3, a4th=4, a5th=5, a6th=6, a7th=7, a8th=8, Scrollwheel=9, Length=10}
+public enum CustomAxisInternal: int{ None=0, Horizontal=1, Vertical=2, a3rd=3, a4th=4, a5th=5, a6th=6, a7th=7, a8th=8, Scrollwheel=9, Length=10, _TheMax=Length}
 /// <summary>
 /// Length (10) counts None too, so a per-damage-kind table indexed by value needs 10 slots.
 /// </summary>

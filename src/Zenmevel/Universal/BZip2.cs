@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using ICSharpCode.SharpZipLib.BZip2;
 namespace Zenmevel.Universal
 {
 	public sealed class BZip2

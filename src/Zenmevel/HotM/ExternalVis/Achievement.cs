@@ -24,7 +24,7 @@ public class Achievement
 	{
 		Achievements.Clear();
 		AllAchievements.Clear();
-		for (AchievementType type = AchievementType.None; type < AchievementType.MAX; type++)
+		for (AchievementType type = AchievementType.None; type < AchievementType.Length; type++)
 		{
 			if (type == AchievementType.None)
 				continue;
