@@ -242,4 +242,5 @@ public enum AbilityUseResultType : int {
 	CV_InsufficientUnusableLand=211,
 	CV_PlanetSuppressed=212,
 	CV_RequiresValidNodeTypeSelection=213,
+	None=Unknown,
 }

@@ -62,6 +62,13 @@ public abstract class AbstractZenmevelControl
     /// Returns true when the mouse counts as over this control, marking the cursor as over
     /// something clickable if requested and firing the mouseover delegate.
     /// </summary>
+    /// <summary>
+    /// Form used by the GUI-pass controls, which pass their parent's bounds.
+    /// </summary>
+    protected bool TryMouseoverEvent( Rect ParentBounds, Vector3 MousePositionFromTopLeft )
+    {
+        return TryMouseoverEvent( GetBounds( ParentBounds ), MousePositionFromTopLeft, true );
+    }
     protected bool TryMouseoverEvent( Rect AbsoluteControlBounds, Vector3 MousePositionFromTopLeft, bool CountAsClickableElement )
     {
         if ( AbsoluteControlBounds.Contains( MousePositionFromTopLeft ) )

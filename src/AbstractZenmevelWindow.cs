@@ -946,7 +946,7 @@ public abstract class AbstractZenmevelWindow
 		AddControl( control, Width, Height );
 		return control;
 	}
-	public ZenmevelToggle AddSimpleToggle( ZenmevelToggleChangedDelegate ChangedDelegate )
+	public ZenmevelToggle AddSimpleToggle( ZenmevelToggleChangedDelegate ChangedDelegate = null )
 	{
 		ZenmevelToggle control = new ZenmevelToggle();
 		control.SetLabelText( string.Empty );
@@ -991,8 +991,8 @@ public abstract class AbstractZenmevelWindow
 	/// Note that Width and Height are just the "header" stuff.  THe value they show is beyond their width.
 	/// </summary>
 	public ZenmevelHorizontalSlider<ItemType> AddHorizontalSlider<ItemType>( int Width, int Height, int ValueDisplayWidth, IEnumerable<ItemType> Items,
-				ZenmevelHorizontalSliderSelectionChangedDelegate<ItemType> SelectionChangedDelegate,
-				ZenmevelHorizontalSliderItemDelegate<ItemType> ItemToStringDelegate )
+				ZenmevelHorizontalSliderSelectionChangedDelegate<ItemType> SelectionChangedDelegate = null,
+				ZenmevelHorizontalSliderItemDelegate<ItemType> ItemToStringDelegate = null )
 	{
 		ZenmevelHorizontalSlider<ItemType> control = new ZenmevelHorizontalSlider<ItemType>();
 		control.SetItems( Items );

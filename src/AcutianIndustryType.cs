@@ -25,4 +25,5 @@ public enum AcutianIndustryType : int {
 	WasteManagement=16,
 	Defense=17,
 	Length=18,
+	Acutians=Defense,
 }

@@ -43,9 +43,9 @@ public class AdventureMapNode {
             }
 
             // Completed takes priority over skipped when both have been recorded.
-            return this.HasBeenCompleted ? AdventureMapNodeMarkerState.COMPLETE
-                : this.HasBeenSkipped ? AdventureMapNodeMarkerState.SKIPPED
-                : AdventureMapNodeMarkerState.REVEALED;
+            return this.HasBeenCompleted ? AdventureMapNodeMarkerState.COMPLETED
+                : this.HasBeenSkipped ? AdventureMapNodeMarkerState.ATTEMPTED_BUT_NOT_COMPLETED
+                : AdventureMapNodeMarkerState.REVEALED_BUT_NOT_COMPLETED;
         }
     }
 

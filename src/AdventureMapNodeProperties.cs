@@ -59,7 +59,7 @@ public class AdventureMapNodeProperties : AbstractZenmevelWindow
             GameImageAnimator[] anims = Game.Instance.CurrentAdventure.GetMarkerImageSet(item);
             if (anims != null)
             {
-                GameImage currentImage = anims[(int)AdventureMapNodeMarkerImageType.NORMAL].CurrentImage;
+                GameImage currentImage = anims[(int)AdventureMapNodeMarkerState.REVEALED_BUT_NOT_COMPLETED].CurrentImage;
                 if (currentImage != null)
                 {
                     if (currentImage.Texture == null)
@@ -99,7 +99,7 @@ public class AdventureMapNodeProperties : AbstractZenmevelWindow
             // throws on text that is not an integer.
             Node.MapLocation = ZenmevelPoint.Create(Convert.ToInt32(nodeXTextbox.GetText()), Convert.ToInt32(nodeYTextbox.GetText()));
             Node.MarkerImageSetID = markerSetSelect.GetSelectedItem();
-            for (AdventureMapNodeLevelVariationType variationType = AdventureMapNodeLevelVariationType.NO_VARIATION; variationType < AdventureMapNodeLevelVariationType.ENUM_COUNT; variationType++)
+            for (AdventureMapNodeLevelVariationType variationType = AdventureMapNodeLevelVariationType.NO_VARIATION; variationType < AdventureMapNodeLevelVariationType.Length; variationType++)
             {
                 string levelName = levelSelects[(int)variationType].GetSelectedItem();
                 Node.SetVariationLevel(variationType, levelName);
@@ -123,11 +123,11 @@ public class AdventureMapNodeProperties : AbstractZenmevelWindow
         EndLayoutColumnAndStartAnother();
 
         // One dropdown per variation type, indexed by the enum cast to int. Save and
-        // SubclassPreShow both rely on ENUM_COUNT matching this length.
-        levelSelects = new ZenmevelSingleSelectDropdown<string>[(int)AdventureMapNodeLevelVariationType.ENUM_COUNT];
+        // SubclassPreShow both rely on Length matching this length.
+        levelSelects = new ZenmevelSingleSelectDropdown<string>[(int)AdventureMapNodeLevelVariationType.Length];
 
         AddLabel(100, 26, Language.Current.GetValue("AdventureMapNodePropertiesLevels"));
-        for (AdventureMapNodeLevelVariationType variationType = AdventureMapNodeLevelVariationType.NO_VARIATION; variationType < AdventureMapNodeLevelVariationType.ENUM_COUNT; variationType++)
+        for (AdventureMapNodeLevelVariationType variationType = AdventureMapNodeLevelVariationType.NO_VARIATION; variationType < AdventureMapNodeLevelVariationType.Length; variationType++)
         {
             BeginRow();
             AddLabel(100, 26, Language.Current.GetValue("LVT_" + variationType.ToString()));
@@ -179,7 +179,7 @@ public class AdventureMapNodeProperties : AbstractZenmevelWindow
                 dropdown.SetItems(levelSet.levelFileNamesAll);
         }
 
-        for (AdventureMapNodeLevelVariationType variationType = AdventureMapNodeLevelVariationType.NO_VARIATION; variationType < AdventureMapNodeLevelVariationType.ENUM_COUNT; variationType++)
+        for (AdventureMapNodeLevelVariationType variationType = AdventureMapNodeLevelVariationType.NO_VARIATION; variationType < AdventureMapNodeLevelVariationType.Length; variationType++)
         {
             string levelName = Node.GetVariationLevel(variationType);
             levelSelects[(int)variationType].SetSelectedItem(levelName);

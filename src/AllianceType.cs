@@ -16,4 +16,5 @@ public enum AllianceType : int {
 	TheBetrayed=7,
 	SmugglerEmpire=8,
 	Length=9,
+	Neutral=None,
 }

@@ -149,6 +149,9 @@ public class Armada
     }
     return this.CurrentPriority;
   }
+  public bool GetIsRaiding() {
+    return this.GetPriority( this.ParentNode ) == ShipPriorityType.Raiding;
+  }
   /// <summary>
   /// Returns the node the armada belongs to afterward; the caller must use that node from then on.
   /// Any armada that shares a node, or that sits on a non-fleet node, is split off into a new

@@ -72,8 +72,8 @@ public class BasicTargetedUsableItemDefinition : UsableItemDefinition {
 					if ( block.SpecialData != null ) continue; //can't apply to specials
 					// Directions below Diagonal are the straight ones. They are replaced by a
 					// random value in [Diagonal, DiagonalLength).
-					if ( block.Direction < BlockDirection.Diagonal ) //only extend if it's not already
-						block.SetDirection( (BlockDirection)Tile.Board.Random.Next( (int)BlockDirection.Diagonal, (int)BlockDirection.DiagonalLength ), false );
+					if ( block.Direction < BlockDirection.UpDown ) //only extend if it's not already
+						block.SetDirection( (BlockDirection)Tile.Board.Random.Next( (int)BlockDirection.UpDown, (int)BlockDirection.Length ), false );
 				}
 				Game.Instance.PlaySound( "Extend" );
 				break;
@@ -84,8 +84,8 @@ public class BasicTargetedUsableItemDefinition : UsableItemDefinition {
 					if ( block.SpecialData != null ) continue; //can't apply to specials
 					// Diagonal or higher directions are replaced by a random value in [Horizontal,
 					// HorizontalLength).
-					if ( block.Direction >= BlockDirection.Diagonal ) //only constrain if it's not already
-						block.SetDirection( (BlockDirection)Tile.Board.Random.Next( (int)BlockDirection.Horizontal, (int)BlockDirection.HorizontalLength ), false );
+					if ( block.Direction >= BlockDirection.UpDown ) //only constrain if it's not already
+						block.SetDirection( (BlockDirection)Tile.Board.Random.Next( (int)BlockDirection.Up, (int)BlockDirection.UpDown ), false );
 				}
 				Game.Instance.PlaySound( "Constrain" );
 				break;
@@ -139,10 +139,10 @@ public class BasicTargetedUsableItemDefinition : UsableItemDefinition {
 					if ( block.SpecialData != null ) continue; //scrambler does not effect specials
 					// Each block keeps its direction family: straight stays straight and diagonal
 					// stays diagonal. Directions from GridVariable up are left unchanged.
-					if ( block.Direction < BlockDirection.Diagonal ) //only randomize it if it's already an arrow or a line block
-						block.SetDirection( (BlockDirection)Tile.Board.Random.Next( (int)BlockDirection.Horizontal, (int)BlockDirection.HorizontalLength ), false );
-					else if ( block.Direction < BlockDirection.GridVariable )
-						block.SetDirection( (BlockDirection)Tile.Board.Random.Next( (int)BlockDirection.Diagonal, (int)BlockDirection.DiagonalLength ), false );
+					if ( block.Direction < BlockDirection.UpDown ) //only randomize it if it's already an arrow or a line block
+						block.SetDirection( (BlockDirection)Tile.Board.Random.Next( (int)BlockDirection.Up, (int)BlockDirection.UpDown ), false );
+					else if ( block.Direction < BlockDirection.Length )
+						block.SetDirection( (BlockDirection)Tile.Board.Random.Next( (int)BlockDirection.UpDown, (int)BlockDirection.Length ), false );
 				}
 				break;
 			case UsableItemType.HugeBoulder:

@@ -37,7 +37,7 @@ public class BlockColorClearCountObjective : LevelObjective
             allowedClearTypes = allowedClearMethods;
         else
         {
-            allowedClearTypes = new bool[(int)BlockClearingMethod.ENUM_COUNT];
+            allowedClearTypes = new bool[(int)BlockClearingMethod.Length];
             for (int i = 0; i < allowedClearTypes.Length; i++)
                 allowedClearTypes[i] = true;
         }
@@ -55,7 +55,7 @@ public class BlockColorClearCountObjective : LevelObjective
             allowedClearTypes = allowedClearMethods;
         else
         {
-            allowedClearTypes = new bool[(int)BlockClearingMethod.ENUM_COUNT];
+            allowedClearTypes = new bool[(int)BlockClearingMethod.Length];
             for (int i = 0; i < allowedClearTypes.Length; i++)
                 allowedClearTypes[i] = true;
         }
@@ -64,7 +64,7 @@ public class BlockColorClearCountObjective : LevelObjective
     private int GetBlocksClearedForBoard(GameBoard Board)
     {
         int count = 0;
-        for (BlockClearingMethod method = BlockClearingMethod.Chain; method < BlockClearingMethod.ENUM_COUNT; method++)
+        for (BlockClearingMethod method = BlockClearingMethod.Chain; method < BlockClearingMethod.Length; method++)
             if (allowedClearTypes[(int)method])
                 if (Board.BlockClearCountsByColorAndMethod.ContainsKey(color) && Board.BlockClearCountsByColorAndMethod[color].ContainsKey(method))
                     count += Board.BlockClearCountsByColorAndMethod[color][method];
@@ -96,7 +96,7 @@ public class BlockColorClearCountObjective : LevelObjective
     {
         get
         {
-            return string.Concat(new object[] { Language.Current.GetValue("LevelObjective_Clear"), " ", RequiredClearCount, " ", color.ColorName(RequiredClearCount == 1 ? ColorContext.Noun : ColorContext.Nouns), " ", RequiredClearCount == 1 ? Language.Current.GetValue("LevelObjective_Block") : Language.Current.GetValue("LevelObjective_Blocks"), GetProgressStringSuffixForClearMethods(allowedClearTypes) });
+            return string.Concat(new object[] { Language.Current.GetValue("LevelObjective_Clear"), " ", RequiredClearCount, " ", color.ColorName(RequiredClearCount == 1 ? ColorContext.BeforeBlock : ColorContext.BeforeBlockPlural), " ", RequiredClearCount == 1 ? Language.Current.GetValue("LevelObjective_Block") : Language.Current.GetValue("LevelObjective_Blocks"), GetProgressStringSuffixForClearMethods(allowedClearTypes) });
         }
     }
 
@@ -120,7 +120,7 @@ public class BlockColorClearCountObjective : LevelObjective
             clearedCount = RequiredClearCount;
         if (tempResult.Count == 0)
             tempResult.Add(new ObjectiveProgressDescription());
-        tempResult[0].Text = string.Concat(new object[] { Language.Current.GetValue("LevelObjective_Cleared"), " ", clearedCount, " ", color.ColorName(RequiredClearCount == 1 ? ColorContext.Noun : ColorContext.Nouns), " ", RequiredClearCount == 1 ? Language.Current.GetValue("LevelObjective_Block") : Language.Current.GetValue("LevelObjective_Blocks"), " ", Language.Current.GetValue("LevelObjective_Of"), " ", RequiredClearCount, LevelObjective.GetProgressStringSuffixForClearMethods(allowedClearTypes) });
+        tempResult[0].Text = string.Concat(new object[] { Language.Current.GetValue("LevelObjective_Cleared"), " ", clearedCount, " ", color.ColorName(RequiredClearCount == 1 ? ColorContext.BeforeBlock : ColorContext.BeforeBlockPlural), " ", RequiredClearCount == 1 ? Language.Current.GetValue("LevelObjective_Block") : Language.Current.GetValue("LevelObjective_Blocks"), " ", Language.Current.GetValue("LevelObjective_Of"), " ", RequiredClearCount, LevelObjective.GetProgressStringSuffixForClearMethods(allowedClearTypes) });
         tempResult[0].IsComplete = clearedCount >= RequiredClearCount;
         return tempResult;
     }
@@ -172,7 +172,7 @@ public class BlockColorClearCountObjective : LevelObjective
         bool[] allowedClearMethods = null;
         if (dataTokens.Length > 3)
         {
-            allowedClearMethods = new bool[(int)BlockClearingMethod.ENUM_COUNT];
+            allowedClearMethods = new bool[(int)BlockClearingMethod.Length];
             string[] methodTokens = dataTokens[3].Split(new char[] { ',' });
             foreach (string methodToken in methodTokens)
                 allowedClearMethods[Convert.ToInt32(methodToken)] = true;

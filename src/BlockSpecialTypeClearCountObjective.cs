@@ -49,8 +49,8 @@ public class BlockSpecialTypeClearCountObjective : LevelObjective
         if (allowedClearMethods == null)
         {
             // A null argument means every clear method is allowed. The array is sized to
-            // BlockClearingMethod.MAX so it can be indexed by any method ordinal.
-            this.allowedClearTypes = new bool[(int)BlockClearingMethod.MAX];
+            // BlockClearingMethod.Length so it can be indexed by any method ordinal.
+            this.allowedClearTypes = new bool[(int)BlockClearingMethod.Length];
             for (int i = 0; i < allowedClearTypes.Length; ++i)
                 allowedClearTypes[i] = true;
         }
@@ -64,11 +64,11 @@ public class BlockSpecialTypeClearCountObjective : LevelObjective
         this.requiredClearCount = requiredClearCount;
         // An ordinal out of range leaves specialType at the enum's default value instead of
         // throwing.
-        if(typeOrdinal >= 0 && typeOrdinal < (int)SpecialBlockType.COUNT)
+        if(typeOrdinal >= 0 && typeOrdinal < (int)SpecialBlockType.Length)
             this.specialType = (SpecialBlockType)typeOrdinal;
         if (allowedClearMethods == null)
         {
-            this.allowedClearTypes = new bool[(int)BlockClearingMethod.MAX];
+            this.allowedClearTypes = new bool[(int)BlockClearingMethod.Length];
             for (int i = 0; i < allowedClearTypes.Length; ++i)
                 allowedClearTypes[i] = true;
         }
@@ -93,7 +93,7 @@ public class BlockSpecialTypeClearCountObjective : LevelObjective
         int result = 0;
         // The loop starts at Chain, so any method ordinal below Chain is never counted. It indexes
         // allowedClearTypes, which therefore needs at least MAX entries.
-        for (BlockClearingMethod blockClearingType = BlockClearingMethod.Chain; blockClearingType < BlockClearingMethod.MAX; blockClearingType++)
+        for (BlockClearingMethod blockClearingType = BlockClearingMethod.Chain; blockClearingType < BlockClearingMethod.Length; blockClearingType++)
             if (this.allowedClearTypes[(int)blockClearingType])
             {
                 // A special type or method with no entry in the board's counts adds 0.
@@ -216,7 +216,7 @@ public class BlockSpecialTypeClearCountObjective : LevelObjective
         // false. An ordinal of MAX or above throws IndexOutOfRangeException.
         if (dataTokens.Length > 3)
         {
-            allowedClearTypes = new bool[(int)BlockClearingMethod.MAX];
+            allowedClearTypes = new bool[(int)BlockClearingMethod.Length];
             string[] allowedClearMethodTokens = dataTokens[3].Split(new char[] { ',' });
             foreach (string s in allowedClearMethodTokens)
                 allowedClearTypes[Convert.ToInt32(s)] = true;

@@ -37,7 +37,7 @@ public class BoardAI
             return;
         }
 
-        this.Board.SetIsFastForwarding(false, false, "AI1");
+        this.Board.SetIsFastForwarding(false, false, "AI1", false);
         // When the board is not dire and holds fewer blocks than the rows above the difficulty's
         // threshold, fast forward is switched on; for example width 6, height 12 and difficulty 0
         // skip 6 rows, so fewer than 36 blocks triggers it.
@@ -54,7 +54,7 @@ public class BoardAI
             if(rowsToSkip > 0)
             {
                 int cellsToSkip = this.Board.Width * rowsToSkip;
-                if(cellsToSkip > this.Board.Blocks.Count) this.Board.SetIsFastForwarding(true, true, "AI2");
+                if(cellsToSkip > this.Board.Blocks.Count) this.Board.SetIsFastForwarding(true, true, "AI2", false);
             }
         }
 
@@ -440,7 +440,7 @@ public class BoardAI
             else
             {
                 BlockMatchType match = Tile.ClaimedBlock.GetBlockMatchesColor(Color);
-                return (Tile.ClaimedBlock.CurrentDyingAnimation == null && match != BlockMatchType.None && match != BlockMatchType.NonRedirectingMatch && !this.Chain.Contains(Tile.ClaimedBlock)) ? CheckResult.Match : CheckResult.Continue;
+                return (Tile.ClaimedBlock.CurrentDyingAnimation == null && match != BlockMatchType.NoMatch && match != BlockMatchType.NonRedirectingMatch && !this.Chain.Contains(Tile.ClaimedBlock)) ? CheckResult.Match : CheckResult.Continue;
             }
         }
 

@@ -251,7 +251,7 @@ public class BoardStream {
 
                 // A matching block only fires when it is free or belongs to a chain of its own
                 // color, and only once the stream crosses its centerline.
-                if ( MatchType != BlockMatchType.None && ( Block.CurrentChain == null || Block.CurrentChain.ChainColor == Block.BlockColor ) ) {
+                if ( MatchType != BlockMatchType.NoMatch && ( Block.CurrentChain == null || Block.CurrentChain.ChainColor == Block.BlockColor ) ) {
                     if ( this.DoesThisCollideWithBlockCenterline( Block ) ) {
                         if ( Block.EmitStream( this.Chain, this.BlockColor, false, false, false,
                             UsableItemType.Length, MatchType, this ) )
@@ -435,7 +435,7 @@ public class BoardStream {
             Trail.RotationDegrees = Configuration.PermanentRandom.Next( 0, 360 );
             Trail.IsRotationIncreasing = Configuration.PermanentRandom.Next( 0, 100 ) > 50;
             Trail.Image = imgEnergized;
-            Trail.ShaderType = ShaderType.AdditiveDouble;
+            Trail.ShaderType = ShaderType.Additive;
             this.Board.StreamTrails.Add( Trail );
         }
     }

@@ -103,7 +103,7 @@ public class CombatEncounter {
   private static readonly ZenmevelRandomDrawBag<FlockBehaviorType> tempStatic_EnemyFlagshipBehavior = new ZenmevelRandomDrawBag<FlockBehaviorType>();
   private static readonly ZenmevelRandomDrawBag<ShipType> tempStatic_PowerupTypes = new ZenmevelRandomDrawBag<ShipType>();
   private static readonly List<RaceType> tempStatic_GetRacesEligibleForRadialScannerPirateSpawn = new List<RaceType>();
-  public static void Create(string BackgroundImageName, Contract RelatedContract, ScenarioType Scenario, List<MetaMapNode> OtherInvolvedNodes, CombatLocationType Location, int SpaceJunk) {
+  public static void Create(string BackgroundImageName, Contract RelatedContract, ScenarioType Scenario, List<MetaMapNode> OtherInvolvedNodes, CombatLocationType Location, int SpaceJunk = 0) {
     World world = World.Instance;
     CombatEncounter result = new CombatEncounter();
     world.CurrentCombat = result;

@@ -27,26 +27,14 @@ public static class Configuration {
     public static string CurrentParentGameExecutable = string.Empty;
     public static string CurrentParentGameExecutableSubdirectory = string.Empty;
 
-    private const string LocalApplicationDataSubfolder = "BlockPuzzleGame";
-    private static string localApplicationDataFolder;
-
     /// <summary>
-    /// The writable per-user folder for settings, saves, logs and screenshots, with a trailing "/".
-    /// It is created on first use. Without a user data folder the data folder is used.
+    /// The writable folder for settings, saves, logs and screenshots, with a trailing "/". It is the
+    /// data folder itself: the callers list profiles under CurrentDirectory + "Save/" while PlayerProfile
+    /// writes them here, and the theme editor lists a theme's sprites here while GameTheme reads them
+    /// from the data folder.
     /// </summary>
     public static string GetLocalApplicationDataFolder() {
-        if ( localApplicationDataFolder == null ) {
-            string root = Environment.GetFolderPath( Environment.SpecialFolder.LocalApplicationData );
-            if ( string.IsNullOrEmpty( root ) ) {
-                if ( CurrentDirectory == string.Empty ) return string.Empty;
-                localApplicationDataFolder = CurrentDirectory;
-            } else {
-                localApplicationDataFolder = root.Replace( "\\", "/" ).TrimEnd( '/' ) + "/" + LocalApplicationDataSubfolder + "/";
-            }
-        }
-        if ( !Directory.Exists( localApplicationDataFolder ) )
-            Directory.CreateDirectory( localApplicationDataFolder );
-        return localApplicationDataFolder;
+        return CurrentDirectory;
     }
 
     public static RuntimePlatform GetApplicationPlatform() {

@@ -75,7 +75,7 @@ public class ConstellationStyleData
     /// Builds node offsets around (0,0). Unless SeedNoMainObjectAtAll is set, node 0 is the main
     /// object at the centre, and PlaceTemplate treats index 0 as the central ship.
     /// </summary>
-    public ConstellationTemplate GenerateTemplate( ShipType OverrideMainObjectType, bool SeedNoMainObjectAtAll )
+    public ConstellationTemplate GenerateTemplate( ShipType OverrideMainObjectType, bool SeedNoMainObjectAtAll = false )
     {
         ConstellationTemplate cTemplate = ConstellationTemplate.Create( this.Type );
 

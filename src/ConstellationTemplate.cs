@@ -90,7 +90,7 @@ public class ConstellationTemplate
     /// rotates everything about that centre. The order matters because the overlap test needs
     /// OverallRadius, which is only known after spawning.
     /// </summary>
-    public void PlaceTemplate( CombatSide EnemySide, RaceType EnemyRace, PilotType OverrideEnemyPilotType, ZenmevelPoint OverrideCenterPoint )
+    public void PlaceTemplate( CombatSide EnemySide, RaceType EnemyRace, PilotType OverrideEnemyPilotType = PilotType.None, ZenmevelPoint OverrideCenterPoint = default(ZenmevelPoint) )
     {
         Constellation newConstellation = Constellation.Create();
         newConstellation.OverallRadius = Style.GetData().MinimumRadius;

@@ -191,7 +191,7 @@ public partial class ContractTypeData
 			}
 		}
 		// Having no event and having the wrong event give the same reason.
-		if (this.RequiresEventType != EventType.None)
+		if (this.RequiresEventType != NodeEventType.None)
 		{
 			if (Node.CurrentEvent == null)
 			{
@@ -232,7 +232,7 @@ public partial class ContractTypeData
 			// found.
 			World.Instance.DoForRacesMeeting(null, delegate(RaceState Race)
 			{
-				if (this.GetIsFirstRaceSelectionValid(Node, Race))
+				if (this.GetIsFirstRaceSelectionValidForDisplay(Node, Race.TypeData))
 				{
 					foundOne = true;
 				}
@@ -247,7 +247,7 @@ public partial class ContractTypeData
 			bool foundOne2 = false;
 			World.Instance.DoForPlanets(delegate(MetaMapNode thisNode)
 			{
-				if (this.GetValidityOfPlanetSelection(Node, thisNode).CanBeSelected())
+				if (this.GetIsPlanetSelectionValidForDisplay(Node, thisNode))
 				{
 					foundOne2 = true;
 				}
@@ -557,7 +557,7 @@ public partial class ContractTypeData
 			// The reason for the misc action is passed on unchanged, so this contract can report
 			// reasons other than CV_ codes.
 			AbilityUseResultType canDoMiscAction = Node.GetCanDoMiscAction(AbilityType.BuyInformant, null);
-			if (canDoMiscAction != AbilityUseResultType.CanBeDone)
+			if (canDoMiscAction != AbilityUseResultType.Unknown)
 			{
 				list.Add(canDoMiscAction);
 			}
@@ -633,11 +633,11 @@ public partial class ContractTypeData
 			{
 				if (theRace.CurrentAlliance == AllianceType.Federation)
 				{
-					fedFleetSize += theRace.GetTotalMilitaryPower();
+					fedFleetSize += theRace.GetTotalEffectiveArmadaPower();
 				}
-				else if (theRace.Type == RaceType.Burlust)
+				else if (theRace.TypeData.Type == RaceType.Burlust)
 				{
-					burFleetSize += theRace.GetTotalMilitaryPower();
+					burFleetSize += theRace.GetTotalEffectiveArmadaPower();
 				}
 			});
 			// The Federation must have more than 20 times the Burlust military power. For example,
@@ -784,8 +784,8 @@ public partial class ContractTypeData
 			bool foundAnyPotentialTradeRoutes = false;
 			World.Instance.DoForPlanets(delegate(MetaMapNode otherNode)
 			{
-				// A planet counts as a possible partner when its unfavorable score is above zero.
-				if (this.GetHowUnfavorableIsTradeRoute(Node, otherNode) > 0)
+				// A planet counts as a possible partner when a route with it may be formed.
+				if (Node.GetMayFormTradeRouteWith(otherNode))
 				{
 					foundAnyPotentialTradeRoutes = true;
 				}
@@ -1041,7 +1041,7 @@ public partial class ContractTypeData
 			int eligibleFound = 0;
 			World.Instance.DoForRacesMeeting(null, delegate(RaceState theRace)
 			{
-				if (theRace.GetIsEligibleForEncouragementOrSubversion())
+				if (theRace.GetIsEligibleForBoarineSubvertRelations())
 				{
 					eligibleFound++;
 				}
@@ -1063,7 +1063,7 @@ public partial class ContractTypeData
 			int eligibleFound2 = 0;
 			World.Instance.DoForRacesMeeting(null, delegate(RaceState theRace)
 			{
-				if (theRace.GetIsEligibleForEncouragementOrSubversion())
+				if (theRace.GetIsEligibleForBoarineEncourageRelations())
 				{
 					eligibleFound2++;
 				}
@@ -1081,7 +1081,7 @@ public partial class ContractTypeData
 			}
 			break;
 		case ContractType.HelpAcutianWarEffort:
-			if (this.Helper_GetValidTargetForHelpAcutianWarEffort() == null)
+			if (Helper_GetValidTargetForHelpAcutianWarEffort() == null)
 			{
 				list.Add(AbilityUseResultType.CV_NoValidTargetsToAttackToHelpAcutianWarEffort);
 			}

@@ -877,7 +877,7 @@ public partial class ContractTypeData
 		switch (Type)
 		{
 			case ContractType.ReserarchAndDistributeVaccine:
-				if (Item.PreventedBy == ContractType.None)
+				if (Item.PreventedBy == TechType.None)
 				{
 					return false;
 				}

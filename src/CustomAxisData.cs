@@ -72,7 +72,7 @@ public class CustomAxisData
     /// </summary>
     public static CustomAxisData[] Lookup = new CustomAxisData[(int)CustomAxis._TheMax];
     /// <summary>
-    /// Hold bindings get the long name and every other response type gets the very short one; in
+    /// Normal (full-length) requests get the long name and every other response type gets the very short one; in
     /// Xbox 360 label mode fixed English labels replace both for the listed axes.
     /// </summary>
     public string GetName( ResponseType ResponseType )
@@ -82,40 +82,40 @@ public class CustomAxisData
             switch ( this.Type )
             {
                 case CustomAxis.Left:
-                    if ( ResponseType != ResponseType.Hold ) return "A1 Left";
+                    if ( ResponseType != ResponseType.Normal ) return "A1 Left";
                     else return "Analog 1 Left";
 
                 case CustomAxis.Right:
-                    if ( ResponseType != ResponseType.Hold ) return "A1 Right";
+                    if ( ResponseType != ResponseType.Normal ) return "A1 Right";
                     else return "Analog 1 Right";
 
                 case CustomAxis.Up:
-                    if ( ResponseType != ResponseType.Hold ) return "A1 Up";
+                    if ( ResponseType != ResponseType.Normal ) return "A1 Up";
                     else return "Analog 1 Up";
 
                 case CustomAxis.Down:
-                    if ( ResponseType != ResponseType.Hold ) return "A1 Down";
+                    if ( ResponseType != ResponseType.Normal ) return "A1 Down";
                     else return "Analog 1 Down";
 
                 case CustomAxis.Positive3rd:
-                    if ( ResponseType != ResponseType.Hold ) return "LT";
+                    if ( ResponseType != ResponseType.Normal ) return "LT";
                     else return "XBOX LT";
                 case CustomAxis.Negative3rd:
-                    if ( ResponseType != ResponseType.Hold ) return "RT";
+                    if ( ResponseType != ResponseType.Normal ) return "RT";
                     else return "XBOX RT";
 
                 case CustomAxis.Positive4th:
-                    if ( ResponseType != ResponseType.Hold ) return "A2 Right";
+                    if ( ResponseType != ResponseType.Normal ) return "A2 Right";
                     else return "Analog 2 Right";
                 case CustomAxis.Negative4th:
-                    if ( ResponseType != ResponseType.Hold ) return "A2 Left";
+                    if ( ResponseType != ResponseType.Normal ) return "A2 Left";
                     else return "Analog 2 Left";
     
                 case CustomAxis.Positive5th:
-                    if ( ResponseType != ResponseType.Hold ) return "A2 Down";
+                    if ( ResponseType != ResponseType.Normal ) return "A2 Down";
                     else return "Analog 2 Down";
                 case CustomAxis.Negative5th:
-                    if ( ResponseType != ResponseType.Hold ) return "A2 Up";
+                    if ( ResponseType != ResponseType.Normal ) return "A2 Up";
                     else return "Analog 2 Up";
 
                 // The 6th and 7th axes keep the same label whatever the response type, and the 8th
@@ -128,7 +128,7 @@ public class CustomAxisData
             }
         }
 
-        if ( ResponseType == ResponseType.Hold ) return this.Name;
+        if ( ResponseType == ResponseType.Normal ) return this.Name;
         else return this.VeryShortName;
     }
 

@@ -76,7 +76,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 
 		this.BeginVerticalGroupWithinRow();
 		this.AddLabel( 110, 20, Language.Current.GetValue( "EditBoardWidth" ) );
-		this.widthSlider = this.AddHorizontalSlider<int>( Width: 100, Height: 20, InitialItems: widthList, MinWithRandom: 20 );
+		this.widthSlider = this.AddHorizontalSlider<int>( Width: 100, Height: 20, Items: widthList, ValueDisplayWidth: 20 );
 		this.widthSlider.SetMouseoverDelegate( delegate
 		{
 			ZenmevelGUIManager.Instance.AddToolTipLine( Language.Current.GetValue( "EditBoardWidth_ToolTip" ) );
@@ -87,7 +87,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 
 		this.BeginVerticalGroupWithinRow();
 		this.AddLabel( 110, 20, Language.Current.GetValue( "EditBoardHeight" ) );
-		this.heightSlider = this.AddHorizontalSlider<int>( Width: 100, Height: 20, InitialItems: heightList, MinWithRandom: 20 );
+		this.heightSlider = this.AddHorizontalSlider<int>( Width: 100, Height: 20, Items: heightList, ValueDisplayWidth: 20 );
 		this.heightSlider.SetMouseoverDelegate( delegate
 		{
 			ZenmevelGUIManager.Instance.AddToolTipLine( Language.Current.GetValue( "EditBoardHeight_ToolTip" ) );
@@ -98,7 +98,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 		this.EndRow();
 
 		this.AddLabel( 184, 20, Language.Current.GetValue( "EditBoardTheme" ) );
-		this.themeSelect = this.AddSingleSelect<GameTheme>( Width: 184, Height: 52, InitialSelectionChangedDelegate: null, InitialItemToGUIContentDelegate: delegate ( GameTheme Item )
+		this.themeSelect = this.AddSingleSelect<GameTheme>( Width: 184, Height: 52, Items: null, SelectionChangedDelegate: null, ItemDelegate: delegate ( GameTheme Item )
 		{
 			if ( Item == null )
 				return Language.Current.GetValue( "EditBoardThemeRandom" );
@@ -124,7 +124,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 
 
 		this.AddLabel( 184, 20, Language.Current.GetValue( "EditBoardTimeLimit" ) );
-		this.timeLimitSlider = this.AddHorizontalSlider<int>( Width: 170, Height: 20, InitialItems: this.validTimeLimits, MinWithRandom: 100, InitialGUIContentDelegate: delegate ( int Item )
+		this.timeLimitSlider = this.AddHorizontalSlider<int>( Width: 170, Height: 20, Items: this.validTimeLimits, ValueDisplayWidth: 100, ItemToStringDelegate: delegate ( int Item )
 		{
 			if ( Item == -1 )
 				return Language.Current.GetValue( "TimeEndless" );
@@ -142,7 +142,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 
 
 		this.AddLabel( 184, 20, Language.Current.GetValue( "EditBoardActionDifficulty" ) );
-		this.actionDifficultySlider = this.AddHorizontalSlider<int>( Width: 170, Height: 20, InitialItems: this.validActionDifficulties, MinWithRandom: 100, InitialGUIContentDelegate: delegate ( int Item )
+		this.actionDifficultySlider = this.AddHorizontalSlider<int>( Width: 170, Height: 20, Items: this.validActionDifficulties, ValueDisplayWidth: 100, ItemToStringDelegate: delegate ( int Item )
 		{
 			return Configuration.GetActionDifficultyString( Item );
 		} );
@@ -155,7 +155,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 		
 		
 		this.AddLabel( 184, 20, Language.Current.GetValue( "EditBoardNumberOfDistinctColors" ) );
-		this.numberOfDistinctColorsSlider = this.AddHorizontalSlider<int>( Width: 170, Height: 20, InitialItems: numDistinctColors, MinWithRandom: 100 );
+		this.numberOfDistinctColorsSlider = this.AddHorizontalSlider<int>( Width: 170, Height: 20, Items: numDistinctColors, ValueDisplayWidth: 100 );
 		this.numberOfDistinctColorsSlider.SetMouseoverDelegate( delegate
 		{
 			ZenmevelGUIManager.Instance.AddToolTipLine( Language.Current.GetValue( "EditBoardNumberOfDistinctColors_ToolTip" ) );
@@ -165,7 +165,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 
 
 		this.AddLabel( 184, 20, Language.Current.GetValue( "SpecialBlockFrequency" ) );
-		this.specialBlockFrequencySlider = this.AddHorizontalSlider<int>( Width: 220, Height: 20, InitialItems: this.validFrequencies, MinWithRandom: 150, InitialGUIContentDelegate: delegate ( int Item )
+		this.specialBlockFrequencySlider = this.AddHorizontalSlider<int>( Width: 220, Height: 20, Items: this.validFrequencies, ValueDisplayWidth: 150, ItemToStringDelegate: delegate ( int Item )
 		{
 			return Configuration.GetSpecialBlockFrequencyName( Item );
 		} );
@@ -178,7 +178,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 
 
 		this.AddLabel( 184, 20, Language.Current.GetValue( "EmbeddedItemFrequency" ) );
-		this.embeddedItemFrequencySlider = this.AddHorizontalSlider<int>( Width: 220, Height: 20, InitialItems: this.validFrequencies, MinWithRandom: 150, InitialGUIContentDelegate: delegate ( int Item )
+		this.embeddedItemFrequencySlider = this.AddHorizontalSlider<int>( Width: 220, Height: 20, Items: this.validFrequencies, ValueDisplayWidth: 150, ItemToStringDelegate: delegate ( int Item )
 		{
 			return Configuration.GetSpecialBlockFrequencyName( Item );
 		} );
@@ -195,8 +195,8 @@ public class CustomGameMenu : AbstractZenmevelWindow
 			playerRelationships[i] = PlayerRelationshipData.FullList[i].Type;
 
 		this.AddLabel( 184, 20, Language.Current.GetValue( "EditBoardPlayerRelationship" ) );
-		this.playerRelationshipSelect = this.AddSingleSelect<PlayerRelationship>( Width: 180, Height: 26, InitialItems: playerRelationships,
-			InitialSelectionChangedDelegate: delegate ( PlayerRelationship NewSelection )
+		this.playerRelationshipSelect = this.AddSingleSelect<PlayerRelationship>( Width: 180, Height: 26, Items: playerRelationships,
+			SelectionChangedDelegate: delegate ( PlayerRelationship NewSelection )
 			{
 				// With two local players the AI slider is never shown; otherwise it is shown only
 				// for relationships whose data marks them as versus, and hidden for unknown ones.
@@ -221,7 +221,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 					this.SetAIDependentItems( true );
 				}
 
-			}, InitialItemToGUIContentDelegate: delegate ( PlayerRelationship Item )
+			}, ItemDelegate: delegate ( PlayerRelationship Item )
 			{
 				return Language.Current.GetValue( "PR_" + Item );
 
@@ -245,7 +245,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 
 
 		this.aiDifficultyLabel = this.AddLabel( 184, 20, Language.Current.GetValue( "EditBoardAIDifficulty" ) );
-		this.aiDifficultySlider = this.AddHorizontalSlider<int>( Width: 170, Height: 20, InitialItems: this.validActionDifficulties, MinWithRandom: 100, InitialGUIContentDelegate: delegate ( int Item )
+		this.aiDifficultySlider = this.AddHorizontalSlider<int>( Width: 170, Height: 20, Items: this.validActionDifficulties, ValueDisplayWidth: 100, ItemToStringDelegate: delegate ( int Item )
 		{
 			return Configuration.GetActionDifficultyString( Item );
 		} );
@@ -310,7 +310,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 			ZenmevelGUIManager.Instance.AddToolTipLine( Language.Current.GetValue( "EditBoardGameStyle_ToolTip" ) );
 
 		} );
-		this.gameStyleButtonToggleSet = this.AddButtonToggleSet<GameStyleData>( Left: rightColumnY, MaxSelectedItems: 68, ItemSize: ZenmevelSize.Create( 34, 34 ), InitialItems: null, InitialButtonClickDelegate: null, InitialGUIContentDelegate:
+		this.gameStyleButtonToggleSet = this.AddButtonToggleSet<GameStyleData>( Width: rightColumnY, Height: 68, SizePerItem: ZenmevelSize.Create( 34, 34 ), Items: null, ItemClickedDelegate: null, ItemToGUIContentDelegate:
 			( GameStyleData Item ) =>
 			{
 				GameImage gi;
@@ -351,7 +351,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 			} );
 		this.EndRow();
 
-		this.specialBlockTypeButtonToggleSet = this.AddButtonToggleSet<SpecialBlockGroupData>( Left: rightColumnY, MaxSelectedItems: 232, ItemSize: ZenmevelSize.Create( 58, 58 ), InitialItems: null, InitialButtonClickDelegate: null, InitialGUIContentDelegate:
+		this.specialBlockTypeButtonToggleSet = this.AddButtonToggleSet<SpecialBlockGroupData>( Width: rightColumnY, Height: 232, SizePerItem: ZenmevelSize.Create( 58, 58 ), Items: null, ItemClickedDelegate: null, ItemToGUIContentDelegate:
 			( SpecialBlockGroupData Item ) =>
 			{
 				GameImage gi;
@@ -393,7 +393,7 @@ public class CustomGameMenu : AbstractZenmevelWindow
 			} );
 		this.EndRow();
 
-		this.useableItemButtonToggleSet = this.AddButtonToggleSet<UsableItemType>( Left: rightColumnY, MaxSelectedItems: 126, ItemSize: ZenmevelSize.Create( 42, 42 ), InitialItems: null, InitialButtonClickDelegate: null, InitialGUIContentDelegate:
+		this.useableItemButtonToggleSet = this.AddButtonToggleSet<UsableItemType>( Width: rightColumnY, Height: 126, SizePerItem: ZenmevelSize.Create( 42, 42 ), Items: null, ItemClickedDelegate: null, ItemToGUIContentDelegate:
 			( UsableItemType Item ) =>
 			{
 				// Only the image part of the pair is used; without a loaded image the enum name is

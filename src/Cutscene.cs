@@ -601,7 +601,7 @@ public partial class Cutscene
                         Game.Instance.FillAnimationList(Images, AnimatorPath, ImageSize, false, CompressionType.None,
                         TilesImage ? TextureWrapMode.Repeat : TextureWrapMode.Clamp
                             );
-                        Animator = LoadAnimator( AnimatorPath, Images, false);
+                        Animator = Game.Instance.LoadAnimator( AnimatorPath, Images, false);
                     }
 
                     string ImagePath = Cutscene.GetAttributeAsString(SpriteDisplayElement, "ImageRawPath", null);

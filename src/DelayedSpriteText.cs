@@ -49,7 +49,7 @@ public class DelayedSpriteText {
     /// screen. Y is measured from the top, so it is flipped against ActualHeight before drawing.
     /// </summary>
     public void Render( int CurrentZIndex, int CurrentRenderQueue, bool UseDrawMeshNow ) {
-        if ( this.Text == null || this.Text.Length <= 0 || this.FontType == BitmapFontType.Invalid ) {
+        if ( this.Text == null || this.Text.Length <= 0 || this.FontType == BitmapFontType.None ) {
             return;
         }
 

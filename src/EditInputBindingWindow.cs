@@ -124,8 +124,8 @@ public class EditInputBindingWindow : AbstractZenmevelWindow
         });
         this.EndRow();
         
-        // Modifier rows exist only for bindings in the Main context.
-        if ( this.bindingToEdit.InputContext == InputContext.Main )
+        // Modifier rows exist only for bindings in the InGame context.
+        if ( this.bindingToEdit.InputContext == InputContext.InGame )
         {
             this.BeginRow();
             this.AddLabel(200, 20, Language.Current.GetValue("EditInputBinding_Modifier1"), BitmapFontType.ZektonWhiteBold, 14f);
@@ -184,8 +184,8 @@ public class EditInputBindingWindow : AbstractZenmevelWindow
             this.keybordModifier2ChangeButton = null;
         }
 
-        // The mouse row exists only for bindings outside the Main context.
-        if (this.bindingToEdit.InputContext != InputContext.Main)
+        // The mouse row exists only for bindings outside the InGame context.
+        if (this.bindingToEdit.InputContext != InputContext.InGame)
         {
             this.BeginRow();
             this.AddLabel(200, 20, Language.Current.GetValue("EditInputBinding_MouseKey"), BitmapFontType.ZektonWhiteBold, 14f);

@@ -35,7 +35,7 @@ public class EditorsMenu : AbstractZenmevelWindow
 	protected override bool SubclassPreRender()
 	{
 		this.FillScreen();
-		this.StaggerControlsFromBottomBottomRight(GameDisplay.Instance.bottomButtonMinY, 600f, 130f, 45f, 15f, 200f, 60f, true, false, false);
+		this.StaggerControlsFromBottomBottomRight(GameDisplay.Instance.bottomButtonMinY, 600, 130, 45, 15, 200, 60, true, false, false);
 		return true;
 	}
 

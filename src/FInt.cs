@@ -44,19 +44,16 @@ public struct FInt {
     public double ToDoubleNonSim() { return (double)RawValue / SCALE; }
     public int ToRoundedIntNonSim() { return (int)Math.Round( (double)RawValue / SCALE ); }
 
-    public static explicit operator FInt( int Value ) { return FromRaw( Value * SCALE ); }
+    /// <summary>
+    /// Whole numbers (int or long) convert to FInt directly, so they mix freely with FInt in sums,
+    /// products and comparisons.
+    /// </summary>
+    public static implicit operator FInt( long Value ) { return FromRaw( Value * SCALE ); }
 
     public static FInt operator +( FInt Left, FInt Right ) { return FromRaw( Left.RawValue + Right.RawValue ); }
-    public static FInt operator +( FInt Left, long Right ) { return FromRaw( Left.RawValue + Right * SCALE ); }
-    public static FInt operator +( long Left, FInt Right ) { return FromRaw( Left * SCALE + Right.RawValue ); }
     public static FInt operator -( FInt Left, FInt Right ) { return FromRaw( Left.RawValue - Right.RawValue ); }
-    public static FInt operator -( FInt Left, long Right ) { return FromRaw( Left.RawValue - Right * SCALE ); }
     public static FInt operator *( FInt Left, FInt Right ) { return FromRaw( Left.RawValue * Right.RawValue / SCALE ); }
-    public static FInt operator *( long Left, FInt Right ) { return FromRaw( Left * Right.RawValue ); }
-    public static FInt operator *( FInt Left, long Right ) { return FromRaw( Left.RawValue * Right ); }
     public static FInt operator /( FInt Left, FInt Right ) { return FromRaw( Left.RawValue * SCALE / Right.RawValue ); }
-    public static FInt operator /( FInt Left, long Right ) { return FromRaw( Left.RawValue / Right ); }
-    public static FInt operator /( long Left, FInt Right ) { return FromRaw( Left * SCALE * SCALE / Right.RawValue ); }
 
     public static bool operator ==( FInt Left, FInt Right ) { return Left.RawValue == Right.RawValue; }
     public static bool operator !=( FInt Left, FInt Right ) { return Left.RawValue != Right.RawValue; }
@@ -64,8 +61,6 @@ public struct FInt {
     public static bool operator >( FInt Left, FInt Right ) { return Left.RawValue > Right.RawValue; }
     public static bool operator <=( FInt Left, FInt Right ) { return Left.RawValue <= Right.RawValue; }
     public static bool operator >=( FInt Left, FInt Right ) { return Left.RawValue >= Right.RawValue; }
-    public static bool operator <( FInt Left, long Right ) { return Left.RawValue < Right * SCALE; }
-    public static bool operator >( FInt Left, long Right ) { return Left.RawValue > Right * SCALE; }
 
     public override bool Equals( object obj ) {
         return obj is FInt && ( (FInt)obj ).RawValue == RawValue;

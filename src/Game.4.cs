@@ -535,7 +535,7 @@ public partial class Game {
 
 		if ( ZenmevelMouseInput.Instance.IsUnhandledLeftMouseDownFirstEvent ) {
 			if ( this.CheckForClickAction( true ) ) {
-				ZenmevelMouseInput.Instance.ConsumeMouseDownEvent(false);
+				ZenmevelMouseInput.Instance.ConsumeMouseDownEvent(false, true);
 			}
 		}
 	}
@@ -600,8 +600,8 @@ public partial class Game {
 						MetaMapNode node = World.Instance.GetHomeFleet();
 						if ( node != null ) {
 							node.SetDestination( node );
-							node.SetDestinationOffsetX( ZenmevelMouseInput.Instance.WorldPoint.X - node.Location.x );
-							node.SetDestinationOffsetY( ZenmevelMouseInput.Instance.WorldPoint.Y - node.Location.y );
+							node.SetDestinationOffsetX( ZenmevelMouseInput.Instance.WorldPoint.X - node.Location.x, false, true );
+							node.SetDestinationOffsetY( ZenmevelMouseInput.Instance.WorldPoint.Y - node.Location.y, false, true );
 
 							if ( World.Instance.SimulationSpeedRequestedByPlayer == 0 )
 								this.DoPauseButtonLogic();

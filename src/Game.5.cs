@@ -226,9 +226,9 @@ public partial class Game
                     break;
                 case KeyBind.MarkAllLocalMessagesAsNew:
                     // The enum is stepped by incrementing it, so its members must stay contiguous
-                    // from Off to VeryLarge. Past VeryLarge it wraps back to Off.
+                    // from Off to Full. Past Full it wraps back to Off.
                     ZenmevelGUIManager.Instance.CurrentMessageLogScale++;
-                    if ( ZenmevelGUIManager.Instance.CurrentMessageLogScale > MessageLogScale.VeryLarge )
+                    if ( ZenmevelGUIManager.Instance.CurrentMessageLogScale > MessageLogScale.Full )
                         ZenmevelGUIManager.Instance.CurrentMessageLogScale = MessageLogScale.Off;
                     break;
                 case KeyBind.DebugReloadLanguageFiles:

@@ -492,7 +492,7 @@ public partial class Game {
                         if (cleanedParameters.Count > 0) {
                             string command = cleanedParameters[0];
                             AdminCommandType adminCommand = AdminCommandType.None;
-                            for (AdminCommandType AdminCommand = AdminCommandType.None + 1; AdminCommand <= AdminCommandType.MAX - 1; AdminCommand++) {
+                            for (AdminCommandType AdminCommand = AdminCommandType.None + 1; AdminCommand <= AdminCommandType.Length - 1; AdminCommand++) {
                                 if (command.Equals(AdminCommand.ToString())) {
                                     adminCommand = AdminCommand;
                                     break;

@@ -27,7 +27,7 @@ public partial class Game
         switch (this.CurrentMultiStageProcessStep)
         {
             case 0:
-                Game.StretchTheGC(VIEWPORT_SCROLL_CUTOFF);
+                Instance.StretchTheGC(VIEWPORT_SCROLL_CUTOFF);
                 break;
             case 1:
                 // A missing or unreadable vendor.dat is not an error. VendorLines then stays null

@@ -214,7 +214,7 @@ public partial class Game //this is the "top-level" class, that everything else 
     
 
     public string SolarMapTooltipText = string.Empty;
-    public SolarMapTooltipType SolarMapTooltip = SolarMapTooltipType.Nothing;
+    public SolarMapTooltipType SolarMapTooltip = SolarMapTooltipType.None;
     public MetaMapNode SolarMapNodeForTooltip;
     public Notification NotificationForTooltip;
     public float RealTimeRemainingBeforeHide = 0f;

@@ -167,7 +167,7 @@ public class GameAdventure
                 levelSetFolderName = null;
                 foreach (AdventureMapNode node in MapNodes)
                 {
-                    for (AdventureMapNodeLevelVariationType levelType = AdventureMapNodeLevelVariationType.NO_VARIATION; levelType < AdventureMapNodeLevelVariationType.NUM_LEVELS; levelType++)
+                    for (AdventureMapNodeLevelVariationType levelType = AdventureMapNodeLevelVariationType.NO_VARIATION; levelType < AdventureMapNodeLevelVariationType.Length; levelType++)
                         node.SetVariationLevel(levelType, null);
                 }
                 return;
@@ -178,7 +178,7 @@ public class GameAdventure
             value.ResetLevels();
             foreach (AdventureMapNode node in MapNodes)
             {
-                for (AdventureMapNodeLevelVariationType levelType = AdventureMapNodeLevelVariationType.NO_VARIATION; levelType < AdventureMapNodeLevelVariationType.NUM_LEVELS; levelType++)
+                for (AdventureMapNodeLevelVariationType levelType = AdventureMapNodeLevelVariationType.NO_VARIATION; levelType < AdventureMapNodeLevelVariationType.Length; levelType++)
                 {
                     // Any level file this set does not list is removed from the node.
                     if (!value.levelFileNamesAll.Contains(node.GetVariationLevel(levelType))) node.SetVariationLevel(levelType, null);
@@ -239,9 +239,9 @@ public class GameAdventure
         do
         {
             success = false;
-            newSet = new GameImageAnimator[(int)AdventureMapNodeMarkerState.NUM];
+            newSet = new GameImageAnimator[(int)AdventureMapNodeMarkerState.Length];
             name = "Marker_Set" + MarkerCounter + "_";
-            for (state = 0; state < AdventureMapNodeMarkerState.NUM; state = (AdventureMapNodeMarkerState)((int)state + 1))
+            for (state = 0; state < AdventureMapNodeMarkerState.Length; state = (AdventureMapNodeMarkerState)((int)state + 1))
             {
                 string correctName = name + state.ToString();
                 markerSetPath = AdventureFolderPath + correctName;
@@ -699,7 +699,7 @@ public class GameAdventure
             B.Append("|");
             bool first = true;
             string levelFileName;
-            for (AdventureMapNodeLevelVariationType levelType = AdventureMapNodeLevelVariationType.NO_VARIATION; levelType < AdventureMapNodeLevelVariationType.NUM_LEVELS; levelType++)
+            for (AdventureMapNodeLevelVariationType levelType = AdventureMapNodeLevelVariationType.NO_VARIATION; levelType < AdventureMapNodeLevelVariationType.Length; levelType++)
             {
                 levelFileName = node.Levels[(int)levelType];
                 if (levelFileName != null && levelFileName != "")

@@ -274,7 +274,7 @@ public class GameDisplay
         if ( Game.Instance.CurrentTheme != null )
         {
             Game.Instance.CurrentTheme.Update();
-            if ( Game.Instance.CurrentTheme.Weather != WeatherType.None )
+            if ( Game.Instance.CurrentTheme.Weather != SceneWeatherType.None )
                 Game.Instance.CurrentTheme.UpdateWeather();
         }
 
@@ -434,7 +434,7 @@ public class GameDisplay
                 {
                     Game.Instance.CurrentTheme.Render(renderer);
 
-                    if ( Game.Instance.CurrentTheme != null && Game.Instance.CurrentTheme.Weather != WeatherType.None && IsFullVisualUpdate)
+                    if ( Game.Instance.CurrentTheme != null && Game.Instance.CurrentTheme.Weather != SceneWeatherType.None && IsFullVisualUpdate)
                         Game.Instance.CurrentTheme.RenderWeather(renderer);
                 }
             }
@@ -2217,7 +2217,7 @@ public class GameDisplay
         if (btnBackToTour == null)
         {
             btnBackToTour = new ZenmevelButton();
-            btnBackToTour.FontType = FontType.BlackSemiSmall;
+            btnBackToTour.GUIFontType = FontType.BlackSemiSmall;
             btnBackToTour.DoesFontIncludeCorners = true;
             btnBackToTour.FontBorderOffset = 2;
             btnBackToTour.TextOffset.Y = 2;
@@ -2246,7 +2246,7 @@ public class GameDisplay
         if (btnQuit == null)
         {
             btnQuit = new ZenmevelButton();
-            btnQuit.FontType = FontType.BlackSemiSmall;
+            btnQuit.GUIFontType = FontType.BlackSemiSmall;
             btnQuit.DoesFontIncludeCorners = true;
             btnQuit.FontBorderOffset = 2;
             btnQuit.TextOffset.Y = 2;
@@ -2268,7 +2268,7 @@ public class GameDisplay
         if (btnSettings == null)
         {
             btnSettings = new ZenmevelButton();
-            btnSettings.FontType = FontType.BlackSemiSmall;
+            btnSettings.GUIFontType = FontType.BlackSemiSmall;
             btnSettings.DoesFontIncludeCorners = true;
             btnSettings.FontBorderOffset = 2;
             btnSettings.TextOffset.Y = 2;
@@ -2290,7 +2290,7 @@ public class GameDisplay
         if (btnNumberOfPlayers == null)
         {
             btnNumberOfPlayers = new ZenmevelButton();
-            btnNumberOfPlayers.FontType = FontType.BlackSemiSmall;
+            btnNumberOfPlayers.GUIFontType = FontType.BlackSemiSmall;
             btnNumberOfPlayers.DoesFontIncludeCorners = true;
             btnNumberOfPlayers.FontBorderOffset = 2;
             btnNumberOfPlayers.TextOffset.Y = 2;
@@ -2328,7 +2328,7 @@ public class GameDisplay
         if (btnStats == null)
         {
             btnStats = new ZenmevelButton();
-            btnStats.FontType = FontType.BlackSemiSmall;
+            btnStats.GUIFontType = FontType.BlackSemiSmall;
             btnStats.DoesFontIncludeCorners = true;
             btnStats.FontBorderOffset = 2;
             btnStats.TextOffset.Y = 2;
@@ -2353,7 +2353,7 @@ public class GameDisplay
         if (btnCredits == null)
         {
             btnCredits = new ZenmevelButton();
-            btnCredits.FontType = FontType.BlackSemiSmall;
+            btnCredits.GUIFontType = FontType.BlackSemiSmall;
             btnCredits.DoesFontIncludeCorners = true;
             btnCredits.FontBorderOffset = 2;
             btnCredits.TextOffset.Y = 2;
@@ -2386,7 +2386,7 @@ public class GameDisplay
         if ( btnWhatsNew == null )
         {
             btnWhatsNew = new ZenmevelButton();
-            btnWhatsNew.FontType = FontType.BlackSemiSmall;
+            btnWhatsNew.GUIFontType = FontType.BlackSemiSmall;
             btnWhatsNew.DoesFontIncludeCorners = true;
             btnWhatsNew.FontBorderOffset = 2;
             btnWhatsNew.TextOffset.Y = 2;
@@ -2411,7 +2411,7 @@ public class GameDisplay
         if (btnLicenseKey == null)
         {
             btnLicenseKey = new ZenmevelButton();
-            btnLicenseKey.FontType = FontType.BlackSemiSmall;
+            btnLicenseKey.GUIFontType = FontType.BlackSemiSmall;
             btnLicenseKey.DoesFontIncludeCorners = true;
             btnLicenseKey.FontBorderOffset = 2;
             btnLicenseKey.TextOffset.Y = 2;

@@ -163,7 +163,7 @@ public class GameImageAnimator
 		}
 		
 		// With reduced stimulation the index still advances, but the shown image stays frozen.
-		if ( !Cutscene.ReducedVisualStimulation )
+		if ( !Game.Instance.GameSettings.ReducedVisualStimulation )
 			this.CurrentImage = ImageList[LastAnimation];
 
 		// Hold times add to the normal frame time. With 0.1 per frame, 0.5 at start and a special

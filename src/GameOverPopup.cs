@@ -266,7 +266,7 @@ public class GameOverPopup : AbstractZenmevelWindow
 			// Walking the enum from Sheep up to MAX puts the icons in enum order, whatever order
 			// the source list has. Entries with a zero or negative count are dropped, and for a
 			// repeated key only the first match counts.
-			for ( AdventureCollectibleType act = AdventureCollectibleType.Sheep; act < AdventureCollectibleType.MAX; act++ )
+			for ( AdventureCollectibleType act = AdventureCollectibleType.Sheep; act < AdventureCollectibleType.Length; act++ )
 			{
 				foreach ( KeyValuePair<AdventureCollectibleType, long> kv in newAdventureCollectibles )
 				{
@@ -384,7 +384,7 @@ public class GameOverPopup : AbstractZenmevelWindow
 				else
 				{
 					AddFreestandingButton( Language.Restart, 2, ColorMath.FreeButtonOrange,
-					  InputHandling.Instance.btnRestart_MouseDown );
+					  _ => InputHandling.Instance.btnRestart_MouseDown() );
 					ZenmevelButton toggledButton = AddFreestandingButton( Language.Current.GetValue("Menu"), 2, ColorMath.FreeButtonOrange,
 					  _ => InputHandling.Instance.btnMainMenu_MouseDown() );
 					if ( Game.Instance.CurrentAdventure == null )

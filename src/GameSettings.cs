@@ -765,10 +765,10 @@ public class GameSettings {
 						break;
 					case "LastCombatPracticeScenarioType":
 						g.LastCombatPracticeScenarioType =  (ScenarioType)System.Convert.ToInt32(v);
-						// Values at or below PBEM, or at or above COUNT, fall back to
-						// ExposedConflict. For example, a stored COUNT or a PBEM entry both become
+						// Values at or below None, or at or above Length, fall back to
+						// ExposedConflict. For example, a stored Length or a None entry both become
 						// ExposedConflict.
-						if(g.LastCombatPracticeScenarioType <= ScenarioType.PBEM || g.LastCombatPracticeScenarioType >= ScenarioType.COUNT) { g.LastCombatPracticeScenarioType = ScenarioType.ExposedConflict; }
+						if(g.LastCombatPracticeScenarioType <= ScenarioType.None || g.LastCombatPracticeScenarioType >= ScenarioType.Length) { g.LastCombatPracticeScenarioType = ScenarioType.ExposedConflict; }
 						break;
 					case "LastCombatPracticeRandomSeed":
 						g.LastCombatPracticeRandomSeed =  System.Convert.ToInt32(v);

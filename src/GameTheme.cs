@@ -396,7 +396,7 @@ public class GameTheme
         // (-128, -24), which centres the 1536x1024 tile grid on a 1280x976 area.
         this.AlignX = 0;
         this.AlignY = 0;
-        if ( Cutscene.CurrentScene != null )
+        if ( Game.Instance.CurrentScene != null )
         {
             this.AlignX = Cutscene.ThemeOffsetX;
             this.AlignY = Cutscene.ThemeOffsetY;
@@ -443,7 +443,7 @@ public class GameTheme
             if ( !layer.IsVisible || !layer.IsDrawnBelowBackground )
                 continue;
 
-            if ( layer.IsSkippedDuringCutscene && Cutscene.CurrentScene != null )
+            if ( layer.IsSkippedDuringCutscene && Game.Instance.CurrentScene != null )
                 continue;
 
             foreach ( GameThemeSprite sprite in layer.Sprites )
@@ -454,9 +454,9 @@ public class GameTheme
                     CurrentSprite == sprite ? Color.yellow : CurrentLayer == layer ? ColorMath.Pink : BackgroundDiffuse );
             }
 
-            if ( layer.IsCutsceneDrawnHere && Cutscene.CurrentScene != null )
+            if ( layer.IsCutsceneDrawnHere && Game.Instance.CurrentScene != null )
             {
-                Cutscene.CurrentScene.RenderFromInTheme( R );
+                Game.Instance.CurrentScene.RenderFromInTheme( R );
                 CutsceneWasDrawnFromWithin = true;
             }
         }
@@ -464,9 +464,9 @@ public class GameTheme
         ///////////////////////////////////// Background Shake
         int OffsetX = 0;
 
-        if ( !Cutscene.ReducedVisualStimulation && Cutscene.CurrentBackgroundShaker != null )
+        if ( !Game.Instance.GameSettings.ReducedVisualStimulation && GameDisplay.Instance.CurrentBackgroundShaker != null )
         {
-            OffsetX = Cutscene.CurrentBackgroundShaker.ShakeOffset;
+            OffsetX = GameDisplay.Instance.CurrentBackgroundShaker.ShakeOffset;
         }//else leave at 0
 
         //fix hitches on shake by sorting in a bunch of things above the BG as needed
@@ -499,7 +499,7 @@ public class GameTheme
             if ( !layer.IsVisible || layer.IsDrawnBelowBackground )
                 continue;
 
-            if ( layer.IsSkippedDuringCutscene && Cutscene.CurrentScene != null )
+            if ( layer.IsSkippedDuringCutscene && Game.Instance.CurrentScene != null )
                 continue;
 
             foreach ( GameThemeSprite sprite in layer.Sprites )
@@ -508,15 +508,15 @@ public class GameTheme
                     CurrentSprite == sprite ? Color.yellow : CurrentLayer == layer ? ColorMath.Pink : BackgroundDiffuse );
             }
 
-            if ( layer.IsCutsceneDrawnHere && Cutscene.CurrentScene != null )
+            if ( layer.IsCutsceneDrawnHere && Game.Instance.CurrentScene != null )
             {
-                Cutscene.CurrentScene.RenderFromInTheme( R );
+                Game.Instance.CurrentScene.RenderFromInTheme( R );
                 CutsceneWasDrawnFromWithin = true;
             }
         }
         // The cutscene is drawn exactly once. If no visible layer hosted it, it goes on top of
         // everything.
-        if ( !CutsceneWasDrawnFromWithin && Cutscene.CurrentScene != null ) Cutscene.CurrentScene.RenderFromInTheme( R );
+        if ( !CutsceneWasDrawnFromWithin && Game.Instance.CurrentScene != null ) Game.Instance.CurrentScene.RenderFromInTheme( R );
     }
 
     private void RenderBG( UnityRenderer R, int OffsetX, int OffsetY, ShaderType ShaderType, Color BackgroundDiffuse )
@@ -873,7 +873,7 @@ public class GameTheme
         // The title menu is never unloaded, and nothing is unloaded while a cutscene may still be
         // drawing from this theme.
         if ( this == GameTheme.TitleMenu ) return;
-        if ( Cutscene.CurrentScene != null )
+        if ( Game.Instance.CurrentScene != null )
         {
             return;
         }

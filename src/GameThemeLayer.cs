@@ -11,7 +11,7 @@ public class GameThemeLayer
 	public bool IsDrawnBelowBackground = false;
 	public bool IsCutsceneDrawnHere = false;
 	public bool IsSkippedDuringCutscene = false;
-	public ScrollingDirection ScrollDirection = ScrollingDirection.NoScroll;
+	public ScrollingDirection ScrollDirection = ScrollingDirection.None;
 	FInt scrollSpeedInternal = Mat.Zero;
 	int scrollSpeedRaw;
 	public List<GameThemeSprite> Sprites = new List<GameThemeSprite>();
@@ -39,7 +39,7 @@ public class GameThemeLayer
 	}
 	public void Update()
 	{
-		if ( this.ScrollDirection != ScrollingDirection.NoScroll && this.scrollSpeedInternal > Mat.Zero )
+		if ( this.ScrollDirection != ScrollingDirection.None && this.scrollSpeedInternal > Mat.Zero )
 		{
 			// Sprites with no size yet would give wrong loop bounds, so scrolling waits until
 			// every sprite reports a nonzero ImageSize. It then stays enabled.

@@ -10,7 +10,7 @@ public class GameThemeSprite
 	public FInt LocationY = Mat.Zero;
 	GameImage Image1;
 	GameImage Image2;
-	public ScrollingDirection UVScrollDirection = ScrollingDirection.NoScroll;
+	public ScrollingDirection UVScrollDirection = ScrollingDirection.None;
 	int uvScrollSpeedRaw;
 	FInt uvScrollSpeedInternal = Mat.Zero;
 	public int SideLength;
@@ -137,6 +137,15 @@ public class GameThemeSprite
 		}
 	}
 	
+	/// <summary>
+	/// Whether the sprite's image is streamed in ahead of normal-priority images.
+	/// </summary>
+	public bool IsHighPriorityLoad
+	{
+		get { return Image1 != null && Image1.IsHighPriorityLoad; }
+		set { if ( Image1 != null ) Image1.IsHighPriorityLoad = value; }
+	}
+
 	public void SetImage(string ImageName)
 	{
 		if ( this.imageName == ImageName )
@@ -171,7 +180,7 @@ public class GameThemeSprite
 	{
 		// Nonzero image sizes are required, because the wrap loops below would never end with a
 		// size of 0.
-		if ( this.UVScrollDirection != ScrollingDirection.NoScroll && this.Image1 != null && this.uvScrollSpeedInternal > Mat.Zero && this.Image1.SpriteHeight > 0 && this.Image1.SpriteWidth > 0 )
+		if ( this.UVScrollDirection != ScrollingDirection.None && this.Image1 != null && this.uvScrollSpeedInternal > Mat.Zero && this.Image1.SpriteHeight > 0 && this.Image1.SpriteWidth > 0 )
 		{
 			UseUV = true;
 			switch (this.UVScrollDirection )

@@ -68,7 +68,7 @@ public class HueShiftingWindow : AbstractZenmevelWindow {
             // Unparsable or empty text means a shift of 0.
             HueShiftAmount = 0;
         }
-        IGameImage Image = ShipTypeData.Lookup[(int)ShipType.CruiserSpearhead_Acutian].UnlitImage;
+        IGameImage Image = ShipTypeData.Lookup[(int)ShipType.AcutianExecutor].UnlitImage;
         
         // Set before DrawImage so the value is in place for this image with the HSV shader.
         R.NextHueShift = HueShiftAmount;

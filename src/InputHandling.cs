@@ -45,7 +45,7 @@ public class InputHandling {
     #endregion
 
     #region Variables
-    public bool[] ActiveKeyBinds = new bool[72];
+    public bool[] ActiveKeyBinds = new bool[(int)KeyBind.Length];
     /// <summary>
     /// The GUIAlias system must eat the triggering input on the same frame, or the user will have difficult to diagnose
     /// issues where a GUIAlias would get eaten because it was being treated as input to go to the map (since GUI aliases

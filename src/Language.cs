@@ -36,6 +36,49 @@ public class Language
     public static string Official = string.Empty; //as in the Official Version
     public static string Beta = string.Empty; //as in the BETA VERSION
 
+    //board game strings
+    public static string Win = string.Empty;
+    public static string TutorialFriendlyLose = string.Empty;
+    public static string Restart = string.Empty;
+    public static string NextPuzzle = string.Empty;
+    public static string Lose = string.Empty;
+    public static string BackToAdventureMap = string.Empty;
+    public static string TrialMode = string.Empty;
+    public static string Trial = string.Empty;
+    public static string TimeRemaining = string.Empty;
+    public static string TimeElapsed = string.Empty;
+    public static string ThemeEditorInstructions = string.Empty;
+    public static string TestStop = string.Empty;
+    public static string TestStart = string.Empty;
+    public static string StreamCredits = string.Empty;
+    public static string SpeedIncrease = string.Empty;
+    public static string Speed = string.Empty;
+    public static string Score2 = string.Empty;
+    public static string Score1 = string.Empty;
+    public static string Score = string.Empty;
+    public static string Reload = string.Empty;
+    public static string Paused = string.Empty;
+    public static string NextTutorial = string.Empty;
+    public static string MovesRemaining = string.Empty;
+    public static string MovesElapsed = string.Empty;
+    public static string MainMenuPlayersTooltip = string.Empty;
+    public static string MainMenuPlayers2Network = string.Empty;
+    public static string MainMenuPlayers2Local = string.Empty;
+    public static string MainMenuPlayers1 = string.Empty;
+    public static string LevelBy = string.Empty;
+    public static string EditorInstructions = string.Empty;
+    public static string ContinueAdventure = string.Empty;
+    public static string BoardPaletteWall = string.Empty;
+    public static string BoardPaletteRemove = string.Empty;
+    public static string BoardPaletteRandomize = string.Empty;
+    public static string BoardPaletteDirectionLocked = string.Empty;
+    public static string BoardPaletteCurrent = string.Empty;
+    public static string BoardPaletteBoardedUp = string.Empty;
+    public static string BoardEditor = string.Empty;
+    public static string Board2 = string.Empty;
+    public static string Board1 = string.Empty;
+    public static string AuthorizeCycles = string.Empty;
+
 
     //this dictionary contains our string, looked up by Token
     private Dictionary<string,string> valuesDictionary = new Dictionary<string,string>();
@@ -280,6 +323,47 @@ public class Language
         FoundUpdates = Language.Current.GetValueOnce( "FoundUpdates" );
         Official = Language.Current.GetValueOnce( "Official" );
         Beta = Language.Current.GetValueOnce( "Beta" );
+        Win = Language.Current.GetValueOnce( "Win" );
+        TutorialFriendlyLose = Language.Current.GetValueOnce( "TutorialFriendlyLose" );
+        Restart = Language.Current.GetValueOnce( "Restart" );
+        NextPuzzle = Language.Current.GetValueOnce( "NextPuzzle" );
+        Lose = Language.Current.GetValueOnce( "Lose" );
+        BackToAdventureMap = Language.Current.GetValueOnce( "BackToAdventureMap" );
+        TrialMode = Language.Current.GetValueOnce( "TrialMode" );
+        Trial = Language.Current.GetValueOnce( "Trial" );
+        TimeRemaining = Language.Current.GetValueOnce( "TimeRemaining" );
+        TimeElapsed = Language.Current.GetValueOnce( "TimeElapsed" );
+        ThemeEditorInstructions = Language.Current.GetValueOnce( "ThemeEditorInstructions" );
+        TestStop = Language.Current.GetValueOnce( "TestStop" );
+        TestStart = Language.Current.GetValueOnce( "TestStart" );
+        StreamCredits = Language.Current.GetValueOnce( "StreamCredits" );
+        SpeedIncrease = Language.Current.GetValueOnce( "SpeedIncrease" );
+        Speed = Language.Current.GetValueOnce( "Speed" );
+        Score2 = Language.Current.GetValueOnce( "Score2" );
+        Score1 = Language.Current.GetValueOnce( "Score1" );
+        Score = Language.Current.GetValueOnce( "Score" );
+        Reload = Language.Current.GetValueOnce( "Reload" );
+        Paused = Language.Current.GetValueOnce( "Paused" );
+        NextTutorial = Language.Current.GetValueOnce( "NextTutorial" );
+        MovesRemaining = Language.Current.GetValueOnce( "MovesRemaining" );
+        MovesElapsed = Language.Current.GetValueOnce( "MovesElapsed" );
+        MainMenuPlayersTooltip = Language.Current.GetValueOnce( "MainMenuPlayersTooltip" );
+        MainMenuPlayers2Network = Language.Current.GetValueOnce( "MainMenuPlayers2Network" );
+        MainMenuPlayers2Local = Language.Current.GetValueOnce( "MainMenuPlayers2Local" );
+        MainMenuPlayers1 = Language.Current.GetValueOnce( "MainMenuPlayers1" );
+        LevelBy = Language.Current.GetValueOnce( "LevelBy" );
+        EditorInstructions = Language.Current.GetValueOnce( "EditorInstructions" );
+        ContinueAdventure = Language.Current.GetValueOnce( "ContinueAdventure" );
+        BoardPaletteWall = Language.Current.GetValueOnce( "BoardPaletteWall" );
+        BoardPaletteRemove = Language.Current.GetValueOnce( "BoardPaletteRemove" );
+        BoardPaletteRandomize = Language.Current.GetValueOnce( "BoardPaletteRandomize" );
+        BoardPaletteDirectionLocked = Language.Current.GetValueOnce( "BoardPaletteDirectionLocked" );
+        BoardPaletteCurrent = Language.Current.GetValueOnce( "BoardPaletteCurrent" );
+        BoardPaletteBoardedUp = Language.Current.GetValueOnce( "BoardPaletteBoardedUp" );
+        BoardEditor = Language.Current.GetValueOnce( "BoardEditor" );
+        Board2 = Language.Current.GetValueOnce( "Board2" );
+        Board1 = Language.Current.GetValueOnce( "Board1" );
+        AuthorizeCycles = Language.Current.GetValueOnce( "AuthorizeCycles" );
     }
     
     private void OpenLanguageFile( int ExpansionNumber, bool Trans )
@@ -397,5 +481,67 @@ public class Language
             }
         }
         return null;
+    }
+
+    public static string GetTranslatedLevelDisplayNameIfAny( string LevelFolder, string LevelFile )
+    {
+        return GetTranslatedDynamicTextIfAny( "LevelLoca_" + LevelFolder + "_" + LevelFile + "_DisplayName", LevelFile );
+    }
+    public static string GetTranslatedLevelDuringPlayTextIfAny( string LevelFolder, string LevelFile, string Text )
+    {
+        return GetTranslatedDynamicTextIfAny( "LevelLoca_" + LevelFolder + "_" + LevelFile + "_DuringPlayText", Text );
+    }
+    public static string GetTranslatedLevelAfterWinTextIfAny( string LevelFolder, string LevelFile, string Text )
+    {
+        return GetTranslatedDynamicTextIfAny( "LevelLoca_" + LevelFolder + "_" + LevelFile + "_AfterWinText", Text );
+    }
+    public static string GetTranslatedLevelAfterLossTextIfAny( string LevelFolder, string LevelFile, string Text )
+    {
+        return GetTranslatedDynamicTextIfAny( "LevelLoca_" + LevelFolder + "_" + LevelFile + "_AfterLossText", Text );
+    }
+    public static string GetTranslatedAdventureTitleIfAny( string AdventureFolder )
+    {
+        return GetTranslatedDynamicTextIfAny( "AdventureLoca_" + AdventureFolder + "_Title", AdventureFolder );
+    }
+
+    /// <summary>
+    /// Source texts met by the lookups below, by key; ExportAllRuntimeDataTextToLocalizationFileForTranslation writes them out.
+    /// </summary>
+    private static readonly SortedDictionary<string, string> dynamicTextSeen = new SortedDictionary<string, string>();
+    /// <summary>
+    /// Null when there is no translation (or nothing to translate), so the caller keeps its own text.
+    /// </summary>
+    private static string GetTranslatedDynamicTextIfAny( string Loca, string Text )
+    {
+        if ( string.IsNullOrEmpty( Text ) || Language.TranslatedDynamicText == null )
+            return null;
+        dynamicTextSeen[Loca] = Text;
+        if ( Language.TranslatedDynamicText.Contains( Loca ) )
+            return Language.TranslatedDynamicText.GetValue( Loca );
+        if ( LogMissingTranslations && !Language.TranslatedDynamicText.missingValues.ContainsKey( Loca ) )
+        {
+            Language.TranslatedDynamicText.missingValues[Loca] = true;
+            Configuration.WriteToErrorFile( LanguageErrorsFile, "MISSING TRANSLATION", Loca );
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Writes the level and adventure texts loaded so far as "ln" entries in the translateddynamictext
+    /// format, to Language/translateddynamictext_export.xml.
+    /// </summary>
+    public static void ExportAllRuntimeDataTextToLocalizationFileForTranslation()
+    {
+        XmlDocument doc = new XmlDocument();
+        XmlElement root = doc.CreateElement( "language" );
+        doc.AppendChild( root );
+        foreach ( KeyValuePair<string, string> pair in dynamicTextSeen )
+        {
+            XmlElement ln = doc.CreateElement( "ln" );
+            ln.SetAttribute( "id", pair.Key );
+            ln.InnerText = pair.Value;
+            root.AppendChild( ln );
+        }
+        doc.Save( Configuration.CurrentDirectory + "Language/translateddynamictext_export.xml" );
     }
 }

@@ -74,9 +74,9 @@ public class LevelEditorPalette : AbstractZenmevelWindow
         this.ToolbarText = Language.Current.GetValue("LevelEditor");
 
         this.validSpecialBlockTypes.Clear();
-        // The special block list runs from Glass up to, but not including, NUM_OF_OPTIONS. None
+        // The special block list runs from Glass up to, but not including, Length. None
         // and anything declared before Glass never appear in the palette.
-        for (SpecialBlockType type = SpecialBlockType.Glass; type < SpecialBlockType.NUM_OF_OPTIONS; ++type)
+        for (SpecialBlockType type = SpecialBlockType.Glass; type < SpecialBlockType.Length; ++type)
         {
             this.validSpecialBlockTypes.Add(type);
         }
@@ -165,7 +165,7 @@ public class LevelEditorPalette : AbstractZenmevelWindow
                         {
                             // The floor models are indexed by the numeric value of the special
                             // type. This needs one entry for every value from Glass to
-                            // NUM_OF_OPTIONS.
+                            // Length.
                             SpecialBlock block = SpecialBlockGroupData.SpecialBlockFloorModels[(int)item];
                             if (block == null || block.MainAnimator == null || block.MainAnimator.CurrentImage == null)
                             {
@@ -363,7 +363,7 @@ public class LevelEditorPalette : AbstractZenmevelWindow
 
         // While the clear-block key is held, the cell is emptied of both its block and its wall,
         // whatever the current mode.
-        if (InputHandling.Instance.ActiveKeyBinds[(int)GameCommand.LevelEditor_ClearBlock])
+        if (InputHandling.Instance.ActiveKeyBinds[(int)KeyBind.LevelEditor_ClearBlock])
         {
             if (currentBlock != null)
                 Board.Blocks.Remove(currentBlock);
@@ -409,7 +409,7 @@ public class LevelEditorPalette : AbstractZenmevelWindow
             // This range check runs after the cell has already been cleared. An out-of-range
             // selection therefore leaves the tile empty instead of unchanged.
             if (specialBlockSelect.GetSelectedItem() <= SpecialBlockType.None
-                || specialBlockSelect.GetSelectedItem() >= SpecialBlockType.NUM_OF_OPTIONS)
+                || specialBlockSelect.GetSelectedItem() >= SpecialBlockType.Length)
                 return;
 
             Block newBlock = Block.GetNextFree(Board);

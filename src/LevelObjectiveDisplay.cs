@@ -26,9 +26,9 @@ public class LevelObjectiveDisplay : AbstractZenmevelWindow {
         this.IsPaletteStyleWindow = true;
         this.CountsAsMainMenuWindow = false;
 
-        // Uses the skin's Empty style, so only the text lines are visible and no window chrome is
-        // drawn.
-        this.OverrideGUIStyle = MainCameraLogic.Instance.CurrentSkin.customStyles[(Int32)CustomButtonStyle.Empty];
+        // Uses the skin's transparent panel style, so only the text lines are visible and no window
+        // chrome is drawn.
+        this.OverrideGUIStyle = MainCameraLogic.Instance.CurrentSkin.customStyles[GameDisplay.STYLE_PANEL_TRANS];
     }
 
     protected override void SubclassInit()

@@ -33,7 +33,20 @@ public class MainMenu : AbstractZenmevelWindow
         int buttonWidth = 240;
         int standardDistance = buttonWidth + buttonWidth;
 
+        // One button per mode; each menu's Back button returns here.
+        this.AddFreestandingButton( Language.Current.GetValue( "MainMenuSinglePlayer" ), 2, ColorMath.FreeButtonOrange, delegate { this.OpenWindow( SinglePlayerMenu.Instance ); } );
+        this.AddFreestandingButton( Language.Current.GetValue( "MainMenuTutorials" ), 2, ColorMath.FreeButtonOrange, delegate { this.OpenWindow( TutorialsMenu.Instance ); } );
+        this.AddFreestandingButton( Language.Current.GetValue( "MainMenuMultiplayer" ), 2, ColorMath.FreeButtonOrange, delegate { this.OpenWindow( MultiplayerMenu.Instance ); } );
+        this.AddFreestandingButton( Language.Current.GetValue( "MainMenuEditors" ), 2, ColorMath.FreeButtonOrange, delegate { this.OpenWindow( EditorsMenu.Instance ); } );
+        this.FillScreen();
+
         this.SetMenuDisplay();
+    }
+
+    private void OpenWindow( AbstractZenmevelWindow Window )
+    {
+        ZenmevelGUIManager.Instance.HideAllWindows();
+        ZenmevelGUIManager.Instance.ShowWindow( Window );
     }
 
     string lastSavegameChecked = string.Empty;
@@ -93,6 +106,9 @@ public class MainMenu : AbstractZenmevelWindow
     
     protected override bool SubclassPreRender()
     {
+        // Laid out like the mode menus, above the title screen's bottom buttons.
+        this.FillScreen();
+        this.StaggerControlsFromBottomBottomRight( GameDisplay.Instance.bottomButtonMinY, 600, 130, 45, 15, 200, 60, true, false, false );
         return base.SubclassPreRender();
     }
 

@@ -420,7 +420,7 @@ public partial class MetaMapNode
                 RaceAction raceAction2 = state.CurrentActions[m];
                 if (raceAction2.TypeData.CloningRate > 0)
                 {
-                    int clones = raceAction2.TypeData.CloningRate * Configuration.PermanentRandom.NextInclus(this.GetMinimumBirthRate(this.Owner.Type), this.GetMaximumBirthRate(this.Owner.Type));
+                    int clones = (int)(raceAction2.TypeData.CloningRate * Configuration.PermanentRandom.NextInclus(this.GetMinimumBirthRate(this.Owner.Type), this.GetMaximumBirthRate(this.Owner.Type)));
                     if (state.EqulibriumConsequenceState == RaceStatus.StayingAtEquilibrium)
                     {
                         int roomForClones = this.GetEquilibriumPopulation() - this.GetTotalPopulation(true);
@@ -839,7 +839,7 @@ public partial class MetaMapNode
                     this.ResourceStores[planetRawResourceType2] -= randomBuyableBuildingForAI.GetData().ResourceCountRequiredForPaidConstruction_AI;
                     if (this.ResourceStores[planetRawResourceType2] < 0f)
                     {
-                        this.ResourceStores[planetRawResourceType2] = 0f;
+                        this.ResourceStores[planetRawResourceType2] = 0;
                     }
                     RacialBleat racialBleat3 = RacialBleat.Create(BleatType.ConstructionCompleteOnPlanet, this.Owner.Type, this);
                     racialBleat3.RelatedBuildingType = randomBuyableBuildingForAI;
@@ -858,7 +858,7 @@ public partial class MetaMapNode
                         this.ResourceStores[planetRawResourceType2] -= techCost;
                         if (this.ResourceStores[planetRawResourceType2] < 0f)
                         {
-                            this.ResourceStores[planetRawResourceType2] = 0f;
+                            this.ResourceStores[planetRawResourceType2] = 0;
                         }
                     }
                 }
@@ -925,7 +925,7 @@ public partial class MetaMapNode
                 int publicOrder = this.RCIValues[RCIBarType.PublicOrder];
                 if (publicOrder < 0)
                 {
-                    // Negative order yields artifacts: order -300 with multiplier 1 gives 0.1 per
+                    // Negative order yields smugglers: order -300 with multiplier 1 gives 0.1 per
                     // month.
                     this.Stockpile[StockpileItemType.PrecursorArtifact] += (float)(-publicOrder) * this.Owner.SmugglerProductionMultiplier / 3000f;
                 }

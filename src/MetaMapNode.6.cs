@@ -475,11 +475,11 @@ public partial class MetaMapNode {
 	    if ( freedPeople <= 0 ) return;
 
         // A race that wants 100% or more ground soldiers gets the freed people as ground soldiers.
-        // Any lower setting sends them to Military.
+        // Any lower setting sends them to Civilians.
         if ( this.Owner.DesiredGroundSoldierPercentage >= 1f) {
             this.Population[ProfessionType.GroundSoldier] += freedPeople;
         } else {
-            this.Population[ProfessionType.Military] += freedPeople;
+            this.Population[ProfessionType.Civilians] += freedPeople;
         }
 	}
 

@@ -90,7 +90,7 @@ public class NewAdventureMenu : AbstractZenmevelWindow
                 return true;
             },
             //cancel
-            delegate()
+            delegate
             {
                 Game.Instance.ClearAdventureAndState();
                 Game.Instance.CurrentTheme = null;

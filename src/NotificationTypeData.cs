@@ -256,7 +256,7 @@ public class NotificationTypeData {
     #region Hook_RaceJoinsFederation
     public static void Hook_RaceJoinsFederation(RaceType NewMemberRace, bool IsFormation) {
         // Founding members and later joiners are logged as different actions.
-        NewMemberRace.GetData().State.PassiveLogAction( IsFormation ? RaceActionType.RaceJoinsFederationAsFoundingMember : RaceActionType.RaceJoinsFederationRegularly );
+        NewMemberRace.GetData().State.PassiveLogAction( IsFormation ? RaceActionType.FormedFederation : RaceActionType.JoinedFederation );
     }
     #endregion
 
@@ -324,7 +324,7 @@ public class NotificationTypeData {
                 // Black market pages use fixed art and music whatever node is docked.
                 for ( int i = 1 ; i <= 2 ; i++ ) {
                     World.Instance.QueueNarrativePage( NarrativePage.Create( "OutpostPortraits/BlackMarketExterior", 
-                        Language.Current.GetValue( "Story_Contracts_BlackMarket_" + i ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.SneakyBM] ) );
+                        Language.Current.GetValue( "Story_Contracts_BlackMarket_" + i ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.BlackMarket] ) );
                 }
                 break;
         }
@@ -335,7 +335,7 @@ public class NotificationTypeData {
     public static void Hook_FirstTimeBlackMarketMercsScreen() {
         for ( int i = 1 ; i <= 3 ; i++ ) {
             World.Instance.QueueNarrativePage( NarrativePage.Create( "OutpostPortraits/BlackMarketExterior", 
-                Language.Current.GetValue( "Story_Contracts_BlackMarketCustomization_" + i ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.SneakyBM] ) );
+                Language.Current.GetValue( "Story_Contracts_BlackMarketCustomization_" + i ), STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.BlackMarket] ) );
         }
     }
     #endregion
@@ -373,7 +373,7 @@ public class NotificationTypeData {
             case RaceActionType.EvuckGasGiantIgnition:
                 World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FlagshipDestroyed", 
                     Language.Current.GetValue( "Story_EvuckGasGiantIgnition_Start" ),
-                    STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.GasGiantIgnition] ) );
+                    STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.Evucks] ) );
                 break;
             case RaceActionType.BuildAcutianPlanetCracker:
                 World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/PlanetcrackerStrikes",
@@ -431,7 +431,7 @@ public class NotificationTypeData {
     public static void Hook_GasGiantBoom(MetaMapNode GasGiant) {
         World.Instance.QueueNarrativePage( NarrativePage.Create( "Scenes/FlagshipDestroyed", 
             Language.Current.GetValue( "Story_EvuckGasGiantIgnition_End" ),
-            STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.GasGiantIgnition] ) );
+            STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[(int)MusicType.Evucks] ) );
     }
 
     public static void Hook_PlanetCrackerBoom(MetaMapNode CrackedPlanet) {

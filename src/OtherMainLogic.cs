@@ -10,6 +10,7 @@ public class MainCameraLogic : MonoBehaviour
     public GUISkin CurrentSkin;
 
     public static MainCameraLogic Instance;
+    public ScreenBackRect BackRect = new ScreenBackRect();
     public static bool HasStarted = false;
     public  bool HasHadError;
 

@@ -42,7 +42,7 @@ public class PartitionedSpace
     /// (CenterPoint ± Radius) touches, plus OuterArea if any edge falls off the grid. Only the
     /// first non-null of ShipOrNull, ShotOrNull, DebrisOrNull is added or removed.
     /// </summary>
-    public void UpdatePartitioningFor( List<Partition> PartitionList, ZenmevelPoint CenterPoint, int Radius, Ship ShipOrNull, Shot ShotOrNull, Debris DebrisOrNull )
+    public void UpdatePartitioningFor( List<Partition> PartitionList, ZenmevelPoint CenterPoint, int Radius, Ship ShipOrNull, Shot ShotOrNull, Debris DebrisOrNull = null )
     {
         // With no player ship nothing is repartitioned, so lists keep whatever cells they held
         // before.

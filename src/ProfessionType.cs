@@ -9,5 +9,6 @@ public enum ProfessionType
 	Children,
 	GroundSoldiers,
 	Civilians,
-	Length
+	Length,
+	GroundSoldier = GroundSoldiers
 }

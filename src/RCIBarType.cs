@@ -10,5 +10,7 @@ public enum RCIBarType
 	Medical,
 	Environmental,
 	PublicOrder,
-	Length
+	Length,
+	Military = PublicOrder,
+	Count = Length
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Length is 72 and values are saved by number, so add new actions just before Length.
+/// Length is 74 and values are saved by number, so add new actions just before Length.
 /// </summary>
 public enum RaceActionType
 {
@@ -85,5 +85,7 @@ public enum RaceActionType
 	KillInformant,
 	BetrayedAndLeftTheFederation,
 	DevolvedIntoSmugglerEmpire,
+	AndorGatherTerminalLogs,
+	AndorGatherStarFoodPackets,
 	Length
 }

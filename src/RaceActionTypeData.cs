@@ -94,6 +94,10 @@ public class RaceActionTypeData
             case RaceActionType.EvuckTechnologySpyProbes:
                 this.SkipsNotificationSidebarIfNotSpacefaring = true;
                 break;
+            case RaceActionType.AndorGatherTerminalLogs:
+            case RaceActionType.AndorGatherStarFoodPackets:
+                this.NeverPickRandomly = true; // started by disease on the race's planets only
+                break;
         }
         this.SetText();
     }

@@ -1419,7 +1419,7 @@ public class RaceState {
     this.DoForPlanets( delegate (MetaMapNode node) {
       if (node.CurrentEvent == null)
         return;
-      if (node.CurrentEvent.Type.GetData().ForcesRaceStatus == RaceStatus.None)
+      if (node.CurrentEvent.Type.GetData().ForcesRaceStatus == RaceStatus.Growing)
         return;
       stateForced = true;
       CurrentState = node.CurrentEvent.Type.GetData().ForcesRaceStatus;
@@ -1834,7 +1834,7 @@ public class RaceState {
   /// only from the factor's IsNegative. An active planet event that blocks changes cancels the
   /// whole shift, including its consequence entry.
   /// </summary>
-  public void ShiftAttitude(RaceType OtherType, AttitudeFactorType FactorType, int Delta, bool DoPredictionOnly) {
+  public void ShiftAttitude(RaceType OtherType, AttitudeFactorType FactorType, int Delta, bool DoPredictionOnly = false) {
     for (int i = 0; i < World.Instance.AllMetaMapNodes.Count; i++) {
       MetaMapNode Node = World.Instance.AllMetaMapNodes[i];
       if (!Node.TypeData.IsMajorDockableNode)

@@ -14,5 +14,7 @@ public enum RaceType
 	Peltian,
 	Skylaxian,
 	Thoraxian,
-	Length
+	Length,
+	// Other names the space-strategy code uses: player designs carry None; Tywrokh is the last race.
+	Human = None, Player = None, Generic_NoRace = None, Tywrokh = Thoraxian
 }

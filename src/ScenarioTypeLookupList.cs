@@ -1,6 +1,6 @@
 public static class ScenarioTypeExtensionMethods {
     public static ScenarioTypeData GetData( this ScenarioType Type ) {
-        return ScenarioTypeData.Lookup[ Type ];
+        return ScenarioTypeData.Lookup[ (int)Type ];
     }
 }
 

@@ -672,8 +672,8 @@ public class Scene
         if ( ssd.TransitionalCoordinates.x == displayXNow && ssd.TransitionalCoordinates.y == displayYNow )
           ssd.InTransition = false;
 
-        displayXNow = ssd.TransitionalCoordinates.x;
-        displayYNow = ssd.TransitionalCoordinates.y;
+        displayXNow = (int)ssd.TransitionalCoordinates.x;
+        displayYNow = (int)ssd.TransitionalCoordinates.y;
       }
 
       // Stored so the next segment can start a glide from here.

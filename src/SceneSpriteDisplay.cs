@@ -26,6 +26,35 @@ public class SceneSpriteDisplay
         this.LoopsMovement = LoopsMovement;
     }
 
+    // Frame-based form read from Scene files: one movement from StartingCoordinates to
+    // EndingCoordinates (ping-pong when LoopsMovement), and a fade-in.
+    public readonly ZenmevelPoint StartingCoordinates, EndingCoordinates;
+    public readonly int FramesUntilMovementStarts, MovementDurationInFrames, SpecialMovementMaximumMagnitude, FramesUntilFadeInStarts, FadeInDurationInFrames;
+    public readonly SceneSpriteMovementType MovementType;
+    public readonly bool IsPlushyPile;
+    /// <summary>
+    /// Pixels per frame over the movement (Manhattan distance plus any wave magnitude); 0 when still.
+    /// </summary>
+    public readonly float AverageSpeed;
+
+    public SceneSpriteDisplay(GameImageAnimator Animator, GameImage Img, ZenmevelPoint StartingCoordinates, ZenmevelPoint EndingCoordinates, int FramesUntilMovementStarts,
+        int MovementDurationInFrames, bool LoopsMovement, SceneSpriteMovementType MovementType, int SpecialMovementMaximumMagnitude, int FramesUntilFadeInStarts, int FadeInDurationInFrames, bool IsPlushyPile)
+        : this(Animator, Img, LoopsMovement)
+    {
+        this.StartingCoordinates = StartingCoordinates;
+        this.EndingCoordinates = EndingCoordinates;
+        this.FramesUntilMovementStarts = FramesUntilMovementStarts;
+        this.MovementDurationInFrames = MovementDurationInFrames;
+        this.MovementType = MovementType;
+        this.SpecialMovementMaximumMagnitude = SpecialMovementMaximumMagnitude;
+        this.FramesUntilFadeInStarts = FramesUntilFadeInStarts;
+        this.FadeInDurationInFrames = FadeInDurationInFrames;
+        this.IsPlushyPile = IsPlushyPile;
+        if ( MovementDurationInFrames > 0 )
+            this.AverageSpeed = (float)( Mathf.Abs( EndingCoordinates.X - StartingCoordinates.X ) + Mathf.Abs( EndingCoordinates.Y - StartingCoordinates.Y )
+                + ( MovementType != SceneSpriteMovementType.STRAIGHT_LINE ? SpecialMovementMaximumMagnitude : 0 ) ) / MovementDurationInFrames;
+    }
+
     public GameImage CurrentImage
     {
         get

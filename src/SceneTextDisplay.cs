@@ -30,6 +30,19 @@ public class SceneTextDisplay
         this.ShowBackground = ShowBackground;
     }
 
+    public readonly int Height;
+    public readonly bool IsCreditsScroll;
+    /// <summary>
+    /// Form read from Scene files, which name a GUI font; the text is drawn in the bitmap font
+    /// Cutscene files default to.
+    /// </summary>
+    public SceneTextDisplay(List<SceneTextDisplaySegment> Segments, FontType GUIFont, int Width, int Height, int LocationX, int LocationY, bool ShowBackground, bool IsCreditsScroll)
+        : this(Segments, BitmapFontType.ZektonWhiteBold, Width, LocationX, LocationY, ShowBackground)
+    {
+        this.Height = Height;
+        this.IsCreditsScroll = IsCreditsScroll;
+    }
+
     /// <summary>
     /// Reveal stops at the first segment that is neither the current one nor chained to it, and at
     /// the first one whose text is not fully shown yet.

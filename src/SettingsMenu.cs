@@ -173,8 +173,14 @@ public class SettingsMenu : AbstractZenmevelWindow
   {
   }
 
+  /// <summary>
+  /// Set by a sub-window returning here; consumed by the next PreShow (which keeps this window's
+  /// state either way).
+  /// </summary>
+  public bool DoNotReinitializeOnNextPreShow;
   protected override void SubclassPreShow()
   {
+    DoNotReinitializeOnNextPreShow = false;
   }
 
   protected override bool SubclassPreRender()
@@ -184,9 +190,26 @@ public class SettingsMenu : AbstractZenmevelWindow
     return base.SubclassPreRender();
   }
 
+  private readonly System.Collections.Generic.List<AbstractZenmevelWindow> windowsVisibleOnLastShow = new System.Collections.Generic.List<AbstractZenmevelWindow>();
+  /// <summary>
+  /// Records the other visible windows before hiding them, so Close shows them again.
+  /// </summary>
+  public void ShowAndReturnToCurrentWindowWhenDone()
+  {
+    windowsVisibleOnLastShow.Clear();
+    foreach ( AbstractZenmevelWindow window in ZenmevelGUIManager.Instance.AllWindows )
+      if ( window.IsVisible && window != this )
+        windowsVisibleOnLastShow.Add( window );
+    ZenmevelGUIManager.Instance.HideAllWindows();
+    ZenmevelGUIManager.Instance.ShowWindow( this );
+  }
+
   public void Close()
   {
     ShouldBeDrawnNextGUIFrame = false;
+    foreach ( AbstractZenmevelWindow window in windowsVisibleOnLastShow )
+      ZenmevelGUIManager.Instance.ShowWindow( window );
+    windowsVisibleOnLastShow.Clear();
   }
 
   protected override bool CustomHandleKeyboard( KeyBind Bind )

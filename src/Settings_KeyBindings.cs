@@ -13,6 +13,7 @@ public class Settings_KeyBindings : AbstractZenmevelWindow {
 
     #region Initialization and Data Loading
     private Settings_KeyBindings() {}
+    private const int RowHeight = ZenmevelButton.DEFAULT_LINE_HEIGHT, RowMargin = 2;
 
     protected override void SubclassInit() {
         ToolbarText = Language.Current.GetValue("Settings_KeyBindingsH");
@@ -47,38 +48,39 @@ public class Settings_KeyBindings : AbstractZenmevelWindow {
                         if(Language.Current.Contains(locaStringForDelegate)) ZenmevelGUIManager.Instance.AddToolTipLine(Language.Current.GetValue(locaStringForDelegate));
                     });
                     keyBindingSelects[(int)i - 1, (int)KeyBindingPart.KEYBOARD_KEY] = AddSingleSelect(Settings_KeyBindings.KeyboardKey_Width, YPos, InputBindings.KeyboardKeys, null, InputBindings.GetKeyCodeText);
-                    keyBindingSelects[(int)i - 1, (int)KeyBindingPart.KEYBOARD_MODIFIER_1] = AddSingleSelect(Settings_KeyBindings.KeyboardMod1_Width, YPos, InputBindings.KeyboardModifierKeys, null);
-                    keyBindingSelects[(int)i - 1, (int)KeyBindingPart.KEYBOARD_MODIFIER_2] = AddSingleSelect(Settings_KeyBindings.KeyboardMod2_Width, YPos, InputBindings.KeyboardModifierKeys, null);
-                    keyBindingSelects[(int)i - 1, (int)KeyBindingPart.MOUSE_KEY] = AddSingleSelect(Settings_KeyBindings.MouseKey_Width, YPos, InputBindings.MouseKeys, null);
+                    keyBindingSelects[(int)i - 1, (int)KeyBindingPart.KEYBOARD_MODIFIER_1] = AddSingleSelect(Settings_KeyBindings.KeyboardMod1_Width, YPos, InputBindings.KeyboardModifierKeys, null, InputBindings.GetKeyCodeText);
+                    keyBindingSelects[(int)i - 1, (int)KeyBindingPart.KEYBOARD_MODIFIER_2] = AddSingleSelect(Settings_KeyBindings.KeyboardMod2_Width, YPos, InputBindings.KeyboardModifierKeys, null, InputBindings.GetKeyCodeText);
+                    keyBindingSelects[(int)i - 1, (int)KeyBindingPart.MOUSE_KEY] = AddSingleSelect(Settings_KeyBindings.MouseKey_Width, YPos, InputBindings.MouseKeys, null, InputBindings.GetKeyCodeText);
                 EndRow();
             }
         EndVerticallyScrollableArea();
 
-        AddButton(200, RowHeight, Language.Current.GetValue("Settings_KeyBindings_ResetToDefaults"), delegate() {
-            ConfirmPopup.Instance.Show(Language.Current.GetValue("Confirm_ResetKeyBindingsToDefault"), delegate() {
+        AddButton(200, RowHeight, Language.Current.GetValue("Settings_KeyBindings_ResetToDefaults"), delegate {
+            ConfirmPopup.Instance.Show(Language.Current.GetValue("Confirm_ResetKeyBindingsToDefault"), delegate {
                 // Replaces the bindings object directly and saves nothing to disk; the dropdowns
                 // keep their old selections until the next PreShow.
                 Game.Instance.GameSettings.Bindings = InputBindings.CreateDefaultInputBindings();
-            });
+            }, null);
         });
         BeginRow();
-        AddButton(70, RowHeight, Language.Current.GetValue("Back"), delegate() {
+        AddButton(70, RowHeight, Language.Current.GetValue("Back"), delegate {
             ZenmevelGUIManager.Instance.HideAllWindows();
             // Returning to the settings menu this way keeps its current state instead of
             // rebuilding it.
             SettingsMenu.Instance.DoNotReinitializeOnNextPreShow = true;
             ZenmevelGUIManager.Instance.ShowWindow(SettingsMenu.Instance);
         });
-        AddButton(70, RowHeight, Language.Current.GetValue("Save"), delegate() {
+        AddButton(70, RowHeight, Language.Current.GetValue("Save"), delegate {
             for(KeyBind i = KeyBind.Escape; i < KeyBind.Length; i++) {
                 UnityEngine.KeyCode key = keyBindingSelects[(int)i - 1, (int)KeyBindingPart.KEYBOARD_KEY].GetSelectedItem();
                 UnityEngine.KeyCode keyModifier1 = keyBindingSelects[(int)i - 1, (int)KeyBindingPart.KEYBOARD_MODIFIER_1].GetSelectedItem();
                 UnityEngine.KeyCode keyModifier2 = keyBindingSelects[(int)i - 1, (int)KeyBindingPart.KEYBOARD_MODIFIER_2].GetSelectedItem();
                 UnityEngine.KeyCode mouseKey = keyBindingSelects[(int)i - 1, (int)KeyBindingPart.MOUSE_KEY].GetSelectedItem();
 
-                // Every bind is rewritten, including unchanged ones; the last slot is always
-                // cleared to KeyCode.None.
-                Game.Instance.GameSettings.Bindings.ReassignBinding(i, key, keyModifier1, keyModifier2, mouseKey, UnityEngine.KeyCode.None);
+                // Every bind is rewritten, including unchanged ones; the parts this window does not
+                // show (second key, joystick, axis) keep their current values.
+                InputBindings.InputKeyBinding current = Game.Instance.GameSettings.Bindings.Bindings[i];
+                Game.Instance.GameSettings.Bindings.ReassignBinding(i, key, current.KeyboardKey2, keyModifier1, keyModifier2, mouseKey, current.JoystickKey, current.Axis, current.AxisNoiseCancelingIndex);
             }
             Game.Instance.GameSettings.SaveToDisk();
             ZenmevelGUIManager.Instance.HideAllWindows();
@@ -97,7 +99,7 @@ public class Settings_KeyBindings : AbstractZenmevelWindow {
         for(KeyBind i = KeyBind.Escape; i < KeyBind.Length; i++) {
             InputBindings.InputKeyBinding keyBinding = Game.Instance.GameSettings.Bindings.Bindings[i];
 
-            keyBindingSelects[(int)i - 1, (int)KeyBindingPart.KEYBOARD_KEY].SetSelectedItem(keyBinding.KeyboardKey);
+            keyBindingSelects[(int)i - 1, (int)KeyBindingPart.KEYBOARD_KEY].SetSelectedItem(keyBinding.KeyboardKey1);
             keyBindingSelects[(int)i - 1, (int)KeyBindingPart.KEYBOARD_MODIFIER_1].SetSelectedItem(keyBinding.KeyboardModifierKey1);
             keyBindingSelects[(int)i - 1, (int)KeyBindingPart.KEYBOARD_MODIFIER_2].SetSelectedItem(keyBinding.KeyboardModifierKey2);
             keyBindingSelects[(int)i - 1, (int)KeyBindingPart.MOUSE_KEY].SetSelectedItem(keyBinding.MouseKey);

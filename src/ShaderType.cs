@@ -27,5 +27,7 @@ public enum ShaderType
 	/// <summary>
 	/// The hue-shifting shader (NextHueShift): the HSV one.
 	/// </summary>
-	HueShift = HSV
+	HueShift = HSV,
+	TintPainter2_HalfInteresting = HSV,
+	TintPainter2_ThreeQuarterMono = HSV
 }

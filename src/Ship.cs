@@ -945,7 +945,7 @@ public class Ship
         if ( this.Design.TypeData.OnDeath_KillsPopulationType != ProfessionType.None )
         {
             if ( DoPredictionOnly )
-                Contract.AddConsequence( ConsequenceType.PopulationIncreasedOrDecreased,
+                Contract.AddConsequence( ConsequenceType.PopulationKilled,
                                          this.Design.TypeData.OnDeath_KillsPopulationType.GetData().Name,
                                          this.Design.TypeData.OnDeath_KillsPopulationQuantity.ToString() );
             else
@@ -956,7 +956,7 @@ public class Ship
         if ( this.Design.TypeData.OnDeath_RemovesStockpileType != StockpileItemType.None )
         {
             if ( DoPredictionOnly )
-                Contract.AddConsequence( ConsequenceType.StockpileShipmentAddedOrRemoved,
+                Contract.AddConsequence( ConsequenceType.StockpileDestroyed,
                                          this.Design.TypeData.OnDeath_RemovesStockpileType.GetData().Name,
                                          this.Design.TypeData.OnDeath_RemovesStockpileAmount.ToString() );
             else
@@ -2137,7 +2137,7 @@ public class Ship
         return closestShip;
     }
 
-    public int GetDistanceTo( Ship Other, bool DisallowApproximations )
+    public int GetDistanceTo( Ship Other, bool DisallowApproximations = false )
     {
         if ( DisallowApproximations )
             return Mat.DistanceBetweenPoints( ZenmevelPoint.FromUnityVector2( this.WorldLocation ), ZenmevelPoint.FromUnityVector2( Other.WorldLocation ) );

@@ -229,7 +229,7 @@ public class ShipDesign
   /// lower makes the result zero or negative. The flagship difficulty multiplier applies only when
   /// a player side is given.
   /// </summary>
-  public int GetMaxHullStrength( CombatSide Side, PilotType Pilot )
+  public int GetMaxHullStrength( CombatSide Side = null, PilotType Pilot = PilotType.None )
   {
     float toReturn = Configuration.SpaceCombatBaseHullStrengths[(byte)TypeData.Scale];
     toReturn *= HullStrengthMultiplier;

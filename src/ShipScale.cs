@@ -9,5 +9,6 @@ public enum ShipScale
 	Medium,
 	Large,
 	Giant,
-	Length
+	Length,
+	LargeScale = Large
 }

@@ -498,7 +498,7 @@ public class ShipSystem
     /// IsDirectOrder loosens the player's no-auto-target rules, and CareAboutRangesAndSoForth turns
     /// off both the range test and the firing-arc test together.
     /// </summary>
-    public bool GetDoesTargetPassBasicEligibilityTests( Ship target, List<int> ExcludedTargetIDs, bool IsDirectOrder, bool IsActuallyForShotFiredAsOpposedToCheckingToSeeIfWeWantToFire, bool CareAboutRangesAndSoForth )
+    public bool GetDoesTargetPassBasicEligibilityTests( Ship target, List<int> ExcludedTargetIDs = null, bool IsDirectOrder = false, bool IsActuallyForShotFiredAsOpposedToCheckingToSeeIfWeWantToFire = false, bool CareAboutRangesAndSoForth = false )
     {
         if ( target == null )
             return false;

@@ -1668,7 +1668,7 @@ break;
             // A PlayerDirectedWeapon keeps its category even though it has a ShotType. Any other
             // system with a shot becomes a Weapon, including one that also deploys drones. Only
             // shot-less systems with a drone type become DroneBay.
-            if ( this.ShotType != ShotType.None && this.Category != ShipSystemCategory.PlayerDirectedWeapon ) this.Category = ShipSystemCategory.Weapon;
+            if ( this.ShotType != global::ShotType.None && this.Category != ShipSystemCategory.PlayerDirectedWeapon ) this.Category = ShipSystemCategory.Weapon;
             else if ( this.CanDeployDroneOfType != ShipType.None ) this.Category = ShipSystemCategory.DroneBay;
 
             // The localization key has the form "ShipSystem_<Type>_Name", so renaming an enum

@@ -87,9 +87,9 @@ public class ShipTypeData
     public FlockBehaviorType OnCaptureSwitchesToBehavior = FlockBehaviorType.None;
     public InfluenceFactorType OnDeath_InfluenceType = InfluenceFactorType.None;
     public int OnDeath_KillsPopulationQuantity;
-    public float OnDeath_NodeModifierDuration;
+    public int OnDeath_NodeModifierDuration;
     public RCIBarType OnDeath_RCIType = RCIBarType.None;
-    public float OnDeath_RaceModifierDuration;
+    public int OnDeath_RaceModifierDuration;
     public float OnDeath_RemovesStockpileAmount;
     public bool OnlyBuddyPlayerShip;
     public readonly ZenmevelEnumIndexedArray_PilotType<PilotModifierType> PilotModifierByPilotType = new ZenmevelEnumIndexedArray_PilotType<PilotModifierType>( PilotType.Length );

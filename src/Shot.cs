@@ -677,7 +677,7 @@ public class Shot
                 if ( Combat.Location.GetData().GravWellIntensity > 0 &&
                      !TypeData.IsHoming && this.CurrentVector.y != 0 )
                 {
-                    int gravModifier = Combat.GetGravityModifierFor( true, false );
+                    float gravModifier = Combat.GetGravityModifierFor( true, false );
                     float modifier = gravModifier * World.Instance.GravityModifier;
                     this.SetWorldLocation( this.WorldLocation.x, this.WorldLocation.y + ( modifier * EffectiveDeltaTime ) );
                 }
@@ -1254,7 +1254,7 @@ public class Shot
 
         double ContextMultiplier = Combat.GetContextualSoundMultiplier( Origin.ParentShip.WorldLocation, Origin.ParentShip.Side.IsPlayerSide, Origin.ParentShip == World.Instance.CurrentCombat.PlayerShip );
 
-        Game.Instance.PlaySound( sound, ContextMultiplier );
+        Game.Instance.PlaySound( sound, (float)ContextMultiplier );
     }
 
     public void PlayOnHitSound( Ship TargetHit )
@@ -1283,7 +1283,7 @@ public class Shot
         double ContextMultiplier = Combat.GetContextualSoundMultiplier( WorldLocation, Origin.ParentShip.Side.IsPlayerSide || ( TargetHit != null && TargetHit.Side.IsPlayerSide ),
             Origin.ParentShip == World.Instance.CurrentCombat.PlayerShip || TargetHit == World.Instance.CurrentCombat.PlayerShip );
 
-        Game.Instance.PlaySound( sound, ContextMultiplier );
+        Game.Instance.PlaySound( sound, (float)ContextMultiplier );
     }
 
     /// <summary>

@@ -71,18 +71,18 @@ public class SpriteProperties : AbstractZenmevelWindow
         EndRow();
 
         // Row 6: Special sprite type
-        var choicesRow6 = new SpecialSpriteType[(int)SpecialSpriteType.MAX];
+        var choicesRow6 = new SpecialSpriteType[(int)SpecialSpriteType.Length];
         // Choices are indexed by enum value, which relies on the values running contiguously from
         // None at 0 up to MAX.
-        for (SpecialSpriteType type = SpecialSpriteType.None; type < SpecialSpriteType.MAX; ++type) choicesRow6[(int)type] = type;
+        for (SpecialSpriteType type = SpecialSpriteType.None; type < SpecialSpriteType.Length; ++type) choicesRow6[(int)type] = type;
         BeginRow();
         AddLabel(150, 26, Language.Current.GetValue("SpecialSpriteType"));
         specialSpriteTypeSelect = AddSingleSelect(150, 26, choicesRow6, null, _controlImplementation_NameGetter_2);
         EndRow();
 
         // Row 7: UV scroll direction
-        var choicesRow7 = new ScrollingDirection[(int)ScrollingDirection.MAX];
-        for (ScrollingDirection type = ScrollingDirection.None; type < ScrollingDirection.MAX; ++type) choicesRow7[(int)type] = type;
+        var choicesRow7 = new ScrollingDirection[(int)ScrollingDirection.Length];
+        for (ScrollingDirection type = ScrollingDirection.None; type < ScrollingDirection.Length; ++type) choicesRow7[(int)type] = type;
         BeginRow();
         AddLabel(130, 26, Language.Current.GetValue("SpriteUVScrollDirection"));
         uvScrollDirectionSelect = AddSingleSelect(150, 26, choicesRow7, null, _controlImplementation_NameGetter_3);

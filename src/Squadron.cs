@@ -17,7 +17,7 @@ public class Squadron
     this.Type = Type;
   }
   static CombatEncounter Combat{ get{ return World.Instance.CurrentCombat; } }
-  public static Squadron Create( ShipType Type, PilotType PilotType, RaceType CreatingRace )
+  public static Squadron Create( ShipType Type, PilotType PilotType = PilotType.None, RaceType CreatingRace = RaceType.None )
   {
     return new Squadron( Type ) {
       CreatingRace = CreatingRace,

@@ -354,9 +354,9 @@ public class Startup
             GameDisplay.Instance.imgCursorArrow = Game.Instance.LoadImage("Misc/CursorArrow", true);
             GameDisplay.Instance.imgButtonItem = Game.Instance.LoadImage("Buttons/ButtonItem", true);
             
-            for (int i = (int)WeatherType.None; i < 9; i++)
+            for (int i = (int)SceneWeatherType.None; i < 9; i++)
                 for (int j = (int)PrecipitationDirection.Down; j < 6; j++)
-                    new WeatherAnimator((WeatherType)i, (PrecipitationDirection)j);
+                    new WeatherAnimator((SceneWeatherType)i, (PrecipitationDirection)j);
             
 
             //Try to load logo1 and logo2, but only provide a warning if they don't exist

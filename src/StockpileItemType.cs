@@ -12,5 +12,6 @@ public enum StockpileItemType
 	PersonnelTransports,
 	InfectedPopulation,
 	Smugglers,
-	Length
+	Length,
+	GroundSoldierTransports = PersonnelTransports, PrecursorArtifact = Smugglers, Moons = UncolonizedMoons
 }

@@ -16,7 +16,7 @@ public class ThemeProperties : AbstractZenmevelWindow
     }
 
     private ZenmevelSingleSelectDropdown<Alignment> alignmentSelect = null;
-    private ZenmevelSingleSelectDropdown<WeatherType> weatherSelect = null;
+    private ZenmevelSingleSelectDropdown<SceneWeatherType> weatherSelect = null;
     private ZenmevelButtonSet<GameThemeLayer> layerButtonSet = null;
     private GameThemeLayer lastClickedLayer = null;
     /// <summary>
@@ -35,10 +35,10 @@ public class ThemeProperties : AbstractZenmevelWindow
         this.AddLabel( 100, 26, Game.Instance.CurrentTheme.ThemeFolder );
         this.EndRow();
 
-        Alignment[] alignments = new Alignment[(int)Alignment.LEN];
+        Alignment[] alignments = new Alignment[(int)Alignment.Length];
         // Each value is stored at its own integer index, so the list follows enum order from
         // Center up to the LEN sentinel, which is excluded.
-        for ( Alignment a = Alignment.Center; a < Alignment.LEN; a++ )
+        for ( Alignment a = Alignment.Center; a < Alignment.Length; a++ )
             alignments[(int)a] = a;
 
         this.BeginRow();
@@ -49,13 +49,13 @@ public class ThemeProperties : AbstractZenmevelWindow
         } );
         this.EndRow();
 
-        WeatherType[] weathers = new WeatherType[(int)WeatherType.LEN];
-        for ( WeatherType w = WeatherType.None; w < WeatherType.LEN; w++ )
+        SceneWeatherType[] weathers = new SceneWeatherType[(int)SceneWeatherType.Length];
+        for ( SceneWeatherType w = SceneWeatherType.None; w < SceneWeatherType.Length; w++ )
             weathers[(int)w] = w;
 
         this.BeginRow();
         this.AddLabel( 100, 26, Language.Current.GetValue( "EditThemeWeather" ) );
-        this.weatherSelect = this.AddSingleSelect<WeatherType>( 100, 26, weathers, null, ( WeatherType item ) =>
+        this.weatherSelect = this.AddSingleSelect<SceneWeatherType>( 100, 26, weathers, null, ( SceneWeatherType item ) =>
         {
             return Language.Current.GetValue( "WT_" + item.ToString() );
         } );

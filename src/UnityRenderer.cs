@@ -78,14 +78,14 @@ public class UnityRenderer
 
     #region draw image
     /// <summary>
-    /// Layers at or above BeyondTopGroundLayers_1_100 never take the alternative tint, even when
+    /// Layers at or above Lighting never take the alternative tint, even when
     /// BaseUseDiffuseAlternative is on.
     /// </summary>
     public bool GetUseDiffuseAlternative(DrawLayer Layer)
     {
         if (!BaseUseDiffuseAlternative)
             return false;
-        if (Layer >= DrawLayer.BeyondTopGroundLayers_1_100)
+        if (Layer >= DrawLayer.Lighting)
             return false;
         return true;
     }
@@ -163,6 +163,85 @@ public class UnityRenderer
     {
         return DrawImage(Img, X, Y, DiffuseColor, ShaderType, RotationDegrees, ZRotationDegrees, 1, 1, FlipX, FlipY, UVX, UVY, DrawWidth, DrawHeight, SkipEffectivePositioning, UVUseType, DrawFrom, Anchor, RotationOffset, BasicSkews, TileType, FadeType, Layer);
 
+    }
+    #endregion
+
+    #region puzzle-style draws
+    /// <summary>
+    /// Layer of the board-game draws below, which name none.
+    /// </summary>
+    public DrawLayer PuzzleLayer = DrawLayer.PreGUI_FreestandingStuffUnsorted;
+    public bool DrawImage(IGameImage Img, int X, int Y, ShaderType ShaderType, float RotationDegrees = 0f, bool SkipEffectivePositioning = false)
+    {
+        return DrawPuzzleImage(Img, X, Y, Color.white, ShaderType, RotationDegrees, 1f, false, false, false, false, SkipEffectivePositioning, 0, 0, 0, 0, UVUseType.None);
+    }
+    public bool DrawImage(IGameImage Img, int X, int Y, Color DiffuseColor, ShaderType ShaderType, float RotationDegrees, bool SkipEffectivePositioning)
+    {
+        return DrawPuzzleImage(Img, X, Y, DiffuseColor, ShaderType, RotationDegrees, 1f, false, false, false, false, SkipEffectivePositioning, 0, 0, 0, 0, UVUseType.None);
+    }
+    public bool DrawImage(IGameImage Img, int X, int Y, Color DiffuseColor, ShaderType ShaderType, float RotationDegrees, bool FlipX, bool FlipY, bool SkipEffectivePositioning, bool FromCenter = false)
+    {
+        return DrawPuzzleImage(Img, X, Y, DiffuseColor, ShaderType, RotationDegrees, 1f, FlipX, FlipY, FromCenter, false, SkipEffectivePositioning, 0, 0, 0, 0, UVUseType.None);
+    }
+    /// <summary>
+    /// X,Y is the image centre relative to BaseX,BaseY (the board being drawn).
+    /// </summary>
+    public bool DrawImageFromCenterPossiblyScaledFromBase(IGameImage Img, int X, int Y, Color DiffuseColor, ShaderType ShaderType = ShaderType.Normal, float RotationDegrees = 0f, bool FlipX = false, bool FlipY = false)
+    {
+        return DrawPuzzleImage(Img, X, Y, DiffuseColor, ShaderType, RotationDegrees, 1f, FlipX, FlipY, true, true, false, 0, 0, 0, 0, UVUseType.None);
+    }
+    public bool DrawImageFromCenterPossiblyScaledFromBase(IGameImage Img, int X, int Y, Color DiffuseColor, ShaderType ShaderType, float RotationDegrees, float Scale)
+    {
+        return DrawPuzzleImage(Img, X, Y, DiffuseColor, ShaderType, RotationDegrees, Scale, false, false, true, true, false, 0, 0, 0, 0, UVUseType.None);
+    }
+    /// <summary>
+    /// X,Y is the image centre in screen pixels; centred draws always turn about their centre.
+    /// </summary>
+    public bool DrawImageScaledFromCenter(IGameImage Img, int X, int Y, Color DiffuseColor, ShaderType ShaderType, float RotationDegrees, float Scale, bool FlipX, bool FlipY, bool SkipEffectivePositioning, bool RotateAroundCenter)
+    {
+        return DrawPuzzleImage(Img, X, Y, DiffuseColor, ShaderType, RotationDegrees, Scale, FlipX, FlipY, true, false, SkipEffectivePositioning, 0, 0, 0, 0, UVUseType.None);
+    }
+    /// <summary>
+    /// Tiles the image over Width x Height from the upper left, its texture offset by UVX,UVY pixels.
+    /// </summary>
+    public bool DrawUVImage(IGameImage Img, int X, int Y, int UVX, int UVY, int Width, int Height, Color DiffuseColor, ShaderType ShaderType = ShaderType.Normal, float RotationDegrees = 0f, bool FlipX = false, bool FlipY = false, bool SkipEffectivePositioning = false)
+    {
+        return DrawPuzzleImage(Img, X, Y, DiffuseColor, ShaderType, RotationDegrees, 1f, FlipX, FlipY, false, false, SkipEffectivePositioning, UVX, UVY, Width, Height, UVUseType.ExtendedTiled);
+    }
+    public bool DrawLineHorizontal(int X1, int X2, int Y, float HalfThickness, Color DiffuseColor)
+    {
+        return DrawLineHorizontal(X1, X2, Y, ZenmevelLineType.Normal, HalfThickness, DiffuseColor, DrawIn.ScreenUnits, PuzzleLayer);
+    }
+    public bool DrawLineVertical(int X, int Y1, int Y2, float HalfThickness, Color DiffuseColor)
+    {
+        return DrawLineVertical(X, Y1, Y2, ZenmevelLineType.Normal, HalfThickness, DiffuseColor, DrawIn.ScreenUnits, PuzzleLayer);
+    }
+
+    /// <summary>
+    /// Screen-pixel draw to PuzzleLayer. FromBase: X,Y are relative to BaseX,BaseY. While
+    /// UseRenderScale is on, position and size are scaled by RenderScale about BaseX,BaseY unless
+    /// SkipEffectivePositioning.
+    /// </summary>
+    private bool DrawPuzzleImage(IGameImage Img, int X, int Y, Color DiffuseColor, ShaderType ShaderType, float RotationDegrees, float Scale, bool FlipX, bool FlipY, bool FromCenter, bool FromBase,
+        bool SkipEffectivePositioning, float UVX, float UVY, float DrawWidth, float DrawHeight, UVUseType UVUseType)
+    {
+        if (Img == null || Img.CheckIfNeedsToLoad())
+            return false; //before the one-shot scale is set, so it cannot leak to the next draw
+        if (FromBase) { X += BaseX; Y += BaseY; }
+        bool oldUseRenderScale = UseRenderScale;
+        if (UseRenderScale && !SkipEffectivePositioning)
+        {
+            X = BaseX + Mathf.RoundToInt((X - BaseX) * RenderScale);
+            Y = BaseY + Mathf.RoundToInt((Y - BaseY) * RenderScale);
+            Scale *= RenderScale;
+        }
+        if (Scale != 1f)
+            NextXScale = NextYScale = Scale;
+        UseRenderScale = false;
+        bool result = DrawImage(Img, X, Y, DiffuseColor, ShaderType, RotationDegrees, 0, 1, 1, FlipX, FlipY, UVX, UVY, DrawWidth, DrawHeight, SkipEffectivePositioning, UVUseType,
+            FromCenter ? DrawFrom.CenterScreen : DrawFrom.UpperLeftScreen, AnchorLocation.Center, ZenmevelPoint.ZeroZeroPoint, null, TileType.XY, FadeType.None, PuzzleLayer);
+        UseRenderScale = oldUseRenderScale;
+        return result;
     }
     #endregion
 
@@ -443,7 +522,7 @@ public class UnityRenderer
 
         // Shader errors return true, so callers treat this as drawn. The one-shot scales have
         // already been consumed.
-        if (FinalShaderType == FinalShaderType.NONE)
+        if (FinalShaderType == FinalShaderType.DontDrawAtAll)
         {
             if (Debug_DrawImage)
                 ZenmevelDebugging.ZenmevelDebugLog("DrawImage:1g", Verbosity.Silent);
@@ -710,7 +789,7 @@ public class UnityRenderer
         }
 
 
-        if (FinalShaderType == FinalShaderType.NONE)
+        if (FinalShaderType == FinalShaderType.DontDrawAtAll)
             return true; //error?
 
         Matrix4x4 TranslationRotationScale = Matrix4x4.TRS(Position, Rotation, ScreenRenderScaling);

@@ -14,5 +14,6 @@ public enum WeaponRange
 	_800,
 	_1400,
 	_6000,
-	Length
+	Length,
+	_0 = None, Melee = None
 }

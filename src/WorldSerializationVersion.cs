@@ -19,5 +19,16 @@ public enum WorldSerializationVersion
 	/// <summary>
 	/// Add new versions just before Next so older saves keep their numbers.
 	/// </summary>
-	Next
+	Next,
+	// Names other code reads versions by; each is a version whose fields every save here holds.
+	Two = _32, Three = _33, Eight = _38, RemovedVanillaV3Fields = _31, PeopleAndDarknessFixedSaving = _31,
+	SeedingTightness = _40_CommandTurns, CombatDetails = _40_CommandTurns
+}
+
+public static class WorldSerializationVersionExtensionMethods
+{
+	public static bool IsOrNewerThan( this WorldSerializationVersion Version, WorldSerializationVersion Other )
+	{
+		return Version >= Other;
+	}
 }

@@ -116,6 +116,15 @@ public class ZenmevelButton : AbstractZenmevelControl
     private ZenmevelSize TextSize = ZenmevelSize.Create( 0, 0 );
     public BitmapFontType FontType = BitmapFontType.ZektonWhiteBold;
     public float CharacterSize = 14;
+    /// <summary>
+    /// Skin style for the GUI pass; when set, Render draws the box and the text in GUIFontType,
+    /// outlined in TextBorderColor, instead of the sprite text.
+    /// </summary>
+    public UnityEngine.GUIStyle Style;
+    public FontType GUIFontType = global::FontType.BlackSemiSmall;
+    public bool DoesFontIncludeCorners = false;
+    public int FontBorderOffset = 1;
+    public UnityEngine.Color TextBorderColor = ColorMath.AlmostBlack;
 
     public ZenmevelButton()
     {
@@ -301,7 +310,7 @@ public class ZenmevelButton : AbstractZenmevelControl
             Game.Instance.renderer.DrawImage( MiddleImage4, UnityEngine.Mathf.RoundToInt( Bounds.x + XOffset ), UnityEngine.Mathf.RoundToInt( Bounds.y + YOffset ), DrawFrom.UpperLeftScreen, DrawLayer );
         }
 
-        if ( text != null && text.Length > 0 )
+        if ( text != null && text.Length > 0 && this.Style == null )
         {
             string ToDraw = ( this.IsMainTextWordWrapped ? this.wordWrappedText : this.text );
             // Layout is measured only once after invalidation; a change in bounds alone does not
@@ -377,10 +386,14 @@ public class ZenmevelButton : AbstractZenmevelControl
     }
 
     /// <summary>
-    /// Left empty because drawing happens in RenderNonGUI.
+    /// Drawing happens in RenderNonGUI, except for buttons given a skin Style.
     /// </summary>
     public override void Render( UnityEngine.Rect ParentBounds, UnityEngine.Vector2 EffectiveScrollPosition, UnityEngine.Vector3 MousePositionFromTopLeft )
     {
-
+        if ( this.Style == null || this.SkipAllDrawing ) return;
+        UnityEngine.Rect Bounds = GetBounds( ParentBounds );
+        UnityEngine.GUI.Box( Bounds, string.Empty, this.Style );
+        if ( text != null && text.Length > 0 )
+            ZenmevelGUIManager.Instance.DrawTextViaRenderer( new UnityEngine.Rect( Bounds.x + TextOffset.X, Bounds.y + TextOffset.Y, Bounds.width, Bounds.height ), text, GUIFontType, IsMainTextCentered, true, DoesFontIncludeCorners, TextColor, TextBorderColor, FontBorderOffset );
     }
 }

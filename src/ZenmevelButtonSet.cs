@@ -88,7 +88,7 @@ public class ZenmevelButtonSet<ItemType> : AbstractZenmevelControl
     public override void Render(Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft)
     {
         Rect bounds1 = this.GetBounds(ParentBounds);
-        Rect absoluteBounds = this.GetAbsoluteBounds(ParentBounds);
+        Rect absoluteBounds = this.GetBounds(ParentBounds);
         this.scrollViewRect.width = (this.childBounds.width - 20f);
         // Content height is rows times row height, e.g. 12 items at 24 pixels gives 288; if that
         // is less than the view, it is raised to the view height so nothing scrolls.

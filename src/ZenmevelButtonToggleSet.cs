@@ -23,6 +23,10 @@ public class ZenmevelButtonToggleSet<ItemType> : AbstractZenmevelControl
     private ZenmevelSize sizePerItem = ZenmevelSize.Create(0,0);
 
     public bool AllowMultiSelect = true;
+    /// <summary>
+    /// When false, the scrollbar is drawn only while the items overflow the set's height.
+    /// </summary>
+    public bool AlwaysShowScrollbar = true;
 
     public int TopOffsetY = 12;
 
@@ -290,6 +294,7 @@ public class ZenmevelButtonToggleSet<ItemType> : AbstractZenmevelControl
         lastAdjustedScreenBounds = adjustedScreenBounds;
 
         Scrollbar.MaxScrollingOffset = LastMaxInnerY - this.childBounds.height;
+        if ( AlwaysShowScrollbar || Scrollbar.MaxScrollingOffset > 0 )
         this.Scrollbar.RenderNonGUI( R, DrawLayer, DrawColor, lastAdjustedScreenBounds, EffectiveScrollPosition, MousePositionFromTopLeft );
 
         float containerWidth = adjustedScreenBounds.width - 26f;

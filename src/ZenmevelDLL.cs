@@ -609,7 +609,8 @@ public enum KeyBind : int {
     TertiaryUseItemPaletteSlot_3 = 117,
     TertiaryUseItemPaletteSlot_4 = 118,
     TertiaryUseItemPaletteSlot_5 = 119,
-    Length = 120,
+    LevelEditor_ClearBlock = 120,
+    Length = 121,
     COUNT = Length,
     OpenChatPopup = OpenChatPopup_UKB3
 };
@@ -678,7 +679,8 @@ public enum MetagameModifierType {
     GroundSoldierEffectiveness_Penalty_10 = 4,
     ShipAttackPower_Penalty_10 = 5,
     SquadronDeploymentSpeed_Penalty_10 = 6,
-    Length = 7
+    Length = 7,
+    Unrest = SquadronDeploymentSpeed_Penalty_10
 };
 public enum MinimapMode {
     Normal,
@@ -695,7 +697,11 @@ public enum MinorityPopulationType {
     Refugee = 2,
     Prisoner = 3,
     ResistanceFighter = 4,
-    Length = 5
+    Tourist = 5,
+    POWEscaped = 6,
+    Length = 7,
+    PrisonerOfWar = Prisoner,
+    Revolutionaries = ResistanceFighter
 }
 public enum MultiStageProcessType {
     None = 0,
@@ -719,7 +725,9 @@ public enum MusicType {
 	DefeatEntireGame = 14,
 	VictoryBattle = 15,
 	BurlustsBattleTheme = 16,
-    Length = 17
+    Length = 17,
+    GameWon = VictoryEntireGame,
+    GameLost = DefeatEntireGame
 };
 public enum NarrativeBackgroundBoxStyle {
     None = 0,
@@ -995,7 +1003,9 @@ public enum NodeBuildingType {
     /// Length is 106, one past XenotimeMine. New buildings go before it, and Length must be
     /// increased to match.
     /// </summary>
-    Length = 106
+    Length = 106,
+    NumTypes = Length,
+    SpyCouncil = XenotimeMine
 };
 public enum NodeEventCategory {
     None = 0,
@@ -1081,7 +1091,8 @@ public enum NodeEventType {
     /// <summary>
     /// Length is one past the last event, which is 68.
     /// </summary>
-    Length = 69
+    Length = 69,
+    Count = Length
 };
 /// <summary>
 /// Planet images come in numbered sets of three per planet type. The numbers count sequentially

@@ -692,6 +692,7 @@ public class ZenmevelGUIManager
 		{
 			shouldDrawTooltip = false;
 		}
+		if (Game.IsLastOnGUICallBeforeActualRepaint) DelayedGUIText.RenderAll(); //raw text queued by the display pass, under the windows
 		Vector3 mousePosition = ZenmevelMouseInput.Instance.ExtendedUseEvent.mousePosition;
 		bool hasOpenInterruptWindow = GetHasOpenInterruptWindow();
 		if (shouldShowFloatingControls && !hasOpenInterruptWindow)

@@ -12,6 +12,11 @@ public class ZenmevelMouseInput {
 	/// Singleton instance
 	/// </summary>
 	public static readonly ZenmevelMouseInput Instance = new ZenmevelMouseInput();
+	/// <summary>
+	/// The board input's own mouse state (InputHandling), kept apart from the GUI's Instance.
+	/// </summary>
+	public static readonly ZenmevelMouseInput NonGUIInstance = new ZenmevelMouseInput();
+	public bool PreviousUpdateWasInsideGUIWindow;
 
 	//the type of the original event. May differ from InitialEventType in GUI. Useful for debugging mouse behavior.
 	public EventType OriginalEventType = EventType.Ignore;
@@ -237,6 +242,16 @@ public class ZenmevelMouseInput {
 		}
 	}
 	
+	/// <summary>
+	/// Reads the mouse location (keeping whether it was inside a GUI window before); true when it moved.
+	/// </summary>
+	public bool Update() {
+		this.PreviousUpdateWasInsideGUIWindow = this.InsideGUIWindow;
+		int oldX = this.ScreenPoint.X, oldY = this.ScreenPoint.Y;
+		UpdateMouseLocationFromUpdate();
+		return this.ScreenPoint.X != oldX || this.ScreenPoint.Y != oldY;
+	}
+
 	public override string ToString() {
 		return "ScreenPoint: " + ScreenPoint + "\nWorldPoint: " + WorldPoint;
 	}

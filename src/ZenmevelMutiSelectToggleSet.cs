@@ -134,7 +134,7 @@ public class ZenmevelMutiSelectToggleSet<ItemType> : AbstractZenmevelControl {
     public override void Render(Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft) {
 		Rect renderBounds = GetBounds(ParentBounds);
 
-        Rect boundRelativeToParent = GetAbsoluteBounds(ParentBounds);
+        Rect boundRelativeToParent = GetBounds(ParentBounds);
         Single baseX = renderBounds.x;
         Single origX = baseX;
         Single currentY = renderBounds.y;

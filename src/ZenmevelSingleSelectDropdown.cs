@@ -155,6 +155,10 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl {
         return this.selectedIndex != -1;
     }
     
+    public void SetHeightPerItem( int HeightPerItem ) {
+        SetHeightPerItemMain( HeightPerItem );
+        SetHeightPerItemPopup( HeightPerItem );
+    }
     public void SetHeightPerItemMain( int HeightPerItemMain ) {
         this.heightPerItemMain = HeightPerItemMain;
     }

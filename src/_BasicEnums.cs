@@ -37,7 +37,7 @@ public enum BribeType: int{ None=0, RoboticPersonalAssistant=1, BookOfCael=2, Wo
 /// <summary>
 /// High (2) compares greater than Normal (1), and None (0) sorts below both.
 /// </summary>
-public enum BuildingPriority: int{ None=0, Normal=1, High=2, Length=3}
+public enum BuildingPriority: int{ None=0, Normal=1, High=2, Length=3, Crucial=High}
 /// <summary>
 /// NotConcluded is 0, so a default-initialised field of this type reads as not concluded rather
 /// than won or lost.
@@ -93,7 +93,7 @@ public enum ContractDivision: int{ None=0, AssistLocals=1, HinderLocals=2, Black
 /// Unknown=0 is the default, and there is no Length member. The Political_ entries are contiguous,
 /// 17..27.
 /// </summary>
-public enum ContractSortAndDisplayCategory: int{ Unknown=0, AttackLocalSpaceForces=1, SpaceBasedRaid=2, DamagePlanet=3, HostileIntervention=4, CriminalActivity=5, EventBased=6, JointMission=7, LoneDefense=8, FriendlyIntervention=9, Dispatch=10, Outsourcing=11, InventoryTransfer=12, FlagshipRepairs=13, HydralTech=14, Bribes=15, RawResources=16, Political_War=17, Political_Pirates=18, Political_AFA=19, Political_FederationMembership=20, Political_PlanetaryAdvice=21, Political_Elections=22, Political_Diplomacy=23, Political_Trade=24, Political_ForeignAid=25, Political_Duel=26, Political_Blackmail=27}
+public enum ContractSortAndDisplayCategory: int{ Unknown=0, AttackLocalSpaceForces=1, SpaceBasedRaid=2, DamagePlanet=3, HostileIntervention=4, CriminalActivity=5, EventBased=6, JointMission=7, LoneDefense=8, FriendlyIntervention=9, Dispatch=10, Outsourcing=11, InventoryTransfer=12, FlagshipRepairs=13, HydralTech=14, Bribes=15, RawResources=16, Political_War=17, Political_Pirates=18, Political_AFA=19, Political_FederationMembership=20, Political_PlanetaryAdvice=21, Political_Elections=22, Political_Diplomacy=23, Political_Trade=24, Political_ForeignAid=25, Political_Duel=26, Political_Blackmail=27, None=Unknown}
 /// <summary>
 /// Values are explicit and dense from 0 to 246, and Length (247) is one past the last. A new
 /// contract type must go before Length with Length raised, or arrays sized by it will be one short.

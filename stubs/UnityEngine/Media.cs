@@ -61,6 +61,9 @@ namespace UnityEngine
         public Material(Shader shader) { name = shader == null ? "" : shader.name; }
         public Texture mainTexture { get; set; }
         public bool SetPass(int pass) { return true; }
+        public int renderQueue { get; set; }
+        // Shader parameters only matter to a renderer; nothing reads them back.
+        public void SetFloat(string propertyName, float value) { }
     }
 
     public sealed class MaterialPropertyBlock
@@ -86,6 +89,7 @@ namespace UnityEngine
         // Nothing is drawn.
         public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties) { }
         public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation) { }
+        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
     }
 
     public class AudioClip : Object
