@@ -407,6 +407,7 @@ public partial class Game {
         CrossChunkEffect.SetRenderVariablesFromLastCrossChunkEffect();
 
         NonWindowFadeDisplayTypeData.IncrementDrawCycle();
+        GameDisplay.Instance.UpdateDisplay(IsFullVisualUpdate);
 
         DrawGame();
         

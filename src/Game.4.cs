@@ -293,9 +293,11 @@ public partial class Game {
 			}
 		}
 		LoadingHighPriorityItems = highPriority;
+		GameLoop.Instance.UpdateStreamingAndAnimations();
 	}
 
 	public void PingHandling() {
+		GameLoop.Instance.PingHandling();
 	}
 
 	#endregion
@@ -354,6 +356,9 @@ public partial class Game {
 		}
 		#endregion unzip restart process
 
+		PingHandling();
+		DoNetworkHandling();
+		GameLoop.Instance.RunFrame();
 		return false;
 	}
 
@@ -444,7 +449,7 @@ public partial class Game {
 				InputBindings.ActiveInputContexts[ (int)InputContext.RunningWithoutTextbox ] = InputBindings.ActiveInputContexts[ (int)InputContext.Running ] && !InputBindings.ActiveInputContexts[ (int)InputContext.Textbox ];
 				InputBindings.ActiveInputContexts[ (int)InputContext.DirectControl ] = InputBindings.ActiveInputContexts[ (int)InputContext.RunningWithoutTextbox ];
 			}
-			Game.Instance.GameSettings.Bindings.CheckKeys();
+			InputHandling.Instance.CheckInput();
 		}
 	}
 
@@ -466,6 +471,7 @@ public partial class Game {
 
 	public void CheckMouseInputFromGUIBeforeDrawGUI() {
 		ZenmevelMouseInput.Instance.UpdateMouseLocationFromGUI();
+		InputHandling.Instance.CheckMouseInputFromGUI();
 		if ( ZenmevelMouseInput.Instance.ExtendedUseEvent.type == EventType.ScrollWheel ) {
 			float scrollValue = -ZenmevelMouseInput.Instance.ExtendedUseEvent.delta.y;
 			if ( scrollValue != 0f ) Game.Instance.MouseWheel( scrollValue );

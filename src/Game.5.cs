@@ -868,6 +868,7 @@ public partial class Game
         
     public void DoNetworkHandling()
     {
+        NetworkHandling.Instance.DoNetworkHandling();
     }
 
     public void ServerHasDisconnectedClient( int PlayerNumber, int ConnectionIndex )

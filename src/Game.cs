@@ -276,9 +276,9 @@ public partial class Game //this is the "top-level" class, that everything else 
     /// between the current step, the last step, and direct-control presses. Growing one means
     /// growing all three.
     /// </summary>
-    public InputSource[] ActiveKeyBinds = new InputSource[56];
-    public InputSource[] KeyBindsActiveLastStep = new InputSource[56];
-    public InputSource[] DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress = new InputSource[56];
+    public InputSource[] ActiveKeyBinds = new InputSource[(int)KeyBind.Length];
+    public InputSource[] KeyBindsActiveLastStep = new InputSource[(int)KeyBind.Length];
+    public InputSource[] DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress = new InputSource[(int)KeyBind.Length];
     public List<KeyBind> KeyBindsActivatedByGUIAliasLastFrame = new List<KeyBind>();
 
     //Some specific keyCodes we want to know about
@@ -612,7 +612,8 @@ public partial class Game //this is the "top-level" class, that everything else 
     #endregion
     #region References to our GameObjects in the 3d scene
 
-    public GameSettings GameSettings = new GameSettings();
+    // Loaded at start-up (GameSettings.LoadFromDisk); the defaults read Game.Instance, so they can't be built here.
+    public GameSettings GameSettings;
 
     /// <summary>
     /// Each pool is built from a width, a height and a third count argument. The larger sizes

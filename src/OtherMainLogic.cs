@@ -240,6 +240,7 @@ public class MainCameraLogic : MonoBehaviour
         catch (Exception e) { this.LogWritten("StartInternal: " + e.ToString(), e.StackTrace, LogType.Error, e); }
 
         Game.Instance.LoadFirstCriticalData();
+        Startup.InitializeGame();
     }
 
     public void LogWrittenFromUnity(string LogString, string StackTrace, LogType Type)
@@ -386,6 +387,7 @@ public class MainCameraLogic : MonoBehaviour
             if (Game.Instance.GameSettings != null && Language.Current != null)
             {
                 ZenmevelGUIManager.Instance.EnsureSkinIsSet(CurrentSkin);
+                GameDisplay.Instance.UpdateGUI(GameDisplay.Instance.LastWasFullVisualUpdate);
                 ZenmevelGUIManager.Instance.DrawGUI();
                 DelayedRenderer.RunInputForAll();
             }
