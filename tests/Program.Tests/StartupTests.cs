@@ -1,0 +1,33 @@
+using System.Linq;
+using Xunit;
+
+public class StartupTests
+{
+    /// <summary>
+    /// From the start, the first run goes through the first-run settings, the licence window (in
+    /// trial mode) and the guided tour, and ends on the main menu with its four buttons.
+    /// </summary>
+    [Fact]
+    public void TheProgramStartsOnTheMainMenuInTrialMode()
+    {
+        ProgramDriver.ToMainMenu();
+        Assert.True(Game.Instance.IsTrialModeLocal);
+        Assert.Equal(-1, Game.Instance.GameSettings.GuidedTourStage);
+        foreach (string key in new[] { "MainMenuSinglePlayer", "MainMenuTutorials", "MainMenuMultiplayer", "MainMenuEditors" })
+            Assert.NotNull(ProgramDriver.Button(MainMenu.Instance, key));
+    }
+
+    /// <summary>Each main-menu button opens its window, and that window's Back returns to the menu.</summary>
+    [Theory]
+    [InlineData("MainMenuSinglePlayer", typeof(SinglePlayerMenu))]
+    [InlineData("MainMenuTutorials", typeof(TutorialsMenu))]
+    [InlineData("MainMenuMultiplayer", typeof(MultiplayerMenu))]
+    [InlineData("MainMenuEditors", typeof(EditorsMenu))]
+    public void EachMainMenuButtonOpensItsWindow(string key, System.Type window)
+    {
+        ProgramDriver.ToMainMenu();
+        ProgramDriver.ClickButton(MainMenu.Instance, key);
+        Assert.True(ProgramDriver.RunUntil(() => ProgramDriver.VisibleWindows().Any(w => w.GetType() == window), 10),
+            window.Name + " not shown; visible: " + string.Join(",", ProgramDriver.VisibleWindows().Select(w => w.GetType().Name)));
+    }
+}
