@@ -122,15 +122,15 @@ public abstract class AbstractZenmevelWindow
 	public bool IsVisible
 	{
 		get { return ShouldBeDrawnNextGUIFrame; }
-		set { ShouldBeDrawnNextGUIFrame = value; }
+		set { ShouldBeDrawnNextGUIFrame = value && !( IsUnavailableInTrialMode && Game.Instance.IsTrialModeEffective ); }
 	}
 	/// <summary>
 	/// A visible non-palette window with this set counts as the menu being open (GameDisplay).
 	/// </summary>
 	public bool CountsAsMainMenuWindow = true;
 	/// <summary>
-	/// Marks a window that trial mode does not offer. Only the flag is kept here; the windows'
-	/// openers do the trial checks themselves.
+	/// Marks a window that trial mode does not offer: IsVisible stays false for it in trial mode
+	/// (GameLoop shows the editor palettes that way), and ShowWindow shows the trial notice.
 	/// </summary>
 	public bool IsUnavailableInTrialMode = false;
 	/// <summary>

@@ -59,7 +59,7 @@ public class BeforeAdventureConfirm : AbstractZenmevelWindow
                 // server, and with neither running the flag stays local.
                 if (NetworkServerWrapper.Instance.IsServerRunning)
                     //we're the server, so just directly update
-                    NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.S_BoardHasViewedStartingScreen, Board.BoardIndex.ToString());
+                    NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_BoardHasViewedStartingScreen, Board.BoardIndex.ToString());
                 else if (NetworkClientWrapper.Instance.IsClientRunning)
                     //tell the server about this (if we're a client)
                     NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_BoardHasViewedStartingScreen, Board.BoardIndex.ToString());
@@ -130,7 +130,7 @@ public class BeforeAdventureConfirm : AbstractZenmevelWindow
             {
                 IsVisible = false;
                 if (NetworkServerWrapper.Instance.IsServerRunning)
-                    NetworkServerWrapper.Instance.SendGlobalMessage(false, NetworkMessageType.S_RejectAdventure, "");
+                    NetworkServerWrapper.Instance.SendGlobalMessage(false, NetworkMessageType.C_RejectAdventure, "");
                 else if (NetworkClientWrapper.Instance.IsClientRunning)
                     NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_RejectAdventure, "");
             };
@@ -146,7 +146,7 @@ public class BeforeAdventureConfirm : AbstractZenmevelWindow
             {
                 IsVisible = false;
                 if (NetworkServerWrapper.Instance.IsServerRunning)
-                    NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.S_DefinitelyPlayAdventure, MessageFrom);
+                    NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_DefinitelyPlayAdventure, MessageFrom);
                 else if (NetworkClientWrapper.Instance.IsClientRunning)
                     NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_DefinitelyPlayAdventure, MessageFrom);
             };

@@ -53,8 +53,8 @@ public class ChatPopup : AbstractZenmevelWindow
     }
     public void ChatPopup_Send(bool WasRightClick)
     {
-        // Sends whatever text is present, including an empty string.
-        Game.Instance.ComposeAndSendIngameChat(txtInput.GetText());
+        // Sent over the board game's network messages; an empty line is not sent.
+        NetworkHandling.Instance.SendChatMessage(txtInput.GetText());
         this.ShouldBeDrawnNextGUIFrame = false;
     }
 

@@ -278,7 +278,7 @@ public partial class Game {
     }
 
     public Boolean GetIsCutsceneOrNarrativeActive() {
-        if ( Cutscene.CurrentScene != null )
+        if ( Cutscene.CurrentScene != null || this.CurrentScene != null )
             return true;
         if ( NarrativeSceneHandler.GetIsActive() )
             return true;

@@ -513,12 +513,13 @@ public partial class Game {
 			this.ActiveKeyBinds[ i ] = InputSource.None;
 		}
 		for ( int i = 0; i < this.ActiveKeyboardKeyCodes.Length; i++ ) this.ActiveKeyboardKeyCodes[ i ] = false;
+		InputHandling.Instance.ClearKeyDowns();
 	}
 
 	/// <summary>
 	/// Raw entry point for any keypress, I think?
 	/// </summary>
-	public void OnAnyKeyDown() { }
+	public void OnAnyKeyDown() { InputHandling.Instance.OnAnyKeyDown(); }
 
 	public bool ShouldDisableInput {
 		get {

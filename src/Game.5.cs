@@ -13,6 +13,13 @@ public partial class Game
     {
         try
         {
+            // The puzzle game's binds go to its own handler, which makes its own menu and run
+            // status checks. Fast-forward is read as a held key by GameDisplay for the board.
+            if ( Bind >= KeyBind.Escape || Bind == KeyBind.FastForward || Bind == KeyBind.SuperFastForward )
+            {
+                InputHandling.Instance.OnKeyDownFirst( Bind );
+                return;
+            }
             // Input is ignored entirely while disabled, or before the game instance and its
             // settings exist.
             if ( ShouldDisableInput )
@@ -526,6 +533,7 @@ public partial class Game
 
     public void LogKeyDown(KeyBind Bind, InputSource Source, float PositiveMagnitude)
     {
+        InputHandling.Instance.LogKeyDown( Bind ); //held-key state of the puzzle game
         if ( ShouldDisableInput )
             return;
         if ( Game.Instance.GetIsCutsceneOrNarrativeActive() )

@@ -38,8 +38,12 @@ public partial class Game
     /// </summary>
     public int ThemeOffsetX { get { return Cutscene.ThemeOffsetX; } set { Cutscene.ThemeOffsetX = value; } }
     public int ThemeOffsetY { get { return Cutscene.ThemeOffsetY; } set { Cutscene.ThemeOffsetY = value; } }
+    /// <summary>
+    /// Outside scenes a theme shows its static background and skips its layers, except in the
+    /// theme editor, which edits and saves those layers.
+    /// </summary>
     public void RecalculateThemeShouldUseStaticBackground() {
-        Cutscene.ThemeShouldUseStaticBackground = this.CurrentScene == null;
+        Cutscene.ThemeShouldUseStaticBackground = this.CurrentScene == null && this.GameMode != GameMode.ThemeEditor;
     }
 
     public GameObject audioObj { get { return this.musicObj; } }
@@ -169,9 +173,9 @@ public partial class Game
         if ( ShouldBeSyncedOverNetwork && NetworkHandling.Instance.IsNetworkPlay )
             SendToOtherSide( NetworkMessageType.C_ReportRunStatusChange, NetworkMessageType.S_ReportRunStatusChange, ( (int)Status ).ToString() );
     }
-    private static void SendToOtherSide( NetworkMessageType ToClients, NetworkMessageType ToServer, string Message ) {
+    private static void SendToOtherSide( NetworkMessageType ToClients, NetworkMessageType ToServer, string Message, bool ToSelfToo = true ) {
         if ( NetworkServerWrapper.Instance.IsServerRunning )
-            NetworkServerWrapper.Instance.SendGlobalMessage( true, ToClients, Message );
+            NetworkServerWrapper.Instance.SendGlobalMessage( ToSelfToo, ToClients, Message );
         else if ( NetworkClientWrapper.Instance.IsClientRunning )
             NetworkClientWrapper.Instance.SendMessageToServer( ToServer, Message );
     }
@@ -205,6 +209,7 @@ public partial class Game
         this.GameBoards.Clear();
         this.CurrentGameBoard = null;
         this.GameMode = NewMode;
+        this.RecalculateThemeShouldUseStaticBackground();
         if ( ClearTheme ) this.CurrentTheme = null;
         if ( ClearAdventure == AdventureClear.Clear ) this.ClearAdventureAndState();
         if ( ResetType == PlayerResetType.Full )
@@ -249,7 +254,7 @@ public partial class Game
             GameBoard preview = GameBoard.LoadFromStateString( 0, BoardPath, BoardString, false, false );
             if ( preview != null )
                 BeforeLevelConfirm.Instance.Show( preview, message, true );
-            SendToOtherSide( NetworkMessageType.C_RequestPlayBoard, NetworkMessageType.S_RequestPlayBoard, message );
+            SendToOtherSide( NetworkMessageType.C_RequestPlayBoard, NetworkMessageType.S_RequestPlayBoard, message, false );
             return;
         }
 
@@ -267,6 +272,7 @@ public partial class Game
 
         this.ShowMenuRegardlessOfWindowState = false;
         ZenmevelGUIManager.Instance.HideAllWindows();
+        BeforeLevelConfirm.Instance.IsVisible = false; // the proposer's waiting dialog is not auto-closed
         this.SetRunStatus( RunStatus.Running, false, false );
     }
 
@@ -347,7 +353,7 @@ public partial class Game
             string message = Compressor.CompressStringBZip( Adventure.AdventureFolder ) + "|" +
                 Compressor.CompressStringBZip( Adventure.SaveToStringBuilder().ToString() ) + "||";
             BeforeAdventureConfirm.Instance.Show( Adventure, State, message, true );
-            SendToOtherSide( NetworkMessageType.C_RequestPlayAdventure, NetworkMessageType.S_RequestPlayAdventure, message );
+            SendToOtherSide( NetworkMessageType.C_RequestPlayAdventure, NetworkMessageType.S_RequestPlayAdventure, message, false );
             return;
         }
         this.ClearEntireGame( PlayerResetType.JustBoardData, true, AdventureClear.Clear, GameMode.Adventure, false );
@@ -355,6 +361,7 @@ public partial class Game
         this.CurrentAdventureState = State;
         this.ShowMenuRegardlessOfWindowState = false;
         ZenmevelGUIManager.Instance.HideAllWindows();
+        BeforeAdventureConfirm.Instance.IsVisible = false;
         this.SetRunStatus( RunStatus.Running, false, false );
     }
 

@@ -2581,7 +2581,9 @@ public class GameBoard {
     }
 
     private void CheckVictoryForAdventureImplications() {
-        if ( Game.Instance.GameMode == GameMode.Adventure && Game.Instance.CurrentAdventure != null ) {
+        // A node's level is played in GameMode.Normal (the map shows in GameMode.Adventure), so
+        // the board's own flag tells an adventure level.
+        if ( this.IsAdventureGame && Game.Instance.CurrentAdventure != null ) {
             AdventureMapNode victoryNode = null;
             if ( this.BoardPath != "" ) { //mark this level as visited
                 victoryNode = Game.Instance.CurrentAdventure.GetNodeByLevelFileName( this.FileName );

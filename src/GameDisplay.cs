@@ -329,7 +329,7 @@ public class GameDisplay
     private void CheckForAdventureMapBorderScroll()
     {
         
-        if ( InputHandling.Instance.ActiveKeyBinds[18] || InputHandling.Instance.CursorZenmevelPointOffsetRaw.X < 40 )
+        if ( InputHandling.Instance.ActiveKeyBinds[(int)KeyBind.SecondaryCursorMoveLeft] || InputHandling.Instance.CursorZenmevelPointOffsetRaw.X < 40 )
         {
             // The left limit is 0.
             CurrentAdventureMapOffset -= AdventureMapMoveStep;
@@ -337,7 +337,7 @@ public class GameDisplay
                 CurrentAdventureMapOffset = 0;
         }
 
-        if ( InputHandling.Instance.ActiveKeyBinds[19] || InputHandling.Instance.CursorZenmevelPointOffsetRaw.X > Instance.EffectiveWidth - 40 )
+        if ( InputHandling.Instance.ActiveKeyBinds[(int)KeyBind.SecondaryCursorMoveRight] || InputHandling.Instance.CursorZenmevelPointOffsetRaw.X > Instance.EffectiveWidth - 40 )
         {
             // The right limit is the fog end minus the visible width, so the view stops where the
             // fog begins.
@@ -1769,9 +1769,9 @@ public class GameDisplay
                     }
                     if ( board == InputHandling.Instance.BoardSecondaryKeyboard )
                     {
-                        if ( InputHandling.Instance.ActiveKeyBinds[4] )
+                        if ( InputHandling.Instance.ActiveKeyBinds[(int)KeyBind.FastForward] )
                             isSuperForwards = true;
-                        if ( InputHandling.Instance.ActiveKeyBinds[4] && InputHandling.Instance.ActiveKeyBinds[70] )
+                        if ( InputHandling.Instance.ActiveKeyBinds[(int)KeyBind.FastForward] && InputHandling.Instance.ActiveKeyBinds[(int)KeyBind.SuperFastForward] )
                             isUltraForwards = true;
                     }
                     if ( board == InputHandling.Instance.BoardTertiaryKeyboard )

@@ -383,8 +383,18 @@ public class GameSettings {
 	private const int SETTINGS_VERSION = 2;
     public Dictionary<AchievementType, bool> CompletedAchievementsSteam = new Dictionary<AchievementType, bool>();
 
+    /// <summary>The settings file and the current bindings' file, in the app-data folder.</summary>
+    private static string SettingsPath { get { return Configuration.GetLocalApplicationDataFolder() + "Settings" + FileAddendum + ".dat"; } }
+    private const string InputBindingsFilename = "InputBindings";
+
     public void SaveToDisk()
     {
+        StringBuilder builder = new StringBuilder();
+        this.WriteStateToStringBuilder(builder);
+        Configuration.WriteToInfoFile(SettingsPath, builder.ToString());
+        builder.Length = 0;
+        this.WriteInputBindingsStateToStringBuilder(builder);
+        Configuration.WriteToInfoFile(InputBindingsFilename + FileAddendum + ".dat", builder.ToString());
     }
 		
     /// <summary>
@@ -577,13 +587,20 @@ public class GameSettings {
         AllTimeStatistics.SerializeToStringBuilder(Builder, "AllTime");
     }
 
+    /// <summary>Reads the settings file and the current bindings; defaults when there is no file or it cannot be read.</summary>
     public static GameSettings LoadFromDisk()
     {
-         return new GameSettings();
+        GameSettings g = System.IO.File.Exists(SettingsPath) ? DeserializeFromLines(System.IO.File.ReadAllLines(SettingsPath)) : null;
+        if (g == null) { g = new GameSettings(); }
+        g.ReadInputBindings(string.Empty, InputBindingsFilename + FileAddendum);
+        return g;
     }
 
+    /// <summary>Applies the "KeyBinding:" lines of a bindings file in the app-data folder, if it exists.</summary>
     public void ReadInputBindings(string SubdirectoryName, string FilenameWithoutExtension)
     {
+        string path = Configuration.GetLocalApplicationDataFolder() + SubdirectoryName + FilenameWithoutExtension + ".dat";
+        if (System.IO.File.Exists(path)) { this.DeserializeInputBindingsStateFromLines(System.IO.File.ReadAllLines(path)); }
     }
 	
     /// <summary>

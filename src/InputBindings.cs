@@ -867,7 +867,216 @@ public class InputBindings
                     break;
                 #endregion
                 #endregion
+                #region puzzle board (mouse, secondary and tertiary keyboard cursors)
+                case KeyBind.Escape:
+                    binding.KeyboardKey1 = KeyCode.Escape;
+                    break;
+                case KeyBind.Control:
+                    binding.KeyboardKey1 = KeyCode.LeftControl;
+                    binding.KeyboardKey2 = KeyCode.RightControl;
+                    break;
+                case KeyBind.HintsModeToggle:
+                    binding.KeyboardKey1 = KeyCode.H;
+                    break;
+                case KeyBind.ReviveBoard:
+                    binding.KeyboardKey1 = KeyCode.R;
+                    break;
+                case KeyBind.TertiaryReviveBoard:
+                    binding.KeyboardKey1 = KeyCode.KeypadMultiply;
+                    break;
+                case KeyBind.SimSpeedPlus:
+                    binding.KeyboardKey1 = KeyCode.KeypadPlus;
+                    binding.KeyboardKey2 = KeyCode.Equals;
+                    break;
+                case KeyBind.SimSpeedMinus:
+                    binding.KeyboardKey1 = KeyCode.KeypadMinus;
+                    binding.KeyboardKey2 = KeyCode.Minus;
+                    break;
+                case KeyBind.DebugAuthCycles:
+                    binding.KeyboardKey1 = KeyCode.LeftBracket;
+                    break;
+                case KeyBind.DebugMustAuthCyclesIncrement:
+                    binding.KeyboardKey1 = KeyCode.RightBracket;
+                    break;
+                case KeyBind.MouseManuallyMarkBlock_4:
+                    binding.KeyboardKey1 = KeyCode.V;
+                    break;
+                case KeyBind.UseItemPaletteSlot_1:
+                    binding.KeyboardKey1 = KeyCode.Alpha1;
+                    break;
+                case KeyBind.UseItemPaletteSlot_2:
+                    binding.KeyboardKey1 = KeyCode.Alpha2;
+                    break;
+                case KeyBind.UseItemPaletteSlot_3:
+                    binding.KeyboardKey1 = KeyCode.Alpha3;
+                    break;
+                case KeyBind.UseItemPaletteSlot_4:
+                    binding.KeyboardKey1 = KeyCode.Alpha4;
+                    break;
+                case KeyBind.UseItemPaletteSlot_5:
+                    binding.KeyboardKey1 = KeyCode.Alpha5;
+                    break;
+                case KeyBind.SwitchSecondaryCursorBoard:
+                    binding.KeyboardKey1 = KeyCode.Tab;
+                    break;
+                case KeyBind.SecondaryCursorMoveUp:
+                    binding.KeyboardKey1 = KeyCode.UpArrow;
+                    break;
+                case KeyBind.SecondaryCursorMoveDown:
+                    binding.KeyboardKey1 = KeyCode.DownArrow;
+                    break;
+                case KeyBind.SecondaryCursorMoveLeft:
+                    binding.KeyboardKey1 = KeyCode.LeftArrow;
+                    break;
+                case KeyBind.SecondaryCursorMoveRight:
+                    binding.KeyboardKey1 = KeyCode.RightArrow;
+                    break;
+                case KeyBind.SecondarySetDirectionUp:
+                    binding.KeyboardKey1 = KeyCode.I;
+                    break;
+                case KeyBind.SecondarySetDirectionDown:
+                    binding.KeyboardKey1 = KeyCode.K;
+                    break;
+                case KeyBind.SecondarySetDirectionLeft:
+                    binding.KeyboardKey1 = KeyCode.J;
+                    break;
+                case KeyBind.SecondarySetDirectionRight:
+                    binding.KeyboardKey1 = KeyCode.L;
+                    break;
+                case KeyBind.SecondaryBlockDrag:
+                    binding.KeyboardKey1 = KeyCode.LeftShift;
+                    break;
+                case KeyBind.SecondaryBlockReverseDrag:
+                    binding.KeyboardKey1 = KeyCode.LeftAlt;
+                    break;
+                case KeyBind.SecondaryBlockEmit:
+                    binding.KeyboardKey1 = KeyCode.Space;
+                    break;
+                case KeyBind.SecondaryClearMarks:
+                    binding.KeyboardKey1 = KeyCode.B;
+                    break;
+                case KeyBind.SecondaryManuallyMarkBlock:
+                    binding.KeyboardKey1 = KeyCode.Z;
+                    break;
+                case KeyBind.SecondaryManuallyMarkBlock_2:
+                    binding.KeyboardKey1 = KeyCode.X;
+                    break;
+                case KeyBind.SecondaryManuallyMarkBlock_3:
+                    binding.KeyboardKey1 = KeyCode.C;
+                    break;
+                case KeyBind.SwitchTertiaryCursorBoard:
+                    binding.KeyboardKey1 = KeyCode.KeypadDivide;
+                    break;
+                case KeyBind.TertiaryCursorMoveUp:
+                    binding.KeyboardKey1 = KeyCode.Keypad8;
+                    break;
+                case KeyBind.TertiaryCursorMoveDown:
+                    binding.KeyboardKey1 = KeyCode.Keypad2;
+                    break;
+                case KeyBind.TertiaryCursorMoveLeft:
+                    binding.KeyboardKey1 = KeyCode.Keypad4;
+                    break;
+                case KeyBind.TertiaryCursorMoveRight:
+                    binding.KeyboardKey1 = KeyCode.Keypad6;
+                    break;
+                case KeyBind.TertiarySetDirectionUp:
+                    binding.KeyboardKey1 = KeyCode.Home;
+                    break;
+                case KeyBind.TertiarySetDirectionDown:
+                    binding.KeyboardKey1 = KeyCode.End;
+                    break;
+                case KeyBind.TertiarySetDirectionLeft:
+                    binding.KeyboardKey1 = KeyCode.Delete;
+                    break;
+                case KeyBind.TertiarySetDirectionRight:
+                    binding.KeyboardKey1 = KeyCode.PageDown;
+                    break;
+                case KeyBind.TertiaryBlockDrag:
+                    binding.KeyboardKey1 = KeyCode.Insert;
+                    break;
+                case KeyBind.TertiaryBlockReverseDrag:
+                    binding.KeyboardKey1 = KeyCode.PageUp;
+                    break;
+                case KeyBind.TertiaryBlockEmit:
+                    binding.KeyboardKey1 = KeyCode.Keypad0;
+                    binding.KeyboardKey2 = KeyCode.KeypadEnter;
+                    break;
+                case KeyBind.TertiaryClearMarks:
+                    binding.KeyboardKey1 = KeyCode.KeypadPeriod;
+                    break;
+                case KeyBind.TertiaryManuallyMarkBlock:
+                    binding.KeyboardKey1 = KeyCode.Keypad7;
+                    break;
+                case KeyBind.TertiaryManuallyMarkBlock_2:
+                    binding.KeyboardKey1 = KeyCode.Keypad9;
+                    break;
+                case KeyBind.TertiaryManuallyMarkBlock_3:
+                    binding.KeyboardKey1 = KeyCode.Keypad1;
+                    break;
+                case KeyBind.TertiaryUseItemPaletteSlot_1:
+                    binding.KeyboardKey1 = KeyCode.Alpha6;
+                    break;
+                case KeyBind.TertiaryUseItemPaletteSlot_2:
+                    binding.KeyboardKey1 = KeyCode.Alpha7;
+                    break;
+                case KeyBind.TertiaryUseItemPaletteSlot_3:
+                    binding.KeyboardKey1 = KeyCode.Alpha8;
+                    break;
+                case KeyBind.TertiaryUseItemPaletteSlot_4:
+                    binding.KeyboardKey1 = KeyCode.Alpha9;
+                    break;
+                case KeyBind.TertiaryUseItemPaletteSlot_5:
+                    binding.KeyboardKey1 = KeyCode.Alpha0;
+                    break;
+                case KeyBind.LevelEditor_ClearBlock:
+                    binding.KeyboardKey1 = KeyCode.Backspace;
+                    break;
+                case KeyBind.SecondaryGoBackToLastMark_1:
+                    binding.KeyboardKey1 = KeyCode.Z;
+                    binding.KeyboardModifierKey1 = KeyCode.LeftShift;
+                    break;
+                case KeyBind.SecondaryGoBackToLastMark_2:
+                    binding.KeyboardKey1 = KeyCode.X;
+                    binding.KeyboardModifierKey1 = KeyCode.LeftShift;
+                    break;
+                case KeyBind.SecondaryGoBackToLastMark_3:
+                    binding.KeyboardKey1 = KeyCode.C;
+                    binding.KeyboardModifierKey1 = KeyCode.LeftShift;
+                    break;
+                case KeyBind.SecondaryGoBackToLastMark_4:
+                    binding.KeyboardKey1 = KeyCode.V;
+                    binding.KeyboardModifierKey1 = KeyCode.LeftShift;
+                    break;
+                case KeyBind.TertiaryGoBackToLastMark_1:
+                    binding.KeyboardKey1 = KeyCode.Keypad7;
+                    binding.KeyboardModifierKey1 = KeyCode.Keypad5;
+                    break;
+                case KeyBind.TertiaryGoBackToLastMark_2:
+                    binding.KeyboardKey1 = KeyCode.Keypad9;
+                    binding.KeyboardModifierKey1 = KeyCode.Keypad5;
+                    break;
+                case KeyBind.TertiaryGoBackToLastMark_3:
+                    binding.KeyboardKey1 = KeyCode.Keypad1;
+                    binding.KeyboardModifierKey1 = KeyCode.Keypad5;
+                    break;
+                case KeyBind.TertiaryGoBackToLastMark_4:
+                    binding.KeyboardKey1 = KeyCode.Keypad3;
+                    binding.KeyboardModifierKey1 = KeyCode.Keypad5;
+                    break;
+                case KeyBind.EditorSave:
+                    binding.KeyboardKey1 = KeyCode.S;
+                    binding.KeyboardModifierKey1 = KeyCode.LeftControl;
+                    break;
+                case KeyBind.ExportDynamicTextForTranslation:
+                    binding.KeyboardKey1 = KeyCode.F8;
+                    binding.KeyboardModifierKey1 = KeyCode.LeftControl;
+                    break;
+                #endregion
             }
+            // The puzzle game's binds act on the board beside its HUD windows, and on a shared
+            // key they win over the in-game binds above.
+            if ( bind >= KeyBind.Escape || bind == KeyBind.FastForward || bind == KeyBind.SuperFastForward )
+                binding.InputContext = InputContext.InGameEvenWhileOnKeyboardNavigableMenu;
 
             // InputVisibleContext.Length means no visible context was set. The binding then gets a
             // default visible context based on its InputContext.

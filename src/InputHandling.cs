@@ -180,6 +180,8 @@ public class InputHandling {
              * b/c it caused some performance issues, but should be okay, because we moved from an expensive thing like UNITY GUI below 
              * to our own GUI
              */
+            this.CursorZenmevelPointFullRaw = ZenmevelMouseInput.NonGUIInstance.ScreenPoint;
+            this.CursorZenmevelPointOffsetRaw = ZenmevelPoint.Create( this.CursorZenmevelPointFullRaw.X - GameDisplay.Instance.EffectiveLeft, this.CursorZenmevelPointFullRaw.Y - GameDisplay.Instance.EffectiveTop );
             if ( BoardMouse == null ) {
                 // The level editor has no board assignment, so the mouse is attached to its
                 // current board the first time it moves.
@@ -592,7 +594,7 @@ public class InputHandling {
                         GameLoop.Instance.GameSpeed = 10;
                     if ( NetworkHandling.Instance.IsNetworkPlay ) {
                         if ( NetworkServerWrapper.Instance.IsServerRunning )
-                            NetworkServerWrapper.Instance.SendGlobalMessage( false, NetworkMessageType.S_ReportSimSpeedChange, GameLoop.Instance.GameSpeed.ToString() );
+                            NetworkServerWrapper.Instance.SendGlobalMessage( false, NetworkMessageType.C_ReportSimSpeedChange, GameLoop.Instance.GameSpeed.ToString() );
                         else if ( NetworkClientWrapper.Instance.IsClientRunning )
                             NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_ReportSimSpeedChange, GameLoop.Instance.GameSpeed.ToString() );
                     }
@@ -610,7 +612,7 @@ public class InputHandling {
                         GameLoop.Instance.GameSpeed = -10;
                     if ( NetworkHandling.Instance.IsNetworkPlay ) {
                         if ( NetworkServerWrapper.Instance.IsServerRunning )
-                            NetworkServerWrapper.Instance.SendGlobalMessage( false, NetworkMessageType.S_ReportSimSpeedChange, GameLoop.Instance.GameSpeed.ToString() );
+                            NetworkServerWrapper.Instance.SendGlobalMessage( false, NetworkMessageType.C_ReportSimSpeedChange, GameLoop.Instance.GameSpeed.ToString() );
                         else if ( NetworkClientWrapper.Instance.IsClientRunning )
                             NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_ReportSimSpeedChange, GameLoop.Instance.GameSpeed.ToString() );
                     }

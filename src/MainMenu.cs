@@ -9,6 +9,7 @@ public class MainMenu : AbstractZenmevelWindow
         this.AllowsDragging = false;
         this.IsWindowBackgroundDrawn = true;
         this.ShouldDrawUnderlyingBox = false;
+        this.AllowsTitleScreenWindowOpeningButtons = true;
     }
     public static MainMenu Instance = new MainMenu();
     public const int WindowPaddingHorizontal = 24;

@@ -137,6 +137,7 @@ public class MultiplayerMenu : AbstractZenmevelWindow
     public void StartHost( bool ShowPopup )
     {
         NetworkServerWrapper.Instance.StartServer();
+        NetworkHandling.Instance.OnHostingStarted();
 
         if ( ShowPopup )
             GameDisplay.Instance.ShowInternalPopup( Language.Current.GetValue( "MessageHeader" ), Language.Current.GetValue( "NetworkHostStarted" ) );

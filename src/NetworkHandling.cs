@@ -135,6 +135,25 @@ public class NetworkHandling
                 NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_SendGameCommandForBoardPlayback, Command.CreateStateString());
     }
 
+    /// <summary>
+    /// Sends a chat line (network name and text) in the form the chat handlers read, BZip2-packed: the host sends
+    /// C_ChatMessage to all and shows it itself; a client shows it and sends S_ChatMessage to the host.
+    /// </summary>
+    public void SendChatMessage(string Text)
+    {
+        if (Text == null || Text == "")
+            return;
+        string line = Game.Instance.GameSettings.NetworkPlayerName + ": " + Text;
+        if (NetworkServerWrapper.Instance.IsServerRunning)
+            NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_ChatMessage, Compressor.CompressStringBZip(line));
+        else
+        {
+            ZenmevelGUIManager.Instance.AddMessage(line, false);
+            if (NetworkClientWrapper.Instance.IsClientRunning)
+                NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_ChatMessage, Compressor.CompressStringBZip(line));
+        }
+    }
+
     #endregion
 
     #region Handling

@@ -421,7 +421,7 @@ public sealed class NetworkServerWrapper
         }
         // Game is notified with the player number, which is -1 when none was assigned.
         this.connections.Remove(Connection);
-        Game.Instance.ServerHasDisconnectedClient(Connection.PlayerNumber, Connection.ConnectionIndex);
+        NetworkHandling.Instance.ServerHasDisconnectedClient(Connection.PlayerNumber, Connection.ConnectionIndex);
     }
     /// <summary>
     /// Returns true when the message was sent, queued behind earlier cached messages, or skipped
@@ -523,7 +523,8 @@ public sealed class NetworkServerWrapper
     {
         try
         {
-            Game.Instance.ServerReceivingData( ConnectionIndex, Type, Message );
+            NetConnectionData data = this.connections.Find( c => c.ConnectionIndex == ConnectionIndex );
+            NetworkHandling.Instance.ServerReceivingData( ConnectionIndex, data == null ? -1 : data.PlayerNumber, Type, Message );
         }
         catch ( ObjectDisposedException objE )
         {
@@ -565,7 +566,7 @@ public sealed class NetworkServerWrapper
             }
             if (SendDirectlyToSelf)
             {
-                Game.Instance.ClientReceivingData(Type, Message);
+                NetworkHandling.Instance.ClientReceivingData(Type, Message);
             }
         }
     }

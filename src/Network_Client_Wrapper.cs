@@ -121,7 +121,7 @@ public sealed class NetworkClientWrapper
         if ( this.IsDiscovering == true )
             return;
         this.IsDiscovering = true;
-        FindLANGameWindow.Instance.ClearServers();
+        FindLANGames.Instance.ClearServers();
         this.discoveryStartTime = DateTime.Now;
         // The 5 passed here matches the 5 second cutoff in DiscoveryStatusCheck.
         this.client.DiscoverLocalServers(Game.Instance.GameSettings.NetworkPort, 1f, 5f);
@@ -138,7 +138,7 @@ public sealed class NetworkClientWrapper
         TimeSpan difference = DateTime.Now - discoveryStartTime;
         if ( difference.TotalSeconds > 5f )
         {
-            FindLANGameWindow.Instance.StopDiscovery();
+            FindLANGames.Instance.StopDiscovery();
         }
         else
         {
@@ -149,9 +149,9 @@ public sealed class NetworkClientWrapper
                 lastColorTotalMilliseconds = (int)difference.TotalMilliseconds;
             }
 
+            // FindLANGames blinks its own label while discovering; only the pace is kept here.
             if ( difference.TotalMilliseconds - lastColorTotalMilliseconds > 200 )
             {
-                FindLANGameWindow.Instance.UpdateMessageColor();
                 lastColorTotalMilliseconds = (int)difference.TotalMilliseconds;
             }
         }
@@ -169,7 +169,7 @@ public sealed class NetworkClientWrapper
         {
             IPEndPoint responseTime = this.buffer.ReadIPEndPoint();
             string address = responseTime.Address.ToString();
-            FindLANGameWindow.Instance.ShowFoundServer(address, string.Empty);
+            FindLANGames.Instance.ShowFoundServer(address, string.Empty);
         }
         catch
         {
@@ -410,7 +410,7 @@ public sealed class NetworkClientWrapper
                 this.workingMessageData += Message;
                 if ( this.workingMessageData.Length >= this.workingExpectedMessageLength )
                 {
-                    Game.Instance.ClientReceivingData( this.workingMessageType, this.workingMessageData );
+                    NetworkHandling.Instance.ClientReceivingData( this.workingMessageType, Compressor.DecompressStringGZip( this.workingMessageData, true ) );
                     this.workingExpectedMessageLength = 0;
                     this.workingMessageData = string.Empty;
                     this.workingExpectedMessageLabelText = string.Empty;
@@ -419,13 +419,14 @@ public sealed class NetworkClientWrapper
             }
             else
             {
-                Game.Instance.ClientReceivingData(Type, Message);
+                // Server-to-client text comes gzip-wrapped (NetworkServerWrapper); only the bare connect request is empty.
+                NetworkHandling.Instance.ClientReceivingData(Type, Message == string.Empty ? Message : Compressor.DecompressStringGZip(Message, true));
             }
         }
         catch (System.ObjectDisposedException objE)
         {
             //This was most likely disconnected.
-            Game.Instance.ClientDisconnectedFromServer( objE + "" );
+            NetworkHandling.Instance.ClientDisconnectedFromServer( objE + "" );
         }
         catch (Exception e)
         {
@@ -450,7 +451,7 @@ public sealed class NetworkClientWrapper
 
     public void KillConnection(string Message)
     {
-        Game.Instance.ClientDisconnectedFromServer( Message );
+        NetworkHandling.Instance.ClientDisconnectedFromServer( Message );
         this.ShutDown(false);
     }
 

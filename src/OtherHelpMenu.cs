@@ -17,19 +17,19 @@ public class OtherHelpMenu : AbstractZenmevelWindow
 	{
 		this.AddLabel( 200, 20, Language.Current.GetValue( "OtherHelpMenuH" ), FontType.BlackSemiSmall );
 		AddFreestandingButton( Language.Current.GetValue( "OtherHelpMenu_OnlineWiki" ), 2, ColorMath.FreeButtonOrange, delegate {
-			System.Diagnostics.Process.Start( "http://wiki.example/index.php?title=Tidalis" );
+			Application.OpenURL( "http://wiki.example/index.php?title=Tidalis" );
 		} );
 		AddFreestandingButton( Language.Current.GetValue( "OtherHelpMenu_GameManual" ), 2, ColorMath.FreeButtonOrange, delegate {
 			// A vendor manual is tried first, then the standard manual; if neither exists an error
-			// popup shows.
+			// popup shows. Addresses and files open through the engine (the shell opens them).
 			string MyDocs = Configuration.CurrentBaseDirectory + "TidalisVendorManual.pdf";
 			if ( System.IO.File.Exists( MyDocs ) )
-				System.Diagnostics.Process.Start( MyDocs );
+				Application.OpenURL( MyDocs );
 			else 
 			{
 				MyDocs = Configuration.CurrentBaseDirectory + "TidalisManual.pdf";
 				if ( System.IO.File.Exists( MyDocs ) )
-					System.Diagnostics.Process.Start( MyDocs );
+					Application.OpenURL( MyDocs );
 				else
 					GameDisplay.Instance.ShowInternalPopup( Language.Current.GetValue( "Err_GeneralH" ), Language.Current.GetValue( "OtherHelpMenu_GameManualError" ) );
 			}

@@ -13,9 +13,12 @@ public enum ProcessMode
 	/// </summary>
 	ServerOnly,
 	/// <summary>
-	/// The host and single player under the names other callers use: the simulation runs here and
-	/// there is no connection to a server of its own.
+	/// Plays with no connection: a client's messages go straight to this machine's own server handling.
+	/// Kept apart from the host, whose clients' messages must go over the network.
 	/// </summary>
-	MultiplayerServer = SinglePlayerOrMultiplayerHost,
-	Free = SinglePlayerOrMultiplayerHost
+	Free,
+	/// <summary>
+	/// The host under the name other callers use: the simulation runs here.
+	/// </summary>
+	MultiplayerServer = SinglePlayerOrMultiplayerHost
 }

@@ -412,7 +412,7 @@ public class Scene
     {
       string rawString = Compressor.CompressStringBZip( this.FileName ) + "|" + Compressor.CompressStringBZip( this.StringData );
       if ( NetworkServerWrapper.Instance.IsServerRunning )
-        NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_DefinitelyPlayCutscene, rawString );
+        NetworkServerWrapper.Instance.SendGlobalMessage( false, NetworkMessageType.C_DefinitelyPlayCutscene, rawString );
       else if ( NetworkClientWrapper.Instance.IsClientRunning )
         NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_DefinitelyPlayCutscene, rawString );
     }

@@ -169,8 +169,137 @@ public class SettingsMenu : AbstractZenmevelWindow
   }
 
 
+  // Each control of a tab is filed under it; labels read "Settings_" + the setting's name.
+  private ZenmevelToggle TabToggle( string Key )
+  {
+    ZenmevelToggle toggle = AddToggle( 400, 20, Language.Current.GetValue( "Settings_" + Key ), null );
+    AddControlToCurrentTab( toggle );
+    return toggle;
+  }
+
+  private ZenmevelHorizontalSlider<T> TabSlider<T>( string Key, IEnumerable<T> Items, ZenmevelHorizontalSliderSelectionChangedDelegate<T> Changed )
+  {
+    AddControlToCurrentTab( AddLabel( 400, 26, Language.Current.GetValue( "Settings_" + Key ) ) );
+    ZenmevelHorizontalSlider<T> slider = AddHorizontalSlider<T>( 300, 20, 50, Items, Changed );
+    AddControlToCurrentTab( slider );
+    return slider;
+  }
+
+  private static List<T> Steps<T>( int Count, System.Func<int, T> Item )
+  {
+    List<T> items = new List<T>();
+    for ( int i = 0; i < Count; i++ ) items.Add( Item( i ) );
+    return items;
+  }
+
   protected override void SubclassInit()
   {
+    this.ToolbarText = Language.Current.GetValue( "Settings" );
+    this.BeginRow();
+    for ( SettingsWindowTab tab = 0; tab < SettingsWindowTab.Length; tab++ )
+    {
+      SettingsWindowTab tabForDelegate = tab;
+      this.tabButtons[(int)tab] = this.AddButton( 140, 26, Language.Current.GetValue( "SettingsWindowTab_" + tab ), delegate { this.SwitchToTab( tabForDelegate, false ); } );
+      this.tabButtons[(int)tab].UnselectedStyle = Game.defMenuTab;
+    }
+    this.EndRow();
+    this.EndLayoutHorizontalSectionAndStartAnother();
+    this.BeginUnionedArea();
+
+    this.StartAddingControlsToTab( SettingsWindowTab.Game );
+    this.battleSpeedSlider = TabSlider( "BattleSpeed", Steps( 12, i => ( i + 1 ) * 0.25f ), null );
+    this.chkShowBattlePopups = TabToggle( "ShowBattlePopups" );
+    this.chkSuppressOneLineBootstrappingHints = TabToggle( "SuppressOneLineBootstrappingHints" );
+    this.showFPSInChatLogToggle = TabToggle( "ShowFPSInChatLog" );
+    this.DarkenChatterScrollToggle = TabToggle( "DarkenChatterScroll" );
+    AddControlToCurrentTab( AddButton( 250, 26, Language.Current.GetValue( "Settings_KeyBindingsH" ), delegate {
+      this.DoNotReinitializeOnNextPreShow = true;
+      InputBindingsMenu.Instance.IsVisible = true;
+    } ) );
+
+    this.StartAddingControlsToTab( SettingsWindowTab.Graphics );
+    this.isFullscreenToggle = TabToggle( "chkIsFullscreen" );
+    AddControlToCurrentTab( AddLabel( 400, 26, Language.Current.GetValue( "Settings_FullscreenResolution" ) ) );
+    this.fullscreenResolutionDropdown = AddSingleSelect<ScreenResolutionData>( 270, 26, null, delegate( ScreenResolutionData NewSelection ) {
+      this.currentlySelectedFullscreenResolutionData = NewSelection;
+    }, Item => Item.Name );
+    AddControlToCurrentTab( this.fullscreenResolutionDropdown );
+    this.fullscreenRefreshSlider = TabSlider( "FullscreenRefresh", Steps( 300, i => i ), null );
+    this.useGameWindowSizeToggle = TabToggle( "SizeWindow" );
+    AddControlToCurrentTab( AddLabel( 400, 26, Language.Current.GetValue( "Settings_WindowedResolution" ) ) );
+    this.BeginRow();
+    this.gameWindowWidthTextbox = AddTextbox( 100, 26, string.Empty );
+    this.gameWindowHeightTextbox = AddTextbox( 100, 26, string.Empty );
+    this.EndRow();
+    AddControlToCurrentTab( this.gameWindowWidthTextbox );
+    AddControlToCurrentTab( this.gameWindowHeightTextbox );
+    this.useVSyncToggle = TabToggle( "UseVSync" );
+    this.disableFogToggle = TabToggle( "DisableFog" );
+    this.DisableContrailsToggle = TabToggle( "DisableContrails" );
+    this.disableAdditiveBlendingToggle = TabToggle( "DisableAdditiveBlending" );
+    this.disableExplosionsToggle = TabToggle( "DisableExplosions" );
+    this.enableSlightlyFurtherBattleZoomToggle = TabToggle( "EnableSlightlyFurtherBattleZoom" );
+    this.CombatBackgroundBrightnessSlider = TabSlider( "CombatBackgroundBrightness", Steps( 11, i => i / 10f ), null );
+
+    this.StartAddingControlsToTab( SettingsWindowTab.Audio );
+    ZenmevelHorizontalSliderSelectionChangedDelegate<int> preview = delegate { this.TemporarilyChangeRealVolume(); };
+    this.musicVolumeSlider = TabSlider( "MusicVolume", Steps( 101, i => i ), preview );
+    this.ambientTrackVolumeSlider = TabSlider( "AmbientTrackVolume", Steps( 101, i => i ), preview );
+    this.voiceTrackVolumeSlider = TabSlider( "VoiceTrackVolume", Steps( 101, i => i ), preview );
+    this.soundVolumeSlider = TabSlider( "SoundVolume", Steps( 101, i => i ), preview );
+    this.disableMusicToggle = TabToggle( "DisableMusic" );
+    this.disableSoundToggle = TabToggle( "DisableSound" );
+
+    this.StartAddingControlsToTab( SettingsWindowTab.Extras );
+    this.destroyMaterialsBetweenFramesToggle = TabToggle( "DestroyMaterialsBetweenFrames" );
+    this.destroySpriteObjectsBetweenFramesToggle = TabToggle( "DestroySpriteObjectsBetweenFrames" );
+    AddControlToCurrentTab( AddLabel( 400, 26, Language.Current.GetValue( "Settings_GameDataDirectory" ) ) );
+    this.gameDataDirectoryTextbox = AddTextbox( 500, 26, string.Empty );
+    AddControlToCurrentTab( this.gameDataDirectoryTextbox );
+    this.EndUnionedArea();
+
+    this.BeginRow();
+    AddButton( 150, 26, Language.Current.GetValue( "Save" ), delegate { this.ProcessClick_Save(); } );
+    AddButton( 150, 26, Language.Current.GetValue( "Cancel" ), delegate { this.RevertToStartingVolume(); this.Close(); } );
+    this.EndRow();
+    this.SetFromControls();
+  }
+
+  /// <summary>Writes every control into the settings, saves them and applies the resolution.</summary>
+  private void ProcessClick_Save()
+  {
+    GameSettings s = Game.Instance.GameSettings;
+    s.BattleSpeed = this.battleSpeedSlider.GetSelectedItem();
+    s.ShowBattlePopups = this.chkShowBattlePopups.GetIsOn();
+    s.SuppressOneLineBootstrappingHints = this.chkSuppressOneLineBootstrappingHints.GetIsOn();
+    s.ShowFPSInChatLog = this.showFPSInChatLogToggle.GetIsOn();
+    s.DarkenChatterScroll = this.DarkenChatterScrollToggle.GetIsOn();
+    s.IsFullscreen = this.isFullscreenToggle.GetIsOn();
+    if ( this.currentlySelectedFullscreenResolutionData != null )
+    {
+      s.FullscreenWidth = this.currentlySelectedFullscreenResolutionData.Width;
+      s.FullscreenHeight = this.currentlySelectedFullscreenResolutionData.Height;
+    }
+    s.FullscreenPreferredRefreshRate = this.fullscreenRefreshSlider.GetSelectedItem();
+    s.SizeWindow = this.useGameWindowSizeToggle.GetIsOn();
+    int parsed;
+    if ( int.TryParse( this.gameWindowWidthTextbox.GetText(), out parsed ) ) s.WindowedWindowWidth = parsed;
+    if ( int.TryParse( this.gameWindowHeightTextbox.GetText(), out parsed ) ) s.WindowedWindowHeight = parsed;
+    s.UseVSync = this.useVSyncToggle.GetIsOn();
+    s.DisableFog = this.disableFogToggle.GetIsOn();
+    s.DisableContrails = this.DisableContrailsToggle.GetIsOn();
+    s.DisableAdditiveBlending = this.disableAdditiveBlendingToggle.GetIsOn();
+    s.DisableExplosions = this.disableExplosionsToggle.GetIsOn();
+    s.EnableSlightlyFurtherBattleZoom = this.enableSlightlyFurtherBattleZoomToggle.GetIsOn();
+    s.CombatBackgroundBrightness = this.CombatBackgroundBrightnessSlider.GetSelectedItem();
+    this.TemporarilyChangeRealVolume();
+    s.DisableMusic = this.disableMusicToggle.GetIsOn();
+    s.DisableSound = this.disableSoundToggle.GetIsOn();
+    s.DestroyMaterialsBetweenFrames = this.destroyMaterialsBetweenFramesToggle.GetIsOn();
+    s.DestroySpriteObjectsBetweenFrames = this.destroySpriteObjectsBetweenFramesToggle.GetIsOn();
+    s.SaveToDisk();
+    Startup.SetScreenResolution();
+    this.Close();
   }
 
   /// <summary>
@@ -180,7 +309,43 @@ public class SettingsMenu : AbstractZenmevelWindow
   public bool DoNotReinitializeOnNextPreShow;
   protected override void SubclassPreShow()
   {
-    DoNotReinitializeOnNextPreShow = false;
+    if ( DoNotReinitializeOnNextPreShow )
+    {
+      DoNotReinitializeOnNextPreShow = false;
+      return;
+    }
+    GameSettings s = Game.Instance.GameSettings;
+    this.battleSpeedSlider.SetSelectedItem( s.BattleSpeed );
+    this.chkShowBattlePopups.SetIsOn( s.ShowBattlePopups );
+    this.chkSuppressOneLineBootstrappingHints.SetIsOn( s.SuppressOneLineBootstrappingHints );
+    this.showFPSInChatLogToggle.SetIsOn( s.ShowFPSInChatLog );
+    this.DarkenChatterScrollToggle.SetIsOn( s.DarkenChatterScroll );
+    this.isFullscreenToggle.SetIsOn( s.IsFullscreen );
+    this.currentlySelectedFullscreenResolutionData = ScreenResolutionData.List.Find( r => r.Width == s.FullscreenWidth && r.Height == s.FullscreenHeight );
+    this.fullscreenResolutionDropdown.SetItems( ScreenResolutionData.List );
+    this.fullscreenResolutionDropdown.SetSelectedItem( this.currentlySelectedFullscreenResolutionData );
+    this.fullscreenRefreshSlider.SetSelectedItem( s.FullscreenPreferredRefreshRate );
+    this.useGameWindowSizeToggle.SetIsOn( s.SizeWindow );
+    this.gameWindowWidthTextbox.SetText( s.WindowedWindowWidth.ToString() );
+    this.gameWindowHeightTextbox.SetText( s.WindowedWindowHeight.ToString() );
+    this.useVSyncToggle.SetIsOn( s.UseVSync );
+    this.disableFogToggle.SetIsOn( s.DisableFog );
+    this.DisableContrailsToggle.SetIsOn( s.DisableContrails );
+    this.disableAdditiveBlendingToggle.SetIsOn( s.DisableAdditiveBlending );
+    this.disableExplosionsToggle.SetIsOn( s.DisableExplosions );
+    this.enableSlightlyFurtherBattleZoomToggle.SetIsOn( s.EnableSlightlyFurtherBattleZoom );
+    this.CombatBackgroundBrightnessSlider.SetSelectedItem( s.CombatBackgroundBrightness );
+    this.RememberStartingVolume();
+    this.musicVolumeSlider.SetSelectedItem( s.MusicVolume );
+    this.ambientTrackVolumeSlider.SetSelectedItem( s.AmbientTrackVolume );
+    this.voiceTrackVolumeSlider.SetSelectedItem( s.VoiceTrackVolume );
+    this.soundVolumeSlider.SetSelectedItem( s.SoundVolume );
+    this.disableMusicToggle.SetIsOn( s.DisableMusic );
+    this.disableSoundToggle.SetIsOn( s.DisableSound );
+    this.destroyMaterialsBetweenFramesToggle.SetIsOn( s.DestroyMaterialsBetweenFrames );
+    this.destroySpriteObjectsBetweenFramesToggle.SetIsOn( s.DestroySpriteObjectsBetweenFrames );
+    this.gameDataDirectoryTextbox.SetText( Configuration.GetLocalApplicationDataFolder() );
+    this.SwitchToTab( DEFAULT_TAB, true );
   }
 
   protected override bool SubclassPreRender()

@@ -390,9 +390,10 @@ public class ZenmevelButton : AbstractZenmevelControl
     /// </summary>
     public override void Render( UnityEngine.Rect ParentBounds, UnityEngine.Vector2 EffectiveScrollPosition, UnityEngine.Vector3 MousePositionFromTopLeft )
     {
-        if ( this.Style == null || this.SkipAllDrawing ) return;
+        if ( this.SkipAllDrawing ) return;
         UnityEngine.Rect Bounds = GetBounds( ParentBounds );
-        UnityEngine.GUI.Box( Bounds, string.Empty, this.Style );
+        lastAdjustedScreenBounds = Bounds; // floating buttons are drawn here only, and OnInput hit-tests these bounds
+        if ( this.Style != null ) UnityEngine.GUI.Box( Bounds, string.Empty, this.Style ); // unstyled buttons (map buttons) still get text and input
         if ( text != null && text.Length > 0 )
             ZenmevelGUIManager.Instance.DrawTextViaRenderer( new UnityEngine.Rect( Bounds.x + TextOffset.X, Bounds.y + TextOffset.Y, Bounds.width, Bounds.height ), text, GUIFontType, IsMainTextCentered, true, DoesFontIncludeCorners, TextColor, TextBorderColor, FontBorderOffset );
     }

@@ -143,6 +143,12 @@ public class ZenmevelGUIManager
 	{
 		if (!(Window == null))
 		{
+			// Windows marked unavailable in trial mode show the trial notice instead.
+			if (Window.IsUnavailableInTrialMode && Game.Instance.IsTrialModeEffective)
+			{
+				GameDisplay.Instance.ShowInternalPopup(Language.Current.GetValue("TrialNotAvailabledH"), Language.Current.GetValue("TrialNotAvailableB"));
+				return;
+			}
 			Window.ShouldBeDrawnNextGUIFrame = true;
 		}
 	}
@@ -705,6 +711,10 @@ public class ZenmevelGUIManager
 				{
 					abstractZenmevelControl.OnInput(mousePosition);
 					abstractZenmevelControl.Render(bounds, FloatingControlsScrollArea, mousePosition);
+				}
+				else if (abstractZenmevelControl is ZenmevelButton)
+				{
+					((ZenmevelButton)abstractZenmevelControl).IsMouseDown = false; //a press held while it was hidden would swallow the next one
 				}
 			}
 		}

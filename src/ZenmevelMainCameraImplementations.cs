@@ -84,7 +84,7 @@ public static class ZenmevelMainCameraImplementations {
         // Input is handled before the early return, so it runs even on skipped steps. For the
         // first 20 OnGUI calls after focus returns, input is cleared instead of read.
         if ( Game.OnGUICallsSinceApplicationLastGotFocus > 20 ) {
-            Game.Instance.CanDoFullInputCheck = true;
+            Game.Instance.CanDoFullInputCheck = InputHandling.Instance.CanDoFullInputCheck = true;
             Game.Instance.CheckInput();
         } else {
             Game.Instance.ClearAllInputDueToHavingRecentlyRegainedFocus();

@@ -9,7 +9,8 @@ public class ZenmevelWebServices
     //use inside ZenmevelWebServices's code
     const string LOCAL_WEBSERVICE_TARGET = "http://localhost:53231/MainTarget.aspx";
     const string DEPLOYED_WEBSERVICE_TARGET = "http://master.webhost.example/ServiceHost/MainTarget.aspx";
-    const bool USE_LOCAL_WEBSERVICE_TARGET = false;
+    // On: the service runs on this machine (the stand-in in stubs/WebServices); off: the deployed host.
+    const bool USE_LOCAL_WEBSERVICE_TARGET = true;
     /// <summary>
     /// Changing the const bool is the only way to switch endpoints, and the switch is fixed at
     /// compile time.

@@ -53,7 +53,8 @@ namespace Lidgren.Network
         protected NetBase(NetConfiguration config)
         {
             this.config = config;
-            manager = new NetManager(listener) { EnableStatistics = true, UnconnectedMessagesEnabled = true, DisconnectTimeout = 15000 };
+            // IPv4 only: the transport's IPv6 socket joins a multicast group, which would send to the network.
+            manager = new NetManager(listener) { EnableStatistics = true, UnconnectedMessagesEnabled = true, DisconnectTimeout = 15000, IPv6Enabled = false };
             listener.NetworkReceiveEvent += (peer, reader, channel, method) => { Enqueue(NetMessageType.Data, reader.GetRemainingBytes(), peer.Tag as NetConnection); reader.Recycle(); };
         }
 

@@ -86,7 +86,13 @@ namespace Lidgren.Network
         }
 
         /// <summary>
-        /// Asks every server on the port for its address: a broadcast on the LAN and a request to this machine, sent
+        /// Where discovery requests go. Only this machine (loopback) here: this workplace allows no traffic to other
+        /// addresses. Add IPAddress.Broadcast to search a real LAN.
+        /// </summary>
+        public static readonly List<IPAddress> DiscoveryTargets = new List<IPAddress> { IPAddress.Loopback };
+
+        /// <summary>
+        /// Asks every server on the port (at each of DiscoveryTargets) for its address, sent
         /// every interval seconds until timeout seconds have passed. Starts the client if it is not running.
         /// </summary>
         public void DiscoverLocalServers(int serverPort, float interval, float timeout)
@@ -106,8 +112,8 @@ namespace Lidgren.Network
             if (!manager.IsRunning || now >= discoveryEnd || now < nextDiscovery)
                 return;
             nextDiscovery = now + discoveryInterval;
-            manager.SendBroadcast(Packet(DiscoveryRequest, config.ApplicationIdentifier), discoveryPort);
-            manager.SendUnconnectedMessage(Packet(DiscoveryRequest, config.ApplicationIdentifier), new IPEndPoint(IPAddress.Loopback, discoveryPort));
+            foreach (IPAddress target in DiscoveryTargets)
+                manager.SendUnconnectedMessage(Packet(DiscoveryRequest, config.ApplicationIdentifier), new IPEndPoint(target, discoveryPort));
         }
     }
 }

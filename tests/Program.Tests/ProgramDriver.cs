@@ -43,6 +43,8 @@ public static class ProgramDriver
         WorkFolder = Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
         CopyFolder(Path.Combine(RepositoryRoot, "RuntimeData"), Path.Combine(WorkFolder, "RuntimeData"));
         CopyFolder(Path.Combine(RepositoryRoot, "UpdaterData"), Path.Combine(WorkFolder, "UpdaterData"));
+        foreach (string written in new[] { "Settings.dat", "InputBindings.dat" }) // a first run, whatever earlier runs saved
+            File.Delete(Path.Combine(WorkFolder, "RuntimeData", written));
         Directory.SetCurrentDirectory(WorkFolder);
         HostLoop.Start();
         Assert.True(RunUntil(() => VisibleWindows().Any()), "no window came up");
@@ -110,6 +112,7 @@ public static class ProgramDriver
     public static void Click(ZenmevelButton button)
     {
         Assert.True(RunUntil(() => button.lastAdjustedScreenBounds.width > 0, 10), "button was never drawn");
+        HostLoop.RunFrames(1); // a window's first frame draws its controls before the window is placed
         UnityEngine.Rect r = button.lastAdjustedScreenBounds;
         HostLoop.Click(r.x + r.width / 2, r.y + r.height / 2);
         HostLoop.RunFrames(2);

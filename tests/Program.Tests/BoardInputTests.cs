@@ -1,0 +1,71 @@
+using System.Linq;
+using Xunit;
+using Zenmevel.HotM.Core;
+
+/// <summary>Board input and in-game controls in a running quick game.</summary>
+public class BoardInputTests
+{
+    /// <summary>Main menu -> single player -> quick game -> play, until the board runs.</summary>
+    internal static GameBoard StartQuickGame()
+    {
+        ProgramDriver.ToMainMenu();
+        ProgramDriver.ClickButton(MainMenu.Instance, "MainMenuSinglePlayer");
+        ProgramDriver.ClickButton(SinglePlayerMenu.Instance, "SinglePlayer_QuickGame");
+        Assert.True(ProgramDriver.RunUntil(() => QuickGameMenu.Instance.IsVisible, 10));
+        ProgramDriver.ClickButton(QuickGameMenu.Instance, "Play");
+        Assert.True(ProgramDriver.RunUntil(() => Game.Instance.RunStatus == RunStatus.Running && Game.Instance.CurrentGameBoard != null && Game.Instance.CurrentGameBoard.Blocks.Count > 0, 600), "no running board");
+        return Game.Instance.CurrentGameBoard;
+    }
+
+    /// <summary>The arrow keys move the keyboard cursor; I/J/K/L turn the block under it.</summary>
+    [Fact]
+    public void AKeyTurnsTheBlockUnderTheKeyboardCursor()
+    {
+        GameBoard board = StartQuickGame();
+        InputHandling input = InputHandling.Instance;
+        HostLoop.Key("UpArrow");
+        Assert.True(input.SecondaryCursorIsActive);
+        Block block = Game.Instance.GetBlockAtRowCol(board, input.SecondaryCursorRow, input.SecondaryCursorColumn);
+        Assert.NotNull(block);
+        bool horizontal = block.Direction == BlockDirection.Left || block.Direction == BlockDirection.Right || block.Direction == BlockDirection.LeftRight;
+        HostLoop.Key(horizontal ? "I" : "J");
+        BlockDirection[] expected = horizontal ? new[] { BlockDirection.Up, BlockDirection.UpDown } : new[] { BlockDirection.Left, BlockDirection.LeftRight };
+        Assert.True(ProgramDriver.RunUntil(() => block.IsDirectionLocked || expected.Contains(block.Direction), 30), "block is still " + block.Direction);
+    }
+
+    /// <summary>Esc pauses and opens the quick-game menu; Esc again closes it and runs on.</summary>
+    [Fact]
+    public void EscapeOpensTheInGameMenuAndPauses()
+    {
+        StartQuickGame();
+        HostLoop.Key("Escape");
+        Assert.Equal(RunStatus.Paused, Game.Instance.RunStatus);
+        Assert.True(ProgramDriver.RunUntil(() => QuickGameMenu.Instance.IsVisible, 10));
+        HostLoop.Key("Escape");
+        Assert.Equal(RunStatus.Running, Game.Instance.RunStatus);
+    }
+
+    /// <summary>Holding F fast-forwards the keyboard player's board; letting go stops it.</summary>
+    [Fact]
+    public void HoldingFastForwardSpeedsTheBoard()
+    {
+        GameBoard board = StartQuickGame();
+        UnityEngine.EngineHost.Key(UnityEngine.KeyCode.F, true);
+        Assert.True(ProgramDriver.RunUntil(() => board.LastSetIsFastForwarding, 5));
+        UnityEngine.EngineHost.Key(UnityEngine.KeyCode.F, false);
+        Assert.True(ProgramDriver.RunUntil(() => !board.LastSetIsFastForwarding, 5));
+    }
+
+    /// <summary>Quit on the title screen asks first; Cancel keeps the program running.</summary>
+    [Fact]
+    public void QuitAsksFirst()
+    {
+        ProgramDriver.ToMainMenu();
+        Assert.True(ProgramDriver.RunUntil(() => GameDisplay.Instance.btnQuit != null && GameDisplay.Instance.btnQuit.IsVisible, 10), "no quit button");
+        ProgramDriver.Click(GameDisplay.Instance.btnQuit);
+        Assert.True(ProgramDriver.RunUntil(() => ConfirmPopup.Instance.IsVisible, 10), "no confirmation");
+        ProgramDriver.ClickButton(ConfirmPopup.Instance, "Cancel");
+        Assert.False(UnityEngine.EngineHost.QuitRequested);
+        Assert.False(ConfirmPopup.Instance.IsVisible);
+    }
+}
