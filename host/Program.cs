@@ -49,9 +49,9 @@ public static class HostLoop
         camera.AddComponent<Camera>();
         Logic = camera.AddComponent<MainCameraLogic>();
         Logic.CurrentSkin = new GUISkin { customStyles = Styles(16) };
-        GUIStyle[] s = Styles(8);
-        Logic.StyleLightNormal = s[0]; Logic.StyleLightNormalNowrap = s[1]; Logic.StyleLightSmall = s[2]; Logic.StyleBlackSemiSmall = s[3];
-        Logic.StyleBlackSmall = s[4]; Logic.StyleBlackTiny = s[5]; Logic.StyleBlackSemiTiny = s[6]; Logic.StyleChatText = s[7];
+        // As the engine does for a scene object's serialized fields, every GUIStyle field starts as a plain style.
+        foreach (System.Reflection.FieldInfo f in typeof(MainCameraLogic).GetFields())
+            if (f.FieldType == typeof(GUIStyle)) f.SetValue(Logic, new GUIStyle());
         EngineHost.Send(Logic, "OnEnable");
         EngineHost.Send(Logic, "Start");
     }

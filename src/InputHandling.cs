@@ -182,6 +182,8 @@ public class InputHandling {
              */
             this.CursorZenmevelPointFullRaw = ZenmevelMouseInput.NonGUIInstance.ScreenPoint;
             this.CursorZenmevelPointOffsetRaw = ZenmevelPoint.Create( this.CursorZenmevelPointFullRaw.X - GameDisplay.Instance.EffectiveLeft, this.CursorZenmevelPointFullRaw.Y - GameDisplay.Instance.EffectiveTop );
+            foreach ( GameBoard board in Game.Instance.GameBoards )
+                board.MouseCursorZenmevelPointSim = board.ConvertRawZenmevelPointToSimZenmevelPoint( this.CursorZenmevelPointOffsetRaw );
             if ( BoardMouse == null ) {
                 // The level editor has no board assignment, so the mouse is attached to its
                 // current board the first time it moves.
