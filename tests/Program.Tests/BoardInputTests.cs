@@ -17,6 +17,25 @@ public class BoardInputTests
         return Game.Instance.CurrentGameBoard;
     }
 
+    /// <summary>Left click in the middle of the block, where the board draws it.</summary>
+    internal static void ClickBlock(GameBoard board, Block block)
+    {
+        float scale = board.UseRenderScale ? board.RenderScale : 1f;
+        HostLoop.Click(GameDisplay.Instance.EffectiveLeft + board.LocationX + (block.XSim / 1000 + 23) * scale,
+            GameDisplay.Instance.EffectiveTop + board.LocationY + (block.YSim / 1000 + 23) * scale);
+    }
+
+    /// <summary>A left click on a block emits from it (or shakes it when it cannot).</summary>
+    [Fact]
+    public void ClickingABlockEmitsIt()
+    {
+        GameBoard board = StartQuickGame();
+        Assert.True(ProgramDriver.RunUntil(() => board.GameCycle > 5 && board.Blocks.Any(b => b.CanTryEmit(true) && b.YSim >= 0), 300));
+        Block block = board.Blocks.Where(b => b.CanTryEmit(true) && b.YSim >= 0).OrderBy(b => -b.XSim).First();
+        ClickBlock(board, block);
+        Assert.True(ProgramDriver.RunUntil(() => block.CurrentChain != null || block.WholeBlockShaker != null, 30), "the click did not reach the block");
+    }
+
     /// <summary>The arrow keys move the keyboard cursor; I/J/K/L turn the block under it.</summary>
     [Fact]
     public void AKeyTurnsTheBlockUnderTheKeyboardCursor()
