@@ -156,10 +156,11 @@ public partial class Game
                 try
                 {                    
                     // Order matters here. Resolution data must exist before GameForm_Load, and
-                    // SetScreenResolution runs last so it sees the loaded settings.
+                    // SetScreenResolution runs last so it sees the loaded settings. The window takes the
+                    // game's size (Startup's), not the updater's smaller one.
                     ScreenResolutionData.Initialize();
                     Game.Instance.GameForm_Load();
-                    SetScreenResolution();
+                    Startup.SetScreenResolution();
                 }
                 catch (Exception e)
                 {

@@ -568,8 +568,6 @@ public class GameSettings {
         Builder.AppendLine("NetworkPlayerSkillLevel:" + this.NetworkPlayerSkillLevel);
         Builder.AppendLine("AllowPartnersWithPositiveHandicaps:" + Configuration.WriteBool(this.AllowPartnersWithPositiveHandicaps));
         Builder.AppendLine("NetworkMatchmakingData:" + this.NetworkMatchmakingData.SerializeToString());
-        Builder.AppendLine("WindowedWindowWidth:" + this.WindowedWindowWidth);
-        Builder.AppendLine("WindowedWindowHeight:" + this.WindowedWindowHeight);
         Builder.AppendLine("DisableScoreAndComboPopups:" + Configuration.WriteBool(this.DisableScoreAndComboPopups));
         Builder.AppendLine("DisableChainAndComboFanfares:" + Configuration.WriteBool(this.DisableChainAndComboFanfares));
         Builder.AppendLine("DisableAutoMarking:" + Configuration.WriteBool(this.DisableAutoMarking));
@@ -591,7 +589,7 @@ public class GameSettings {
     public static GameSettings LoadFromDisk()
     {
         GameSettings g = System.IO.File.Exists(SettingsPath) ? DeserializeFromLines(System.IO.File.ReadAllLines(SettingsPath)) : null;
-        if (g == null) { g = new GameSettings(); }
+        if (g == null) { g = new GameSettings(); g.AllTimeStatistics = new StatisticSet(StatisticsSetType.PerInstallation); }
         g.ReadInputBindings(string.Empty, InputBindingsFilename + FileAddendum);
         return g;
     }
@@ -931,8 +929,6 @@ public class GameSettings {
                     case "NetworkPlayerSkillLevel": g.NetworkPlayerSkillLevel = System.Convert.ToByte(v); break;
                     case "AllowPartnersWithPositiveHandicaps": g.AllowPartnersWithPositiveHandicaps = Configuration.ReadBool(v); break;
                     case "NetworkMatchmakingData": g.NetworkMatchmakingData = MatchmakingData.DeserializeFromString(v); break;
-                    case "WindowedWindowWidth": g.WindowedWindowWidth = System.Convert.ToInt32(v); break;
-                    case "WindowedWindowHeight": g.WindowedWindowHeight = System.Convert.ToInt32(v); break;
                     case "DisableScoreAndComboPopups": g.DisableScoreAndComboPopups = Configuration.ReadBool(v); break;
                     case "DisableChainAndComboFanfares": g.DisableChainAndComboFanfares = Configuration.ReadBool(v); break;
                     case "DisableAutoMarking": g.DisableAutoMarking = Configuration.ReadBool(v); break;

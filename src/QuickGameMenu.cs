@@ -134,6 +134,7 @@ public class QuickGameMenu : AbstractZenmevelWindow {
             aiDifficultyLabel = this.AddLabel( 184, 20, Language.Current.GetValue( "EditBoardAIDifficulty" ) );
             aiDifficultySlider = this.AddHorizontalSlider<int>( 170, 20, 100, validActionDifficulties, null, actionDifficultyItemToString );
             aiDifficultySlider.SetMouseoverDelegate( mouseoverOnAIDifficulty );
+            aiDifficultyLabel.IsVisible = aiDifficultySlider.IsVisible = false; // the relationship's selection event, which runs after PreShow, shows them
             this.EndVerticalGroupWithinRow();
         } this.EndRow();
 

@@ -31,6 +31,8 @@ public static class ZenmevelMainCameraImplementations {
             if ( Game.Instance.ActualWidth != newActualWidth || Game.Instance.ActualHeight != newActualHeight ) {
                 Game.Instance.ActualWidth = newActualWidth;
                 Game.Instance.ActualHeight = newActualHeight;
+                GameDisplay.Instance.ActualWidth = newActualWidth;
+                GameDisplay.Instance.ActualHeight = newActualHeight;
 
                 // The offsets centre a 1024×720 area. For example, 1920×1080 gives offsets 448 and
                 // 180, and a smaller window gives negative offsets.

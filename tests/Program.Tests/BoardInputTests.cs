@@ -6,9 +6,11 @@ using Zenmevel.HotM.Core;
 public class BoardInputTests
 {
     /// <summary>Main menu -> single player -> quick game -> play, until the board runs.</summary>
-    internal static GameBoard StartQuickGame()
+    internal static GameBoard StartQuickGame(params GameStyle[] styles)
     {
         ProgramDriver.ToMainMenu();
+        Game.Instance.GameSettings.LastSelectedGameStyles.Clear(); // the player's saved choice, which the menu restores
+        Game.Instance.GameSettings.LastSelectedGameStyles.AddRange(styles);
         ProgramDriver.ClickButton(MainMenu.Instance, "MainMenuSinglePlayer");
         ProgramDriver.ClickButton(SinglePlayerMenu.Instance, "SinglePlayer_QuickGame");
         Assert.True(ProgramDriver.RunUntil(() => QuickGameMenu.Instance.IsVisible, 10));
@@ -86,5 +88,47 @@ public class BoardInputTests
         ProgramDriver.ClickButton(ConfirmPopup.Instance, "Cancel");
         Assert.False(UnityEngine.EngineHost.QuitRequested);
         Assert.False(ConfirmPopup.Instance.IsVisible);
+    }
+    /// <summary>Restart asks first; OK starts a fresh board.</summary>
+    [Fact]
+    public void RestartButtonAsksThenStartsAFreshBoard()
+    {
+        GameBoard board = StartQuickGame();
+        ProgramDriver.Click(GameDisplay.Instance.btnRestart);
+        Assert.True(ProgramDriver.RunUntil(() => ConfirmPopup.Instance.IsVisible, 10), "no confirmation");
+        ProgramDriver.ClickButton(ConfirmPopup.Instance, "OK");
+        Assert.True(ProgramDriver.RunUntil(() => Game.Instance.CurrentGameBoard != board && Game.Instance.RunStatus == RunStatus.Running, 300), "no fresh board");
+    }
+
+    /// <summary>The in-game help button pauses and shows the help.</summary>
+    [Fact]
+    public void HelpButtonPausesAndShowsHelp()
+    {
+        StartQuickGame();
+        ProgramDriver.Click(GameDisplay.Instance.btnInGameHelp);
+        Assert.True(ProgramDriver.RunUntil(() => InGameHelpPopup.Instance.IsVisible, 10), "no help");
+        Assert.Equal(RunStatus.Paused, Game.Instance.RunStatus);
+    }
+
+    /// <summary>In an item game, key 1 picks up the palette's first item onto the mouse (keyboard cursor idle) and a click on the board uses it up.</summary>
+    [Fact]
+    public void ItemKeyThenClickUsesTheItem()
+    {
+        GameBoard board = StartQuickGame(GameStyle.ItemSurvival);
+        Assert.True(ProgramDriver.RunUntil(() => board.ItemsInPalette[0] != null && !InputHandling.Instance.SecondaryCursorIsActive, 1500), "no item");
+        HostLoop.Key("Alpha1");
+        Assert.Same(board.ItemsInPalette[0], InputHandling.Instance.UsableItemLoadedIntoPrimaryCursor);
+        ClickBlock(board, board.Blocks.Where(b => b.YSim >= 0).OrderBy(b => -b.XSim).First());
+        Assert.True(ProgramDriver.RunUntil(() => board.ItemsInPalette[0] == null, 30), "item not used");
+        Assert.Null(InputHandling.Instance.UsableItemLoadedIntoPrimaryCursor);
+    }
+
+    /// <summary>A running game counts its seconds into the all-time statistics.</summary>
+    [Fact]
+    public void PlayedSecondsAreCounted()
+    {
+        StartQuickGame();
+        long before = Game.Instance.GameSettings.AllTimeStatistics.SecondsPlayed;
+        Assert.True(ProgramDriver.RunUntil(() => Game.Instance.GameSettings.AllTimeStatistics.SecondsPlayed > before, 200));
     }
 }

@@ -103,7 +103,8 @@ public static class ProgramDriver
     public static ZenmevelButton Button(AbstractZenmevelWindow window, string languageKey)
     {
         string text = Language.Current.GetValue(languageKey);
-        ZenmevelButton button = Controls(window).OfType<ZenmevelButton>().FirstOrDefault(b => b.GetText() == text);
+        ZenmevelButton button = null;
+        RunUntil(() => (button = Controls(window).OfType<ZenmevelButton>().FirstOrDefault(b => b.GetText() == text)) != null, 10);
         Assert.True(button != null, "no button '" + text + "' in " + window.GetType().Name);
         return button;
     }
