@@ -59,4 +59,18 @@ public class FrameworkTests
         Assert.False(Popup.Instance.Show("h", "b", false, OptOutType.StartCombatTips));
         Game.Instance.GameSettings.OptOutStatuses[(int)OptOutType.StartCombatTips] = false;
     }
+
+    /// <summary>A page queued in World's narrative queue shows the narrative window; its OK button works through the queue.</summary>
+    [Fact]
+    public void ANarrativePageQueuedInTheWorldIsShownUntilItsOkButtonTakesItOff()
+    {
+        ProgramDriver.ToMainMenu();
+        World.Instance.QueueNarrativePage(NarrativePage.Create("", "text", ZenmevelRectangle.Create(100, 100, 400, 200),
+            NarrativeBackgroundBoxStyle.Normal, OptOutType.None, NarrativeGUILayoutStyle.Normal, null));
+        Assert.True(ProgramDriver.RunUntil(() => NarrativeWindow.Instance.IsVisible, 10));
+        ZenmevelButton ok = System.Linq.Enumerable.First(System.Linq.Enumerable.OfType<ZenmevelButton>(ProgramDriver.Controls(NarrativeWindow.Instance)));
+        for (int i = 0; i < 3 && World.Instance.QueuedNarrativePages.Count > 0; i++) ProgramDriver.Click(ok);
+        Assert.Empty(World.Instance.QueuedNarrativePages);
+        Assert.True(ProgramDriver.RunUntil(() => !NarrativeWindow.Instance.IsVisible, 10));
+    }
 }
