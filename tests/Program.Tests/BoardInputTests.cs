@@ -131,4 +131,42 @@ public class BoardInputTests
         long before = Game.Instance.GameSettings.AllTimeStatistics.SecondsPlayed;
         Assert.True(ProgramDriver.RunUntil(() => Game.Instance.GameSettings.AllTimeStatistics.SecondsPlayed > before, 200));
     }
+
+    /// <summary>Clicks a board-side image button where it is placed.</summary>
+    internal static void ClickSide(ZenmevelCustomButton b)
+    {
+        Assert.True(ProgramDriver.RunUntil(() => b.IsVisible, 30), "button not shown");
+        HostLoop.RunFrames(1);
+        HostLoop.Click(b.childBounds.x + 16, b.childBounds.y + 16);
+        HostLoop.RunFrames(2);
+    }
+
+    /// <summary>A timed Zen game offers admit defeat; confirmed, the game ends lost with the results shown.</summary>
+    [Fact]
+    public void AdmitDefeatAsksThenEndsTheGameLost()
+    {
+        GameBoard board = StartQuickGame(GameStyle.Zen);
+        Assert.False(GameDisplay.Instance.btnClaimVictoryArray[0].IsVisible);
+        ClickSide(GameDisplay.Instance.btnAdmitDefeatArray[0]);
+        Assert.True(ProgramDriver.RunUntil(() => ConfirmPopup.Instance.IsVisible, 10), "no confirmation");
+        ProgramDriver.ClickButton(ConfirmPopup.Instance, "OK");
+        Assert.True(ProgramDriver.RunUntil(() => board.IsGameOver && GameOverPopup.Instance.IsVisible, 300), "not over");
+        Assert.False(board.IsVictory);
+    }
+
+    /// <summary>The full-screen button flips the screen mode and the saved setting; a second click flips it back.</summary>
+    [Fact]
+    public void FullScreenButtonTogglesTheScreenMode()
+    {
+        ProgramDriver.ToMainMenu();
+        bool was = UnityEngine.Screen.fullScreen;
+        int width = UnityEngine.Screen.width;
+        for (int i = 1; i <= 2; i++)
+        {
+            ClickSide(GameDisplay.Instance.btnFullScreen);
+            Assert.Equal(was ^ i == 1, UnityEngine.Screen.fullScreen);
+            Assert.Equal(UnityEngine.Screen.fullScreen, Game.Instance.GameSettings.IsFullscreen);
+        }
+        Assert.Equal(width, UnityEngine.Screen.width);
+    }
 }

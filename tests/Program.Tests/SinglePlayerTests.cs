@@ -160,6 +160,40 @@ public class SinglePlayerTests
         Assert.Contains(scores.Rows, r => r.Cells.Any(c => c.Text == "_DemoPuzzles" || c.Text == "1"));
     }
 
+    /// <summary>A won demo puzzle can be restarted from its board, and its results offer Next, which loads the set's second level.</summary>
+    [Fact]
+    public void AWonPuzzleCanBePlayedAgainOrLeadToTheNextLevel()
+    {
+        ProgramDriver.ToMainMenu();
+        Game.Instance.GameSettings.GuidedTourStage = 2;
+        try
+        {
+            ProgramDriver.Click(GameDisplay.Instance.btnBackToTour);
+            Shown(GuidedTourWindow.Instance);
+            ProgramDriver.ClickButton(GuidedTourWindow.Instance, "GuidedTour_PuzzleButton");
+        }
+        finally { Game.Instance.GameSettings.GuidedTourStage = -1; }
+        GameBoard board = PlayLevel("1");
+        for (int round = 0; round < 2; round++)
+        {
+            Emit(board, 0, 6);
+            Assert.True(ProgramDriver.RunUntil(() => GameOverPopup.Instance.IsVisible && board.IsVictory, 900), "not won");
+            if (round == 1) break;
+            ProgramDriver.ClickButton(GameOverPopup.Instance, "ViewBoard");
+            Assert.True(ProgramDriver.RunUntil(() => GameDisplay.Instance.btnNextLevel.IsVisible, 120), "no next level button");
+            ProgramDriver.Click(GameDisplay.Instance.btnRestart);
+            Shown(ConfirmPopup.Instance);
+            ProgramDriver.ClickButton(ConfirmPopup.Instance, "OK");
+            GameBoard won = board;
+            Assert.True(ProgramDriver.RunUntil(() => (board = Game.Instance.CurrentGameBoard) != won && !board.IsGameOver, 300), "not restarted");
+            Assert.Equal("1", board.FileName);
+            Shown(BeforeLevelPopup.Instance);
+            ProgramDriver.ClickButton(BeforeLevelPopup.Instance, "START");
+        }
+        ProgramDriver.ClickButton(GameOverPopup.Instance, "Next");
+        Assert.Equal("2", RunningBoard().FileName);
+    }
+
     /// <summary>A tutorial picked in the tutorials menu loads with its level's size and move limit, and plays.</summary>
     [Fact]
     public void ATutorialFromTheTutorialsMenuLoadsWithItsLevelsRules()
@@ -206,6 +240,19 @@ public class SinglePlayerTests
         Assert.True(board.IsVictory);
         Assert.Equal(1, board.NumberOfMoves);
         Assert.Equal(3, board.TotalBlocksCleared);
+    }
+
+    /// <summary>An untimed Zen level has no objective, so it offers claim victory; confirmed, the game is won.</summary>
+    [Fact]
+    public void ClaimVictoryEndsAnUntimedZenGameWon()
+    {
+        GameBoard board = PlayText(Reds.Replace("GameStyle:1\nMoveLimit:1", "GameStyle:2"));
+        BoardInputTests.ClickSide(GameDisplay.Instance.btnClaimVictoryArray[0]);
+        Shown(ConfirmPopup.Instance);
+        ProgramDriver.ClickButton(ConfirmPopup.Instance, "OK");
+        Assert.True(ProgramDriver.RunUntil(() => board.IsGameOver, 300));
+        Assert.True(board.IsVictory);
+        Shown(GameOverPopup.Instance);
     }
 
     /// <summary>A puzzle whose colours can no longer make a chain of three is lost at once; so is one whose move limit is spent.</summary>
