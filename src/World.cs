@@ -121,22 +121,6 @@ public class World {
     public int GetGameSecond() {
         return (int)GameSecondsElapsed;
     }
-    /// <summary>Moves the campaign clock on by one frame of simulation; returns the number of whole months that passed.</summary>
-    public int AdvanceClock( float RealDeltaTime ) {
-        RealSecondsElapsed += RealDeltaTime;
-        float simDelta = RealDeltaTime * SimulationSpeedRequestedByPlayer;
-        GameSecondsElapsed += simDelta;
-        SecondsProgressTowardNextMonth += simDelta;
-        int months = 0;
-        while ( SecondsProgressTowardNextMonth >= SecondsPerSolarMonth ) {
-            SecondsProgressTowardNextMonth -= SecondsPerSolarMonth;
-            months++;
-        }
-        SolarMonths = (float)Math.Floor( SolarMonths ) + months + SecondsProgressTowardNextMonth / SecondsPerSolarMonth;
-        if ( months > 0 && RemainingMonthsToSuperFastForwardAfterContract > 0 )
-            RemainingMonthsToSuperFastForwardAfterContract = Math.Max( 0, RemainingMonthsToSuperFastForwardAfterContract - months );
-        return months;
-    }
     #endregion
 
     #region opt-outs
