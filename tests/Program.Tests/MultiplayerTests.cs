@@ -11,9 +11,18 @@ using Xunit;
 /// stand-in's own client or server in this process (the program is a singleton), speaking the wire form
 /// the wrappers use: [message type byte][string], server-to-client text gzip-wrapped.
 /// </summary>
-public class MultiplayerTests
+public class MultiplayerTests : IDisposable
 {
     private static readonly int Port = 42000 + new Random().Next(10000);
+
+    // Messages cross threads and sockets in real time, so the frames keep to the clock while these tests run.
+    public MultiplayerTests() { HostLoop.RealTime = true; }
+    public void Dispose()
+    {
+        HostLoop.RealTime = false;
+        NetworkServerWrapper.Instance.ShutDown(false);
+        NetworkClientWrapper.Instance.ShutDown(false);
+    }
 
     /// <summary>The other side of the connection.</summary>
     private sealed class Peer : IDisposable
