@@ -14,16 +14,19 @@ def enums():
         t = open(f, encoding="utf-8-sig", errors="replace").read()
         t = re.sub(r"//[^\n]*|/\*.*?\*/", "", t, flags=re.S)
         for m in re.finditer(r"\benum\s+(\w+)\s*(?::\s*\w+)?\s*\{([^}]*)\}", t):
-            names = [re.split(r"[=\s]", x.strip())[0] for x in m.group(2).split(",")]
-            found.setdefault(m.group(1), [n for n in names if n and n not in ("Length", "ENUM_COUNT", "_TheMax", "MAX")])
+            names = [re.split(r"[=\s]", x.strip())[0] for x in m.group(2).split(",") if not re.search(r"=\s*[A-Za-z_]\w*\s*$", x)]
+            names = [n for n in names if n and n not in ("Length", "ENUM_COUNT", "_TheMax", "MAX")]
+            found.setdefault(m.group(1), names)  # a name declared twice: the first met, and each as File.Name
+            found[os.path.splitext(os.path.basename(f))[0] + "." + m.group(1)] = names
     return found
 
 FAMILIES = [("LVT_", "AdventureMapNodeLevelVariationType", ""), ("InputBindingsWindowTab_Name_", "InputBindingsWindowTab", ""),
             ("BoardPalette", "OtherPaletteItemType", ""), ("LOT_", "LevelObjectiveType", ""), ("BSS_", "BlockSpecialState", ""),
             ("KB_", "KeyBind", ""), ("KB_", "KeyBind", "_ToolTip"), ("SpecialSpriteType_", "SpecialSpriteType", ""),
-            ("SD_", "ScrollingDirection", ""), ("StatisticsWindowTab_", "StatisticsWindowTab", ""),
+            ("SD_", "ScrollingDirection", ""), ("StatisticsWindowTab_", "StatisticsPopup.StatisticsWindowTab", ""),
             ("AchievementsWindowTab_", "AchievementsWindowTab", ""), ("AL_", "Alignment", ""), ("WT_", "SceneWeatherType", ""),
-            ("BCM_", "BlockClearingMethod", ""), ("BCM_", "BlockClearingMethod", "_ToolTip"), ("LOT_", "LevelObjectiveType", "")]
+            ("BCM_", "BlockClearingMethod", ""), ("BCM_", "BlockClearingMethod", "_ToolTip"), ("LOT_", "LevelObjectiveType", ""),
+            ("Statistic_", "PuzzleStat", ""), ("CustomAxis_Name_", "CustomAxis", ""), ("CustomAxis_VeryShortName_", "CustomAxis", "")]
 for suffix in ("_Failure_TargetParameterMissing", "_Failure_TargetParameterNotInteger", "_Failure_ProcessModeIsSinglePlayer",
                "_Failure_TargetPlayerAccountDoesNotExist", "_Failure_TargetPlayerAccountIsNotConnected", "_Success"):
     FAMILIES.append(("CmdResponse_", "AdminCommandType", suffix))
@@ -31,7 +34,8 @@ for suffix in ("_Failure_TargetParameterMissing", "_Failure_TargetParameterNotIn
 OVERRIDES = {"MarkLetter": "M", "FPS": "FPS", "MetersAbbrev": "m", "HoursAbbrev": "h", "MinutesAbbrev": "m",
              "SecondsAbbrev": "s", "MillisecondsAbbrev": "ms", "Official": "Official", "Beta": "Beta"}
 
-PREFIXES = ("KeyBind_Name_", "KeyBind_Description_", "InputBindingsWindowTab_Name_", "SpecialSpriteType_", "StatisticsWindowTab_",
+PREFIXES = ("KeyBind_Name_", "KeyBind_Description_", "CustomAxis_Name_", "CustomAxis_VeryShortName_", "RecordedGame_", "Statistic_",
+            "InputBindingsWindowTab_Name_", "SpecialSpriteType_", "StatisticsWindowTab_",
             "AchievementsWindowTab_", "AchievementType_", "PlayerSkillLevel_", "BoardPalette", "MainMenu", "SBG_", "SBT_", "GS_",
             "PR_", "UIT_", "BCM_", "ACT_", "LOT_", "AL_", "WT_", "SD_", "BSS_", "LVT_", "KB_")
 
@@ -89,6 +93,13 @@ def main():
     en = enums()
     for pre, enum, suf in FAMILIES:
         keys += [pre + n + suf for n in en.get(enum, [])]
+    # KeyBindData: every bind but None, its "_UKB" tag cut, names starting "Unused" skipped.
+    keys += [p + re.sub(r"_UKB.*", "", n) for n in en.get("KeyBind", []) if n != "None" and not n.startswith("Unused")
+             for p in ("KeyBind_Name_", "KeyBind_Description_")]
+    src = "".join(open(f, encoding="utf-8-sig", errors="replace").read() for f in glob.glob("src/**/*.cs", recursive=True))
+    keys += re.findall(r'"(RecordedGame_\w+)"', src)  # StatisticsPopup's high-score column headers
+    version = en["GameVersion"].index("Next") - 1  # Configuration.GetCurrentGameVersion(): GameVersion.Next - 1
+    keys += ["Release_%d" % version, "Release_%d_URL" % version]
     keys += ["BlockColor%s_%d" % (s, i) for s in ("", "BeforeBlock", "BeforeBlockPlural") for i in range(9)]
     keys += ["BlockColor_%d_ToolTip" % i for i in range(9)] + ["GameOver_Tip_%d" % i for i in range(1, 10)]
     keys += ["InGameHelp_Tip_%d" % i for i in range(1, 6)] + ["PlayerSkillLevel_%d" % i for i in range(1, 6)]

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 public class StartupTests
@@ -29,5 +31,26 @@ public class StartupTests
         ProgramDriver.ClickButton(MainMenu.Instance, key);
         Assert.True(ProgramDriver.RunUntil(() => ProgramDriver.VisibleWindows().Any(w => w.GetType() == window), 10),
             window.Name + " not shown; visible: " + string.Join(",", ProgramDriver.VisibleWindows().Select(w => w.GetType().Name)));
+    }
+
+    /// <summary>
+    /// The title screen's high-scores button opens the statistics window; each tab opens, and every
+    /// tab label, column header and statistic label has its text in the string table.
+    /// </summary>
+    [Fact]
+    public void TheStatisticsWindowsTabsAndLabelsAllHaveTheirTexts()
+    {
+        ProgramDriver.ToMainMenu();
+        ProgramDriver.Click(GameDisplay.Instance.btnStats);
+        Assert.True(StatisticsPopup.Instance.IsVisible);
+        ZenmevelButton[] tabs = (ZenmevelButton[])typeof(StatisticsPopup).GetField("tabButtons", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(StatisticsPopup.Instance);
+        List<string> texts = tabs.Select(t => t.GetText()).ToList();
+        foreach (ZenmevelButton tab in tabs.Where(t => t.IsVisible))
+        {
+            ProgramDriver.Click(tab);
+            ZenmevelGrid grid = ProgramDriver.Controls(StatisticsPopup.Instance).OfType<ZenmevelGrid>().Single(g => g.IsVisible);
+            texts.AddRange(grid.Rows.SelectMany(r => r.Cells).Select(c => c.Text));
+        }
+        Assert.DoesNotContain(texts, t => t != null && t.StartsWith("MISSING LOCALIZATION"));
     }
 }
