@@ -65,9 +65,9 @@ public partial class Game
     #region Updates and versions
     public static bool IsBeta = false;
     /// <summary>
-    /// Versions that have "Release_N" notes for the What's New window; the program lists none.
+    /// Versions that have "Release_N" notes for the What's New window: the program's own.
     /// </summary>
-    public static readonly int[] GameVersionsWithHistory = new int[0];
+    public static readonly int[] GameVersionsWithHistory = { (int)Configuration.GetCurrentGameVersion() };
     public readonly List<VersionData> UpdatesToDownload = new List<VersionData>();
     public readonly List<VersionData> DownloadedUpdates = new List<VersionData>();
     public WWW UpdateWWW;
