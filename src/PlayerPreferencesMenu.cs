@@ -229,8 +229,8 @@ public class PlayerPreferencesMenu : AbstractZenmevelWindow
     }
 
     /// <summary>
-    /// Writes the controls back into preferences 0 and 1, saves to disk, then sets the local player
-    /// count from the second entry's IsEnabled.
+    /// Writes the controls back into preferences 0 and 1 (the first name is also the network name),
+    /// saves to disk, then sets the local player count from the second entry's IsEnabled.
     /// </summary>
     private void ProcessClick_Save()
     {
@@ -245,6 +245,7 @@ public class PlayerPreferencesMenu : AbstractZenmevelWindow
         tempName = tempName.Replace(";", "");
         tempName = tempName.Replace("#", "");
         primaryPlayer.PlayerName = tempName;
+        Game.Instance.GameSettings.NetworkPlayerName = tempName;
         primaryPlayer.SetHandicapPercent(primaryPlayerHandicap.GetSelectedItem());
         primaryPlayer.GetsCoOpItems = primaryPlayerGetsCoOpItems.GetIsOn();
 

@@ -253,4 +253,18 @@ public class SettingsTests
     }
 
     static string WriteState(GameSettings g) { var sb = new System.Text.StringBuilder(); g.WriteStateToStringBuilder(sb); return sb.ToString(); }
+
+    /// <summary>The name typed after the multiplayer menu's "Change name" is the one that menu shows and the settings keep.</summary>
+    [Fact]
+    public void TheNameTypedFromTheMultiplayerMenuIsTheNetworkName()
+    {
+        ProgramDriver.ToMainMenu();
+        ProgramDriver.ClickButton(MainMenu.Instance, "MainMenuMultiplayer");
+        ProgramDriver.ClickButton(MultiplayerMenu.Instance, "MultiplayerMenuChangeName");
+        TypeInto(Field<ZenmevelTextbox>(PlayerPreferencesMenu.Instance, "primaryPlayerName"), "Ada");
+        ProgramDriver.ClickButton(PlayerPreferencesMenu.Instance, "Save");
+        Assert.True(MultiplayerMenu.Instance.IsVisible);
+        Assert.Equal(Language.Current.GetValue("MultiplayerMenuPlayerName") + "Ada", MultiplayerMenu.Instance.lblNetworkPlayerName.GetText());
+        Assert.Equal("Ada", GameSettings.LoadFromDisk().NetworkPlayerName);
+    }
 }
