@@ -18,7 +18,8 @@ public partial class Game
     public SavedAdventureState CurrentAdventureState { get; private set; }
     public Scene CurrentScene;
     public Player[] players = new Player[0];
-    public int NumberLocalPlayers = 1;
+    /// <summary>Two when the saved players' preferences enable the second local player, otherwise one.</summary>
+    public int NumberLocalPlayers { get { return GameSettings.PlayerPreferencesList.Count > 1 && GameSettings.PlayerPreferencesList[1].IsEnabled ? 2 : 1; } }
     /// <summary>
     /// Set at start-up when the stored licence key fails Startup.IsValidLicenseKey; cleared only by
     /// LicenseKeyMenu after a key passes that check.

@@ -229,8 +229,8 @@ public class PlayerPreferencesMenu : AbstractZenmevelWindow
     }
 
     /// <summary>
-    /// Writes the controls back into preferences 0 and 1 (the first name is also the network name),
-    /// saves to disk, then sets the local player count from the second entry's IsEnabled.
+    /// Writes the controls back into preferences 0 and 1 (the first name is also the network name)
+    /// and saves to disk; the second entry's IsEnabled gives the local player count.
     /// </summary>
     private void ProcessClick_Save()
     {
@@ -275,8 +275,6 @@ public class PlayerPreferencesMenu : AbstractZenmevelWindow
             Game.Instance.GameSettings.KeyboardAssignedToLeftBoard = keyboardAssignedToLeftBoardToggle.GetIsOn();
 
         Game.Instance.GameSettings.SaveToDisk();
-
-        Game.Instance.NumberLocalPlayers = Game.Instance.GameSettings.PlayerPreferencesList[1].IsEnabled ? 2 : 1;
 
         ZenmevelGUIManager.Instance.HideAllWindows();
         if (windowsVisibleOnLastShow.Count > 0)

@@ -267,4 +267,35 @@ public class SettingsTests
         Assert.Equal(Language.Current.GetValue("MultiplayerMenuPlayerName") + "Ada", MultiplayerMenu.Instance.lblNetworkPlayerName.GetText());
         Assert.Equal("Ada", GameSettings.LoadFromDisk().NetworkPlayerName);
     }
+
+    /// <summary>A second local player saved in the players window is there when a start reads that file: title button and two boards.</summary>
+    [Fact]
+    public void ASavedSecondLocalPlayerIsThereAfterARestart()
+    {
+        ProgramDriver.ToMainMenu();
+        string twoPlayers = null;
+        foreach (bool on in new[] { true, false }) // saved with two players, then this run goes back to one
+        {
+            Assert.True(ProgramDriver.RunUntil(() => GameDisplay.Instance.btnNumberOfPlayers.IsVisible, 30));
+            ProgramDriver.Click(GameDisplay.Instance.btnNumberOfPlayers);
+            ZenmevelToggle second = Field<ZenmevelToggle>(PlayerPreferencesMenu.Instance, "secondaryPlayerIsEnabled");
+            if (second.GetIsOn() != on) ClickControl(second);
+            ProgramDriver.ClickButton(PlayerPreferencesMenu.Instance, "Save");
+            if (on) twoPlayers = File.ReadAllText(Data("Settings.dat"));
+        }
+        string onePlayer = File.ReadAllText(Data("Settings.dat"));
+        try
+        {
+            File.WriteAllText(Data("Settings.dat"), twoPlayers);
+            Game.Instance.GameSettings = GameSettings.LoadFromDisk(); // as Startup loads it
+            Assert.True(ProgramDriver.RunUntil(() => GameDisplay.Instance.btnNumberOfPlayers.GetText() == Language.MainMenuPlayers2Local, 10));
+            StartQuickGame();
+            Assert.Equal(2, Game.Instance.GameBoards.Count);
+        }
+        finally
+        {
+            File.WriteAllText(Data("Settings.dat"), onePlayer);
+            Game.Instance.GameSettings = GameSettings.LoadFromDisk();
+        }
+    }
 }
