@@ -578,6 +578,8 @@ public class GameSettings {
         Builder.AppendLine("KeyboardSpeed:" + this.KeyboardSpeed);
         Builder.AppendLine("IsTwitterEnabled:" + Configuration.WriteBool(this.IsTwitterEnabled));
         Builder.AppendLine("Twitter_Login:" + this.Twitter_Login);
+        Builder.AppendLine("WindowedWindowWidth:" + this.WindowedWindowWidth);
+        Builder.AppendLine("WindowedWindowHeight:" + this.WindowedWindowHeight);
 
         // Writing creates an empty statistics set when none exists, so this method can change the
         // object it serializes.
@@ -939,6 +941,8 @@ public class GameSettings {
                     case "KeyboardSpeed": g.KeyboardSpeed = System.Convert.ToInt32(v); break;
                     case "IsTwitterEnabled": g.IsTwitterEnabled = Configuration.ReadBool(v); break;
                     case "Twitter_Login": g.Twitter_Login = v; break;
+                    case "WindowedWindowWidth": g.WindowedWindowWidth = System.Convert.ToInt32(v); break;
+                    case "WindowedWindowHeight": g.WindowedWindowHeight = System.Convert.ToInt32(v); break;
                     case "BeginningOfStatisticSet":
                         if (v == "AllTime")
                         {

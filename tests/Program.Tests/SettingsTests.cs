@@ -298,4 +298,28 @@ public class SettingsTests
             Game.Instance.GameSettings = GameSettings.LoadFromDisk();
         }
     }
+
+    /// <summary>The windowed size typed in the settings window is applied and read back at the next start.</summary>
+    [Fact]
+    public void TheWindowedSizeIsKeptInTheSettingsFile()
+    {
+        OpenSettings();
+        ProgramDriver.ClickButton(SettingsMenu.Instance, "SettingsWindowTab_Graphics");
+        TypeInto(Field<ZenmevelTextbox>(SettingsMenu.Instance, "gameWindowWidthTextbox"), "1100");
+        TypeInto(Field<ZenmevelTextbox>(SettingsMenu.Instance, "gameWindowHeightTextbox"), "700");
+        ProgramDriver.ClickButton(SettingsMenu.Instance, "Save");
+        try
+        {
+            Assert.Equal(1100, UnityEngine.Screen.width);
+            Assert.Equal(700, GameSettings.LoadFromDisk().WindowedWindowHeight);
+            Assert.Equal(1100, GameSettings.LoadFromDisk().WindowedWindowWidth);
+        }
+        finally
+        {
+            Game.Instance.GameSettings.WindowedWindowWidth = 1024;
+            Game.Instance.GameSettings.WindowedWindowHeight = 768;
+            Game.Instance.GameSettings.SaveToDisk();
+            Startup.SetScreenResolution();
+        }
+    }
 }
