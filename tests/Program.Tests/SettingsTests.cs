@@ -253,4 +253,73 @@ public class SettingsTests
     }
 
     static string WriteState(GameSettings g) { var sb = new System.Text.StringBuilder(); g.WriteStateToStringBuilder(sb); return sb.ToString(); }
+
+    /// <summary>The name typed after the multiplayer menu's "Change name" is the one that menu shows and the settings keep.</summary>
+    [Fact]
+    public void TheNameTypedFromTheMultiplayerMenuIsTheNetworkName()
+    {
+        ProgramDriver.ToMainMenu();
+        ProgramDriver.ClickButton(MainMenu.Instance, "MainMenuMultiplayer");
+        ProgramDriver.ClickButton(MultiplayerMenu.Instance, "MultiplayerMenuChangeName");
+        TypeInto(Field<ZenmevelTextbox>(PlayerPreferencesMenu.Instance, "primaryPlayerName"), "Ada");
+        ProgramDriver.ClickButton(PlayerPreferencesMenu.Instance, "Save");
+        Assert.True(MultiplayerMenu.Instance.IsVisible);
+        Assert.Equal(Language.Current.GetValue("MultiplayerMenuPlayerName") + "Ada", MultiplayerMenu.Instance.lblNetworkPlayerName.GetText());
+        Assert.Equal("Ada", GameSettings.LoadFromDisk().NetworkPlayerName);
+    }
+
+    /// <summary>A second local player saved in the players window is there when a start reads that file: title button and two boards.</summary>
+    [Fact]
+    public void ASavedSecondLocalPlayerIsThereAfterARestart()
+    {
+        ProgramDriver.ToMainMenu();
+        string twoPlayers = null;
+        foreach (bool on in new[] { true, false }) // saved with two players, then this run goes back to one
+        {
+            Assert.True(ProgramDriver.RunUntil(() => GameDisplay.Instance.btnNumberOfPlayers.IsVisible, 30));
+            ProgramDriver.Click(GameDisplay.Instance.btnNumberOfPlayers);
+            ZenmevelToggle second = Field<ZenmevelToggle>(PlayerPreferencesMenu.Instance, "secondaryPlayerIsEnabled");
+            if (second.GetIsOn() != on) ClickControl(second);
+            ProgramDriver.ClickButton(PlayerPreferencesMenu.Instance, "Save");
+            if (on) twoPlayers = File.ReadAllText(Data("Settings.dat"));
+        }
+        string onePlayer = File.ReadAllText(Data("Settings.dat"));
+        try
+        {
+            File.WriteAllText(Data("Settings.dat"), twoPlayers);
+            Game.Instance.GameSettings = GameSettings.LoadFromDisk(); // as Startup loads it
+            Assert.True(ProgramDriver.RunUntil(() => GameDisplay.Instance.btnNumberOfPlayers.GetText() == Language.MainMenuPlayers2Local, 10));
+            StartQuickGame();
+            Assert.Equal(2, Game.Instance.GameBoards.Count);
+        }
+        finally
+        {
+            File.WriteAllText(Data("Settings.dat"), onePlayer);
+            Game.Instance.GameSettings = GameSettings.LoadFromDisk();
+        }
+    }
+
+    /// <summary>The windowed size typed in the settings window is applied and read back at the next start.</summary>
+    [Fact]
+    public void TheWindowedSizeIsKeptInTheSettingsFile()
+    {
+        OpenSettings();
+        ProgramDriver.ClickButton(SettingsMenu.Instance, "SettingsWindowTab_Graphics");
+        TypeInto(Field<ZenmevelTextbox>(SettingsMenu.Instance, "gameWindowWidthTextbox"), "1100");
+        TypeInto(Field<ZenmevelTextbox>(SettingsMenu.Instance, "gameWindowHeightTextbox"), "700");
+        ProgramDriver.ClickButton(SettingsMenu.Instance, "Save");
+        try
+        {
+            Assert.Equal(1100, UnityEngine.Screen.width);
+            Assert.Equal(700, GameSettings.LoadFromDisk().WindowedWindowHeight);
+            Assert.Equal(1100, GameSettings.LoadFromDisk().WindowedWindowWidth);
+        }
+        finally
+        {
+            Game.Instance.GameSettings.WindowedWindowWidth = 1024;
+            Game.Instance.GameSettings.WindowedWindowHeight = 768;
+            Game.Instance.GameSettings.SaveToDisk();
+            Startup.SetScreenResolution();
+        }
+    }
 }
