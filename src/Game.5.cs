@@ -18,6 +18,8 @@ public partial class Game
             if ( Bind >= KeyBind.Escape || Bind == KeyBind.FastForward || Bind == KeyBind.SuperFastForward )
             {
                 InputHandling.Instance.OnKeyDownFirst( Bind );
+                if ( Source == InputSource.Keyboard )
+                    InputHandling.Instance.LogKeyDown( Bind ); //a key's held state follows its first-press handling, as for mouse and gamepad
                 return;
             }
             // Input is ignored entirely while disabled, or before the game instance and its
@@ -533,7 +535,9 @@ public partial class Game
 
     public void LogKeyDown(KeyBind Bind, InputSource Source, float PositiveMagnitude)
     {
-        InputHandling.Instance.LogKeyDown( Bind ); //held-key state of the puzzle game
+        InputBindings.InputKeyBinding binding = this.GameSettings.Bindings.Bindings[ Bind ];
+        if ( Source != InputSource.Keyboard || !( Input.GetKeyDown( binding.KeyboardKey1 ) || Input.GetKeyDown( binding.KeyboardKey2 ) ) )
+            InputHandling.Instance.LogKeyDown( Bind ); //held-key state of the puzzle game; on a key's first press, OnKeyDownFirst logs it
         if ( ShouldDisableInput )
             return;
         if ( Game.Instance.GetIsCutsceneOrNarrativeActive() )

@@ -54,6 +54,30 @@ public class BoardInputTests
         Assert.True(ProgramDriver.RunUntil(() => block.IsDirectionLocked || expected.Contains(block.Direction), 30), "block is still " + block.Direction);
     }
 
+    /// <summary>A tap of an arrow key moves the keyboard cursor one cell; held, it repeats once per KeyboardSpeed game cycles.</summary>
+    [Fact]
+    public void AnArrowTapMovesTheCursorOneCellAndHoldingRepeats()
+    {
+        GameBoard board = StartQuickGame();
+        InputHandling input = InputHandling.Instance;
+        int row = input.SecondaryCursorRow, speed = Game.Instance.GameSettings.KeyboardSpeed;
+        System.Func<int> moved = () => (input.SecondaryCursorRow - row + board.Height) % board.Height;
+        int[] after = { 1, 3, 2, 0 }; // tap and hold down, then tap and hold up: back where it started
+        for (int i = 0; i < 2; i++)
+        {
+            UnityEngine.KeyCode key = i == 0 ? UnityEngine.KeyCode.DownArrow : UnityEngine.KeyCode.UpArrow;
+            long cycle = board.GameCycle;
+            HostLoop.Key(key.ToString());
+            Assert.Equal(after[2 * i], moved());
+            Assert.True(ProgramDriver.RunUntil(() => board.GameCycle > cycle + speed, 60)); // past the repeat wait
+            cycle = board.GameCycle;
+            UnityEngine.EngineHost.Key(key, true);
+            Assert.True(ProgramDriver.RunUntil(() => moved() == after[2 * i + 1], 120), "holding did not repeat");
+            UnityEngine.EngineHost.Key(key, false);
+            Assert.True(board.GameCycle - cycle >= speed, "repeats came faster than KeyboardSpeed");
+        }
+    }
+
     /// <summary>Esc pauses and opens the quick-game menu; Esc again closes it and runs on.</summary>
     [Fact]
     public void EscapeOpensTheInGameMenuAndPauses()
