@@ -1073,9 +1073,9 @@ public class InputBindings
                     break;
                 #endregion
             }
-            // The puzzle game's binds act on the board beside its HUD windows, and on a shared
-            // key they win over the in-game binds above.
-            if ( bind >= KeyBind.Escape || bind == KeyBind.FastForward || bind == KeyBind.SuperFastForward )
+            // The puzzle game's binds and the chat key act on the board beside its HUD windows, and
+            // on a shared key they win over the in-game binds above.
+            if ( bind >= KeyBind.Escape || bind == KeyBind.FastForward || bind == KeyBind.SuperFastForward || bind == KeyBind.OpenChatPopup )
                 binding.InputContext = InputContext.InGameEvenWhileOnKeyboardNavigableMenu;
 
             // InputVisibleContext.Length means no visible context was set. The binding then gets a

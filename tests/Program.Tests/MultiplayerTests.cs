@@ -167,29 +167,36 @@ public class MultiplayerTests : IDisposable
         Assert.False(ServerConnect.Instance.IsVisible);
     }
 
+    /// <summary>Host and peer load a shared puzzle board and start it on both sides; the session number.</summary>
+    private static string StartSharedBoard(Peer peer)
+    {
+        string level = Directory.GetFiles(Path.Combine(ProgramDriver.WorkFolder, "RuntimeData", "Logic", "LevelFolders", "_Sampler"), "*.dat").First();
+        Game.Instance.LoadLevelForPlay("Logic/LevelFolders/_Sampler/" + Path.GetFileName(level), false, GameMode.Normal, AdventureClear.Clear); // a puzzle menu row
+        string board = peer.Expect(NetworkMessageType.C_RequestPlayBoard), session = board.Split('|')[6];
+        ProgramDriver.Button(BeforeLevelConfirm.Instance, "CANCEL_CAPS"); // the host waits; it is not asked its own question
+        peer.Send(NetworkMessageType.S_DefinitelyPlayBoard, board);
+        peer.Expect(NetworkMessageType.C_DefinitelyPlayBoard);
+        Assert.True(ProgramDriver.RunUntil(() => Game.Instance.GameBoards.Count == 2, 600), "boards not loaded");
+        // The other side loads and starts its board as this one does; the host starts its own through START.
+        peer.Send(NetworkMessageType.S_PlayerHasLoadedBoard, "1");
+        peer.Send(NetworkMessageType.S_BoardHasViewedStartingScreen, "1");
+        peer.Send(NetworkMessageType.S_BoardStartCheckIn, "1");
+        Assert.Equal("0", peer.Expect(NetworkMessageType.C_PlayerHasLoadedBoard));
+        Assert.True(ProgramDriver.RunUntil(() => BeforeLevelPopup.Instance.IsVisible, 60), "no starting screen");
+        ProgramDriver.ClickButton(BeforeLevelPopup.Instance, "START");
+        Assert.Equal("0", peer.Expect(NetworkMessageType.C_BoardHasViewedStartingScreen));
+        Assert.Equal("0", peer.Expect(NetworkMessageType.C_BoardStartCheckIn));
+        Assert.StartsWith("0|", peer.Expect(NetworkMessageType.C_BoardTurnChange));
+        return session;
+    }
+
     [Fact]
     public void ASharedBoardStartsOnBothSidesAndTakesTheOtherPlayersCommands()
     {
         using (Peer peer = HostAndLetPeerJoin())
         {
-            string level = Directory.GetFiles(Path.Combine(ProgramDriver.WorkFolder, "RuntimeData", "Logic", "LevelFolders", "_Sampler"), "*.dat").First();
-            Game.Instance.LoadLevelForPlay("Logic/LevelFolders/_Sampler/" + Path.GetFileName(level), false, GameMode.Normal, AdventureClear.Clear); // a puzzle menu row
-            string board = peer.Expect(NetworkMessageType.C_RequestPlayBoard), session = board.Split('|')[6];
-            ProgramDriver.Button(BeforeLevelConfirm.Instance, "CANCEL_CAPS"); // the host waits; it is not asked its own question
-            peer.Send(NetworkMessageType.S_DefinitelyPlayBoard, board);
-            peer.Expect(NetworkMessageType.C_DefinitelyPlayBoard);
-            Assert.True(ProgramDriver.RunUntil(() => Game.Instance.GameBoards.Count == 2, 600), "boards not loaded");
+            string session = StartSharedBoard(peer);
             GameBoard mine = Game.Instance.GameBoards[0], theirs = Game.Instance.GameBoards[1];
-            // The other side loads and starts its board as this one does; the host starts its own through START.
-            peer.Send(NetworkMessageType.S_PlayerHasLoadedBoard, "1");
-            peer.Send(NetworkMessageType.S_BoardHasViewedStartingScreen, "1");
-            peer.Send(NetworkMessageType.S_BoardStartCheckIn, "1");
-            Assert.Equal("0", peer.Expect(NetworkMessageType.C_PlayerHasLoadedBoard));
-            Assert.True(ProgramDriver.RunUntil(() => BeforeLevelPopup.Instance.IsVisible, 60), "no starting screen");
-            ProgramDriver.ClickButton(BeforeLevelPopup.Instance, "START");
-            Assert.Equal("0", peer.Expect(NetworkMessageType.C_BoardHasViewedStartingScreen));
-            Assert.Equal("0", peer.Expect(NetworkMessageType.C_BoardStartCheckIn));
-            Assert.StartsWith("0|", peer.Expect(NetworkMessageType.C_BoardTurnChange));
             peer.Send(NetworkMessageType.S_BoardTurnChange, "1|0|0|0|40|0|" + session); // its board may run to cycle 40 (not a sync cycle: no check)
 
             // The host holds F: its own board fast-forwards, and the command is played back on the other side.
@@ -214,13 +221,14 @@ public class MultiplayerTests : IDisposable
     {
         using (Peer peer = HostAndLetPeerJoin())
         {
+            StartSharedBoard(peer);
             string longLine = new string('x', 3000); // beyond one datagram: the transport splits and joins it
             peer.Send(NetworkMessageType.S_ChatMessage, Compressor.CompressStringBZip("Peer: hello " + longLine));
             Assert.True(ProgramDriver.RunUntil(() => Shown("Peer: hello " + longLine), 300), "chat line not shown");
 
-            ChatPopup.Instance.Show(); // what the Return key does in a game
+            HostLoop.Key("Return"); // in the running game
             Assert.True(ProgramDriver.RunUntil(() => ChatPopup.Instance.IsVisible, 10), "chat popup not opened");
-            ChatPopup.Instance.txtInput.SetText("hi there");
+            HostLoop.Type("hi there");
             ProgramDriver.ClickButton(ChatPopup.Instance, "Send");
             string line = Game.Instance.GameSettings.NetworkPlayerName + ": hi there";
             Assert.Equal(line, Compressor.DecompressStringBZip(peer.Expect(NetworkMessageType.C_ChatMessage)));
