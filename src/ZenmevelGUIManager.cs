@@ -150,6 +150,10 @@ public class ZenmevelGUIManager
 				return;
 			}
 			Window.ShouldBeDrawnNextGUIFrame = true;
+			if (!Window.IsPaletteStyleWindow)
+			{
+				LastShownWindow = Window; // the menu that Escape in a game or an editor reopens
+			}
 		}
 	}
 
