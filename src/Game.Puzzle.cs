@@ -165,11 +165,13 @@ public partial class Game
 
     #region Run status
     /// <summary>
-    /// The second argument is taken by every caller but changes nothing here. When synced, the
+    /// The player's own resume also closes the menu that paused the game. When synced, the
     /// other side of a network game gets the same status.
     /// </summary>
     public void SetRunStatus( RunStatus Status, bool IsUserAction, bool ShouldBeSyncedOverNetwork ) {
         this.SetRunStatus( Status );
+        if ( IsUserAction && Status == RunStatus.Running )
+            ZenmevelGUIManager.Instance.HideAllWindows();
         if ( ShouldBeSyncedOverNetwork && NetworkHandling.Instance.IsNetworkPlay )
             SendToOtherSide( NetworkMessageType.C_ReportRunStatusChange, NetworkMessageType.S_ReportRunStatusChange, ( (int)Status ).ToString() );
     }
