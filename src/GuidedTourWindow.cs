@@ -144,7 +144,9 @@ public class GuidedTourWindow : AbstractZenmevelWindow
         stage2Controls.Add(this.AddFreestandingButton(Language.Current.GetValue("GuidedTour_StopGuidedTour"), 3, ColorMath.RoyalBlue, delegate {
 
 			// Leaves GuidedTourStage as it is, so the tour comes back on later launches; only the
-			// next button ends it permanently.
+			// next button ends it permanently. A played tour level is left for the start state.
+			Game.Instance.ClearEntireGame(PlayerResetType.JustBoardData, true, AdventureClear.Clear, GameMode.Normal, false);
+			Game.Instance.SetRunStatus(RunStatus.GameStart, false, true);
 			ZenmevelGUIManager.Instance.HideAllWindows();
 			ZenmevelGUIManager.Instance.ShowWindow(MainMenu.Instance);
 
@@ -157,6 +159,8 @@ public class GuidedTourWindow : AbstractZenmevelWindow
             // route back to the tour.
             Game.Instance.GameSettings.GuidedTourStage = -1;
             Game.Instance.GameSettings.SaveToDisk();
+            Game.Instance.ClearEntireGame(PlayerResetType.JustBoardData, true, AdventureClear.Clear, GameMode.Normal, false);
+            Game.Instance.SetRunStatus(RunStatus.GameStart, false, true);
             ZenmevelGUIManager.Instance.HideAllWindows();
             ZenmevelGUIManager.Instance.ShowWindow(MainMenu.Instance);
 

@@ -32,7 +32,13 @@ public class SinglePlayerMenu : AbstractZenmevelWindow
         AddFreestandingButton(Language.Current.GetValue("WhatsNew"), 2, ColorMath.FreeButtonOrange,
             delegate { this.OpenWindow(WhatsNew.Instance); });
         AddFreestandingButton(Language.Current.GetValue("Back"), 3, ColorMath.RoyalBlue,
-            delegate { this.OpenWindow(MainMenu.Instance); });
+            delegate
+            {
+                // Leaving a paused or finished game for the title: the start state again.
+                Game.Instance.ClearEntireGame(PlayerResetType.JustBoardData, true, AdventureClear.Clear, GameMode.Normal, false);
+                Game.Instance.SetRunStatus(RunStatus.GameStart, false, true);
+                this.OpenWindow(MainMenu.Instance);
+            });
 
         this.IsWindowBackgroundDrawn = false;
         FillScreen();

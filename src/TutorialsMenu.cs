@@ -91,6 +91,8 @@ public class TutorialsMenu : AbstractZenmevelWindow
     }
     private void ProcessClick_Back()
     {
+        Game.Instance.ClearEntireGame(PlayerResetType.JustBoardData, true, AdventureClear.Clear, GameMode.Normal, false);
+        Game.Instance.SetRunStatus(RunStatus.GameStart, false, true);
         ZenmevelGUIManager.Instance.HideAllWindows();
         ZenmevelGUIManager.Instance.ShowWindow(MainMenu.Instance);
     }
