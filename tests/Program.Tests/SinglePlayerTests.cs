@@ -285,4 +285,93 @@ public class SinglePlayerTests
         full.IsQuickGame = true;
         Assert.False(full.ContainsNonTrialContent(ref d));
     }
+
+    // ---- Leaving a game ----
+
+    /// <summary>The title screen: the main menu with its buttons, no game left behind it.</summary>
+    private static void AtTitle()
+    {
+        Shown(MainMenu.Instance);
+        ProgramDriver.Button(MainMenu.Instance, "MainMenuTutorials");
+        Assert.Equal(RunStatus.GameStart, Game.Instance.RunStatus);
+        Assert.Empty(Game.Instance.GameBoards);
+        Assert.Null(Game.Instance.CurrentAdventure);
+    }
+
+    /// <summary>
+    /// Each way out of a game leads back to the title: a paused quick game through its menu and the
+    /// single-player menu, a tutorial through the tutorials menu, a won tour puzzle's HUD button
+    /// through the tour's Stop, and the adventure map's menu, which Esc first closes on the running map.
+    /// </summary>
+    [Fact]
+    public void PausedOrFinishedGamesLeadBackToTheTitle()
+    {
+        OpenSinglePlayer("SinglePlayer_QuickGame");
+        ProgramDriver.ClickButton(QuickGameMenu.Instance, "Play");
+        RunningBoard();
+        HostLoop.Key("Escape");
+        Shown(QuickGameMenu.Instance);
+        ProgramDriver.ClickButton(QuickGameMenu.Instance, "Back");
+        Shown(SinglePlayerMenu.Instance);
+        ProgramDriver.ClickButton(SinglePlayerMenu.Instance, "Back");
+        AtTitle();
+
+        ProgramDriver.ClickButton(MainMenu.Instance, "MainMenuTutorials");
+        Shown(TutorialsMenu.Instance);
+        ProgramDriver.ClickButton(TutorialsMenu.Instance, "TutorialsMenu_Advanced");
+        PlayLevel("2");
+        HostLoop.Key("Escape");
+        Shown(TutorialsMenu.Instance);
+        ProgramDriver.ClickButton(TutorialsMenu.Instance, "Back");
+        AtTitle();
+
+        Game.Instance.GameSettings.GuidedTourStage = 2;
+        try
+        {
+            ProgramDriver.Click(GameDisplay.Instance.btnBackToTour);
+            Shown(GuidedTourWindow.Instance);
+            ProgramDriver.ClickButton(GuidedTourWindow.Instance, "GuidedTour_PuzzleButton");
+            GameBoard board = PlayLevel("1");
+            Emit(board, 0, 6);
+            Assert.True(ProgramDriver.RunUntil(() => GameOverPopup.Instance.IsVisible && board.IsVictory, 900), "not won");
+            ProgramDriver.ClickButton(GameOverPopup.Instance, "ViewBoard");
+            Assert.True(ProgramDriver.RunUntil(() => GameDisplay.Instance.btnMainMenu.IsVisible, 120), "no menu button");
+            ProgramDriver.Click(GameDisplay.Instance.btnMainMenu);
+            Shown(GuidedTourWindow.Instance);
+            ProgramDriver.ClickButton(GuidedTourWindow.Instance, "GuidedTour_StopGuidedTour");
+            AtTitle();
+        }
+        finally { Game.Instance.GameSettings.GuidedTourStage = -1; }
+
+        ProgramDriver.ClickButton(MainMenu.Instance, "MainMenuSinglePlayer");
+        ProgramDriver.ClickButton(SinglePlayerMenu.Instance, "SinglePlayer_NewAdventure");
+        Shown(TextboxInputPopup.Instance);
+        HostLoop.Type("Away");
+        ProgramDriver.ClickButton(TextboxInputPopup.Instance, "OK");
+        Assert.True(ProgramDriver.RunUntil(() => Game.Instance.GameMode == GameMode.Adventure && Game.Instance.RunStatus == RunStatus.Running, 60), "no map");
+        HostLoop.Key("Escape");
+        Shown(SinglePlayerMenu.Instance);
+        HostLoop.Key("Escape");
+        Assert.True(ProgramDriver.RunUntil(() => !SinglePlayerMenu.Instance.IsVisible && Game.Instance.RunStatus == RunStatus.Running, 10), "map menu still open");
+        ProgramDriver.Click(GameDisplay.Instance.btnMainMenu);
+        Shown(SinglePlayerMenu.Instance);
+        ProgramDriver.ClickButton(SinglePlayerMenu.Instance, "Back");
+        AtTitle();
+    }
+
+    /// <summary>The HUD's Resume closes the pause menu, and the board's clock runs on.</summary>
+    [Fact]
+    public void ResumeClosesThePauseMenuAndTheBoardRunsOn()
+    {
+        OpenSinglePlayer("SinglePlayer_QuickGame");
+        ProgramDriver.ClickButton(QuickGameMenu.Instance, "Play");
+        GameBoard board = RunningBoard();
+        HostLoop.Key("Escape");
+        Shown(QuickGameMenu.Instance);
+        int second = board.GameSecond;
+        ProgramDriver.Click(GameDisplay.Instance.btnMainMenu);
+        Assert.Equal(RunStatus.Running, Game.Instance.RunStatus);
+        Assert.False(QuickGameMenu.Instance.IsVisible);
+        Assert.True(ProgramDriver.RunUntil(() => board.GameSecond > second + 1, 300), "the board does not run on");
+    }
 }
