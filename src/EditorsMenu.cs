@@ -59,6 +59,9 @@ public class EditorsMenu : AbstractZenmevelWindow
 
 	private void ProcessClick_Back()
 	{
+		// Leaving an edited board for the title: the start state again.
+		Game.Instance.ClearEntireGame(PlayerResetType.JustBoardData, true, AdventureClear.Clear, GameMode.Normal, false);
+		Game.Instance.SetRunStatus(RunStatus.GameStart, false, true);
 		ZenmevelGUIManager.Instance.HideAllWindows();
 		ZenmevelGUIManager.Instance.ShowWindow(MainMenu.Instance);
 	}

@@ -54,7 +54,7 @@ public class EditorTests
 
     /// <summary>
     /// Level editor: the sets and their levels are listed; New makes a blank board in editor mode,
-    /// but the palette (and so placing, properties, Save and Test) is not offered in trial mode.
+    /// but the palette is not offered in trial mode; Esc and the menus' Back lead to the title again.
     /// </summary>
     [Fact]
     public void TheLevelEditorListsSetsAndLevelsAndIsNotOfferedInTrialMode()
@@ -68,6 +68,20 @@ public class EditorTests
         Assert.Equal(GameMode.LevelEditor, Game.Instance.GameMode);
         Assert.Equal(12, Game.Instance.CurrentGameBoard.Width);
         PaletteRefused(LevelEditorPalette.Instance);
+
+        ProgramDriver.ClickButton(Popup.Instance, "OK");
+        ProgramDriver.ToMainMenu();
+        ProgramDriver.ClickButton(MainMenu.Instance, "MainMenuEditors");
+        ProgramDriver.ClickButton(EditorsMenu.Instance, "EditorsLevelEditor");
+        ClickItem<GameLevelSet>(LevelEditorFolderSelection.Instance, s => s.LevelSetFolder == "FirstAdventure");
+        ClickItem<string>(LevelEditorMenu.Instance, n => true); // a demo level opens in the editor, its palette refused
+        Assert.True(ProgramDriver.RunUntil(() => Popup.Instance.IsVisible && Game.Instance.RunStatus == RunStatus.Running, 30));
+        ProgramDriver.ClickButton(Popup.Instance, "OK");
+        HostLoop.Key("Escape"); // the editor's menu, then Back through the editors to the title
+        ProgramDriver.ClickButton(LevelEditorFolderSelection.Instance, "Back");
+        ProgramDriver.ClickButton(EditorsMenu.Instance, "Back");
+        Shown(MainMenu.Instance);
+        Assert.Empty(Game.Instance.GameBoards);
     }
 
     /// <summary>
