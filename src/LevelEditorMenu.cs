@@ -45,6 +45,7 @@ public class LevelEditorMenu : AbstractZenmevelWindow
 
             Game.Instance.GameBoards.Add(blankBoard);
             Game.Instance.SetCurrentGameBoard(blankBoard);
+            Game.Instance.SetRunStatus(RunStatus.Running, true, true);
 
             ZenmevelGUIManager.Instance.HideAllWindows();
             ZenmevelGUIManager.Instance.ShowWindow(LevelEditorPalette.Instance);
@@ -117,7 +118,7 @@ public class LevelEditorMenu : AbstractZenmevelWindow
     public void Show(GameLevelSet LevelSet)
     {
         this.levelSet = LevelSet;
-        this.IsVisible = true;
+        ZenmevelGUIManager.Instance.ShowWindow(this);
     }
     /// <summary>
     /// In some cases, you just want to go to the last puzzle you were in.

@@ -25,6 +25,7 @@ public class NetworkHandling
         NetworkServerWrapper.Instance.ShutDown(false);
         NetworkClientWrapper.Instance.ShutDown(true, true);
         Game.Instance.ClearEntireGame(PlayerResetType.Full, true, AdventureClear.Clear, GameMode.Normal, false);
+        Game.Instance.SetRunStatus(RunStatus.GameStart, false, false); // no game is left: the title's start state
 
         ZenmevelGUIManager.Instance.HideAllWindows();
         MultiplayerMenu.Instance.IsVisible = true;

@@ -152,7 +152,9 @@ public class ZenmevelGUIManager
 			Window.ShouldBeDrawnNextGUIFrame = true;
 			if (!Window.IsPaletteStyleWindow)
 			{
-				LastShownWindow = Window; // the menu that Escape in a game or an editor reopens
+				// The menu that Escape in a game or an editor reopens; the title is none (it hides while a
+				// game is under way), so after it each mode's own menu is reopened.
+				LastShownWindow = Window == MainMenu.Instance ? null : Window;
 			}
 		}
 	}

@@ -54,7 +54,8 @@ public class EditorTests
 
     /// <summary>
     /// Level editor: the sets and their levels are listed; New makes a blank board in editor mode,
-    /// but the palette is not offered in trial mode; Esc and the menus' Back lead to the title again.
+    /// but the palette is not offered in trial mode and no title shows over it; Esc in an opened level
+    /// shows the set's levels, and the menus' Back lead to the title again.
     /// </summary>
     [Fact]
     public void TheLevelEditorListsSetsAndLevelsAndIsNotOfferedInTrialMode()
@@ -70,6 +71,8 @@ public class EditorTests
         PaletteRefused(LevelEditorPalette.Instance);
 
         ProgramDriver.ClickButton(Popup.Instance, "OK");
+        HostLoop.RunFrames(5);
+        Assert.False(MainMenu.Instance.IsVisible, "the title over the new board");
         ProgramDriver.ToMainMenu();
         ProgramDriver.ClickButton(MainMenu.Instance, "MainMenuEditors");
         ProgramDriver.ClickButton(EditorsMenu.Instance, "EditorsLevelEditor");
@@ -77,7 +80,9 @@ public class EditorTests
         ClickItem<string>(LevelEditorMenu.Instance, n => true); // a demo level opens in the editor, its palette refused
         Assert.True(ProgramDriver.RunUntil(() => Popup.Instance.IsVisible && Game.Instance.RunStatus == RunStatus.Running, 30));
         ProgramDriver.ClickButton(Popup.Instance, "OK");
-        HostLoop.Key("Escape"); // the editor's menu, then Back through the editors to the title
+        HostLoop.Key("Escape"); // the open set's levels, then Back through the editors to the title
+        Shown(LevelEditorMenu.Instance);
+        ProgramDriver.ClickButton(LevelEditorMenu.Instance, "Back");
         ProgramDriver.ClickButton(LevelEditorFolderSelection.Instance, "Back");
         ProgramDriver.ClickButton(EditorsMenu.Instance, "Back");
         Shown(MainMenu.Instance);

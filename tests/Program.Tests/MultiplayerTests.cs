@@ -257,26 +257,82 @@ public class MultiplayerTests : IDisposable
         }
     }
 
-    /// <summary>When the other player goes away, each side ends network play and returns to the multiplayer menu.</summary>
+    /// <summary>Joins the host at the port through Direct connect.</summary>
+    private static void DirectConnect(Peer host)
+    {
+        ProgramDriver.ClickButton(MultiplayerMenu.Instance, "MultiplayerMenuDirectConnect");
+        ProgramDriver.Controls(GotoServerManually.Instance).OfType<ZenmevelTextbox>().First().SetText("127.0.0.1");
+        ProgramDriver.ClickButton(GotoServerManually.Instance, "Connect");
+        JoinAndPlay(host);
+    }
+
+    /// <summary>The host proposes a quick game (a board as its Play builds one); the program accepts it and plays.</summary>
+    private static void AcceptQuickGameFrom(Peer host)
+    {
+        string board = Startup.InitializeQuickBoard(0, 120, GameTheme.InGameThemeList[0]).SaveToStringBuilder().ToString();
+        string proposal = Compressor.CompressStringBZip("") + "|" + Compressor.CompressStringBZip(board) + "|1|" + (int)GameMode.Normal + "|"
+            + (int)AdventureClear.Clear + "|" + Configuration.WriteBool(false) + "|7";
+        host.Send(NetworkMessageType.C_RequestPlayBoard, proposal);
+        ProgramDriver.ClickButton(BeforeLevelConfirm.Instance, "ACCEPT");
+        Assert.Equal(proposal, host.Expect(NetworkMessageType.S_DefinitelyPlayBoard));
+        host.Send(NetworkMessageType.C_DefinitelyPlayBoard, proposal);
+        Assert.True(ProgramDriver.RunUntil(() => Game.Instance.GameBoards.Count == 2 && Game.Instance.RunStatus == RunStatus.Running, 300), "no running game");
+        Assert.True(Game.Instance.CurrentGameBoard.IsQuickGame);
+    }
+
+    /// <summary>After a disconnect the multiplayer menu's Back leads to the title, from which a quick game starts.</summary>
+    private static void BackToTheTitleAndPlay()
+    {
+        Assert.True(MultiplayerMenu.Instance.IsVisible);
+        ProgramDriver.ClickButton(Popup.Instance, "OK");
+        ProgramDriver.ClickButton(MultiplayerMenu.Instance, "Back");
+        SinglePlayerTests.AtTitle();
+        ProgramDriver.ClickButton(MainMenu.Instance, "MainMenuSinglePlayer");
+        ProgramDriver.ClickButton(SinglePlayerMenu.Instance, "SinglePlayer_QuickGame");
+        ProgramDriver.ClickButton(QuickGameMenu.Instance, "Play");
+        Assert.True(ProgramDriver.RunUntil(() => Game.Instance.CurrentGameBoard != null && Game.Instance.RunStatus == RunStatus.Running, 300), "no quick game");
+    }
+
+    /// <summary>When the other player goes away mid-game, each side ends network play and gets back to the title.</summary>
     [Fact]
     public void ALostConnectionEndsNetworkPlayOnBothSides()
     {
         Peer peer = HostAndLetPeerJoin();
+        StartSharedBoard(peer);
         peer.Dispose();
         Assert.True(ProgramDriver.RunUntil(() => !NetworkServerWrapper.Instance.IsServerRunning, 600), "host kept running");
-        Assert.True(MultiplayerMenu.Instance.IsVisible);
+        BackToTheTitleAndPlay();
 
         ToMultiplayerMenu();
         using (Peer host = Peer.Host(Port))
         {
-            ProgramDriver.ClickButton(MultiplayerMenu.Instance, "MultiplayerMenuDirectConnect");
-            ProgramDriver.Controls(GotoServerManually.Instance).OfType<ZenmevelTextbox>().First().SetText("127.0.0.1");
-            ProgramDriver.ClickButton(GotoServerManually.Instance, "Connect");
-            JoinAndPlay(host);
+            DirectConnect(host);
+            AcceptQuickGameFrom(host);
             host.Connection.Disconnect("bye", 0f);
             // The client gives a lost server 10 seconds (wall clock) before it ends the connection.
             Assert.True(ProgramDriver.RunUntil(() => { System.Threading.Thread.Sleep(20); return !NetworkClientWrapper.Instance.IsClientRunning; }, 750), "client kept running");
-            Assert.True(MultiplayerMenu.Instance.IsVisible);
+            BackToTheTitleAndPlay();
+        }
+    }
+
+    /// <summary>In a quick game the host started, the client's Esc opens the quick game menu and the network status line, which leaves.</summary>
+    [Fact]
+    public void TheClientsEscInAHostsQuickGameOpensItsMenuAndTheStatusLineLeaves()
+    {
+        ToMultiplayerMenu();
+        using (Peer host = Peer.Host(Port))
+        {
+            DirectConnect(host);
+            AcceptQuickGameFrom(host);
+            HostLoop.Key("Escape");
+            Assert.True(ProgramDriver.RunUntil(() => QuickGameMenu.Instance.IsVisible, 10), "no quick game menu");
+            Assert.Equal(((int)RunStatus.Paused).ToString(), host.Expect(NetworkMessageType.S_ReportRunStatusChange));
+            Assert.True(ProgramDriver.RunUntil(() => GameDisplay.Instance.btnMultiplayer.IsVisible, 10), "no network status line");
+            Assert.Equal(NetworkHandling.Instance.GetNetworkStatusMessage(), GameDisplay.Instance.btnMultiplayer.GetText());
+            ProgramDriver.Click(GameDisplay.Instance.btnMultiplayer);
+            ProgramDriver.ClickButton(ConfirmPopup.Instance, "OK");
+            Assert.False(NetworkClientWrapper.Instance.IsClientRunning);
+            BackToTheTitleAndPlay();
         }
     }
 

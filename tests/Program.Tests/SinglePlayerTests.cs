@@ -289,7 +289,7 @@ public class SinglePlayerTests
     // ---- Leaving a game ----
 
     /// <summary>The title screen: the main menu with its buttons, no game left behind it.</summary>
-    private static void AtTitle()
+    internal static void AtTitle()
     {
         Shown(MainMenu.Instance);
         ProgramDriver.Button(MainMenu.Instance, "MainMenuTutorials");
