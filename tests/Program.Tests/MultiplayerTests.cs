@@ -273,6 +273,7 @@ public class MultiplayerTests : IDisposable
         string proposal = Compressor.CompressStringBZip("") + "|" + Compressor.CompressStringBZip(board) + "|1|" + (int)GameMode.Normal + "|"
             + (int)AdventureClear.Clear + "|" + Configuration.WriteBool(false) + "|7";
         host.Send(NetworkMessageType.C_RequestPlayBoard, proposal);
+        Assert.True(ProgramDriver.RunUntil(() => BeforeLevelConfirm.Instance.IsVisible, 300), "no proposal shown");
         ProgramDriver.ClickButton(BeforeLevelConfirm.Instance, "ACCEPT");
         Assert.Equal(proposal, host.Expect(NetworkMessageType.S_DefinitelyPlayBoard));
         host.Send(NetworkMessageType.C_DefinitelyPlayBoard, proposal);
