@@ -26,6 +26,7 @@ public class NetworkHandling
         NetworkClientWrapper.Instance.ShutDown(true, true);
         Game.Instance.ClearEntireGame(PlayerResetType.Full, true, AdventureClear.Clear, GameMode.Normal, false);
         Game.Instance.SetRunStatus(RunStatus.GameStart, false, false); // no game is left: the title's start state
+        LocalPlayerNumber = 0; // off the network this machine plays board 0 again, whatever number a host gave it
 
         ZenmevelGUIManager.Instance.HideAllWindows();
         MultiplayerMenu.Instance.IsVisible = true;

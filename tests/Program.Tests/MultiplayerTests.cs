@@ -20,8 +20,7 @@ public class MultiplayerTests : IDisposable
     public void Dispose()
     {
         HostLoop.RealTime = false;
-        NetworkServerWrapper.Instance.ShutDown(false);
-        NetworkClientWrapper.Instance.ShutDown(false);
+        NetworkHandling.Instance.DisconnectNetworking(NetworkDisonnectionPopupType.SilentIntentionalDisconnection);
     }
 
     /// <summary>The other side of the connection.</summary>
@@ -281,17 +280,17 @@ public class MultiplayerTests : IDisposable
         Assert.True(Game.Instance.CurrentGameBoard.IsQuickGame);
     }
 
-    /// <summary>After a disconnect the multiplayer menu's Back leads to the title, from which a quick game starts.</summary>
+    /// <summary>After a disconnect the multiplayer menu's Back leads to the title, from which a quick game is played to its end.</summary>
     private static void BackToTheTitleAndPlay()
     {
         Assert.True(MultiplayerMenu.Instance.IsVisible);
         ProgramDriver.ClickButton(Popup.Instance, "OK");
         ProgramDriver.ClickButton(MultiplayerMenu.Instance, "Back");
         SinglePlayerTests.AtTitle();
-        ProgramDriver.ClickButton(MainMenu.Instance, "MainMenuSinglePlayer");
-        ProgramDriver.ClickButton(SinglePlayerMenu.Instance, "SinglePlayer_QuickGame");
-        ProgramDriver.ClickButton(QuickGameMenu.Instance, "Play");
-        Assert.True(ProgramDriver.RunUntil(() => Game.Instance.CurrentGameBoard != null && Game.Instance.RunStatus == RunStatus.Running, 300), "no quick game");
+        GameBoard board = BoardInputTests.StartQuickGame(GameStyle.Zen);
+        BoardInputTests.ClickSide(GameDisplay.Instance.btnAdmitDefeatArray[0]);
+        ProgramDriver.ClickButton(ConfirmPopup.Instance, "OK");
+        Assert.True(ProgramDriver.RunUntil(() => board.IsGameOver && GameOverPopup.Instance.IsVisible, 300), "the game did not end");
     }
 
     /// <summary>When the other player goes away mid-game, each side ends network play and gets back to the title.</summary>
