@@ -211,6 +211,7 @@ public abstract class AbstractZenmevelWindow
 		addingControlsToRow = false;
 		addingControlsToVerticalGroupWithinRow = false;
 		widthOfCurrentColumn = 0;
+		nextRowOfControlsYMinAfterNextEndLayoutColumnAndStartAnother = 0;
 		topOfUnionedArea_ControlYMax = 0;
 		topOfUnionedArea_NextRowOfControlsYMin = 0;
 		topOfUnionedArea_NextControlWithinRowYMin = INVALID_COORDINATE_VALUE;
