@@ -85,6 +85,7 @@ public class AdventureProperties : AbstractZenmevelWindow
         // Reloads from the adventure on each show so an unsaved edit never carries over.
         this.temporaryNodeList.Clear();
         this.temporaryNodeList.AddRange(Game.Instance.CurrentAdventure.MapNodes);
+        this.lastClickedNode = null;
         this.nodeButtonSet.SetItems(this.temporaryNodeList);
         // Rebuilds the level set list before filling the dropdown, so the choices come from a
         // fresh list.
