@@ -46,6 +46,7 @@ public class BalanceExport
     public BalanceExportMatchupResult current_matchupResultLeft;
     public BalanceExportMatchupResult current_matchupResultRight;
     float current_totalTimeThisRound;
+    int current_StepThisRound;
     public System.Diagnostics.Stopwatch sw = new System.Diagnostics.Stopwatch();
     public long current_StartingElapsedMS;
 
@@ -256,6 +257,7 @@ public class BalanceExport
                 Configuration.AppendTextToFile(this.progressFile, Environment.NewLine + "Player ships: " + playerCount + " Enemy ships: " + enemyCount);
 
             this.current_totalTimeThisRound = 0;
+            this.current_StepThisRound = 0;
             this.current_HasStartedThisRound = true;
 
             this.current_OriginalMaxHealthLeft = 0;
@@ -286,10 +288,11 @@ public class BalanceExport
         while (World.Instance.CurrentCombat.GetCombatConclusion() == ContractConclusionType.NotConcluded && this.current_totalTimeThisRound <= 600f)
         {
             // Reseeding before every combat step makes each step's random draws depend only on the
-            // combat state and not on how many steps ran before. This keeps a round repeatable
+            // step's position within the round. This keeps a round repeatable
             // even when it is split across several calls.
-            World.Instance.CombatRandom.ReinitializeWithSeed(254353);
-            Configuration.PermanentRandom.ReinitializeWithSeed(254353);
+            World.Instance.CombatRandom.ReinitializeWithSeed(254353 + this.current_StepThisRound);
+            Configuration.PermanentRandom.ReinitializeWithSeed(254353 + this.current_StepThisRound);
+            this.current_StepThisRound++;
             World.Instance.CurrentCombat.DoCombatStep(this.delta);
             this.current_totalTimeThisRound += this.delta;
             loopCount++;
