@@ -1508,11 +1508,11 @@ public class Block
                 }
                 else
                 {
-                    // The remaining height is set to zero before the final shift, so that shift
-                    // moves the block by zero.
+                    // The final shift moves the block by the remaining height, which is then
+                    // set to zero.
+                    this.ShiftUpwards(this.YSim - this.CurrentJumpRemaining);
                     this.CurrentJumpRemaining = 0;
                     this.CurrentJumpRate = 0;
-                    this.ShiftUpwards(this.YSim - this.CurrentJumpRemaining);
                 }
             }
 
@@ -1876,7 +1876,7 @@ public class Block
                     // Blocks pushed upward to between minus 41125 and minus 23500 are excused,
                     // since their column would otherwise just wait.
                     if (this.MovedUpwardsDuringLastMove &&
-                        (this.YSim >= -23500 || this.YSim < -41125))
+                        (this.YSim < -23500 && this.YSim >= -41125))
                     {
                         //because the chain didn't truly fail -- as in, the column would have been happy waiting up there and finished the chain WITH everything else!
                         //this can happen with boats.  we don't want it to fail, because we don't want the chain's final count to be one short
