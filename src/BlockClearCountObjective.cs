@@ -139,9 +139,9 @@ public class BlockClearCountObjective : LevelObjective {
 
 	public override void PopulateControlSetFromState( ObjectiveEditorControlSet ControlSet ) {
 		ControlSet.Textbox1.IsVisible = true;
-		// This shows the possibly board-scaled target. PopulateStateFromControlSet writes the
+		// This shows the unscaled target. PopulateStateFromControlSet writes the
 		// textbox back into the unscaled field.
-		ControlSet.Textbox1.SetText( this.RequiredClearCount.ToString() );
+		ControlSet.Textbox1.SetText( this.requiredClearCount.ToString() );
 		ControlSet.Textbox1Label.IsVisible = true;
 		ControlSet.Textbox1Label.SetText( Language.Current.GetValue( "LevelObjective_RequiredClearCount" ), FontType.BlackSmall );
 		ControlSet.BlockClearingMethodMultiSelect.IsVisible = true;
