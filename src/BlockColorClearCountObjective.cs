@@ -89,7 +89,7 @@ public class BlockColorClearCountObjective : LevelObjective
 
     public override bool GetIsFulfilledForBoard(GameBoard Board)
     {
-        return GetBlocksClearedForBoard(Board) >= RequiredClearCount;
+        return GetBlocksClearedForBoard(Board) >= requiredClearCount;
     }
 
     public override string ObjectiveDescription
@@ -184,7 +184,7 @@ public class BlockColorClearCountObjective : LevelObjective
     public override void PopulateControlSetFromState(ObjectiveEditorControlSet ControlSet)
     {
         ControlSet.Textbox1.IsVisible = true;
-        ControlSet.Textbox1.SetText(RequiredClearCount.ToString());
+        ControlSet.Textbox1.SetText(requiredClearCount.ToString());
         ControlSet.Textbox1Label.IsVisible = true;
         ControlSet.Textbox1Label.SetText(Language.Current.GetValue("LevelObjective_RequiredClearCount"), FontType.BlackSmall);
         ControlSet.BlockClearingMethodMultiSelect.IsVisible = true;
