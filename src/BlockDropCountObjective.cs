@@ -55,8 +55,8 @@ public class BlockDropCountObjective : LevelObjective
 
 	public override bool GetIsFulfilledForBoard( GameBoard Board )
 	{
-		// The per-board check also compares against the scaled total, not the base count.
-		return Board.TotalBlocksDropped >= this.RequiredDropCount;
+		// The per-board check compares against the base count, not the scaled total.
+		return Board.TotalBlocksDropped >= this.requiredDropCount;
 	}
 
 	public override string ObjectiveDescription
@@ -114,9 +114,9 @@ public class BlockDropCountObjective : LevelObjective
 	public override void PopulateControlSetFromState(ObjectiveEditorControlSet ControlSet)
     {
         ControlSet.Textbox1.IsVisible = true;
-        // Shows the scaled value, but saving writes it back as the base count, so with several
-        // boards the count grows on every round trip.
-        ControlSet.Textbox1.SetText(this.RequiredDropCount.ToString());
+        // Shows the base count, which saving writes back as the base count, so it stays the
+        // same on every round trip.
+        ControlSet.Textbox1.SetText(this.requiredDropCount.ToString());
         ControlSet.Textbox1Label.IsVisible = true;
         ControlSet.Textbox1Label.SetText(Language.Current.GetValue("LevelObjective_RequiredClearCount"), FontType.BlackSmall);
     }
