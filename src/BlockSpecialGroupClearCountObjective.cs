@@ -193,7 +193,7 @@ public class BlockSpecialGroupClearCountObjective : LevelObjective
     public override void PopulateControlSetFromState( ObjectiveEditorControlSet ControlSet )
     {
         ControlSet.Textbox1.IsVisible = true;
-        ControlSet.Textbox1.SetText( this.RequiredClearCount.ToString() );
+        ControlSet.Textbox1.SetText( this.requiredClearCount.ToString() );
         ControlSet.Textbox1Label.IsVisible = true;
         ControlSet.Textbox1Label.SetText( Language.Current.GetValue( "LevelObjective_RequiredClearCount" ), FontType.BlackSmall );
 
