@@ -114,9 +114,9 @@ public class BlockSpecialTypeClearCountObjective : LevelObjective
 
     public override bool GetIsFulfilledForBoard(GameBoard Board)
     {
-        // The scaled RequiredClearCount is compared against one board's count here. When scaling
-        // applies, a single board must reach the total target for all boards.
-        return this.GetBlocksClearedForBoard(Board) >= RequiredClearCount;
+        // The unscaled target is compared against one board's count here, so each board only
+        // needs to reach its own share.
+        return this.GetBlocksClearedForBoard(Board) >= requiredClearCount;
     }
     #endregion
     #region Descriptor Methods
@@ -235,10 +235,9 @@ public class BlockSpecialTypeClearCountObjective : LevelObjective
     public override void PopulateControlSetFromState(ObjectiveEditorControlSet ControlSet)
     {
         ControlSet.Textbox1.IsVisible = true;
-        // The textbox shows the scaled count. Saving it back through PopulateStateFromControlSet
-        // stores that scaled value as the base, so in a scaled multi-board game a round trip
-        // multiplies the target again.
-        ControlSet.Textbox1.SetText(this.RequiredClearCount.ToString());
+        // The textbox shows the stored, unscaled count, which PopulateStateFromControlSet
+        // saves back as the base.
+        ControlSet.Textbox1.SetText(this.requiredClearCount.ToString());
         ControlSet.Textbox1Label.IsVisible = true;
         ControlSet.Textbox1Label.SetText(Language.Current.GetValue("LevelObjective_RequiredClearCount"), FontType.BlackSmall);
 
