@@ -293,7 +293,7 @@ public class BoardAI
                 maxBranchingDirection = BlockDirection.UpDown;
                 // Blocks that face a two-way direction try both two-way directions; a locked block
                 // tries only its own direction.
-                if (block.Direction >= BlockDirection.LeftRight) { currentDirection = BlockDirection.UpDown; maxBranchingDirection = BlockDirection.Length; }
+                if (block.Direction >= BlockDirection.UpDown) { currentDirection = BlockDirection.UpDown; maxBranchingDirection = BlockDirection.Length; }
                 if (block.IsDirectionLocked) { currentDirection = block.Direction; maxBranchingDirection = block.Direction + 1; }
                 northOrSouthMatchesIsHandled = false;
 
@@ -423,12 +423,12 @@ public class BoardAI
 
         private CheckResult CheckTile(GameBoardTile Tile, BlockColor Color, int BlocksCurrentlyInChain)
         {
-            // Empty tiles are passed over so a chain can skip gaps; a wall tile with no block on
-            // it is passed over too, because the empty check comes first.
-            if (Tile.ClaimedBlock == null)
-                return CheckResult.Continue;
-            else if (Tile.IsWall)
+            // Empty tiles are passed over so a chain can skip gaps; a wall tile stops the search
+            // whether or not a block is on it, because the wall check comes first.
+            if (Tile.IsWall)
                 return CheckResult.Break;
+            else if (Tile.ClaimedBlock == null)
+                return CheckResult.Continue;
             else if (Tile.ClaimedBlock.GetBlockAbsorbsColor(Color))
                 return CheckResult.Break;
             else if (Tile.ClaimedBlock.GetBlockReactsWithAndAbsorbsColor(Color))
