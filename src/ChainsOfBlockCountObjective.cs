@@ -61,7 +61,7 @@ public class ChainsOfBlockCountObjective : LevelObjective {
     }
 
     public override bool GetIsFulfilledForBoard( GameBoard Board ) {
-        return GetEligibleItemsForBoard( Board ) >= RequiredChainCount; ;
+        return GetEligibleItemsForBoard( Board ) >= requiredChainCount; ;
     }
 
     public override string ObjectiveDescription {
@@ -122,7 +122,7 @@ public class ChainsOfBlockCountObjective : LevelObjective {
 
     public override void PopulateControlSetFromState( ObjectiveEditorControlSet ControlSet ) {
         ControlSet.Textbox1.IsVisible = true;
-        ControlSet.Textbox1.SetText( this.RequiredChainCount.ToString() );
+        ControlSet.Textbox1.SetText( this.requiredChainCount.ToString() );
         ControlSet.Textbox1Label.IsVisible = true;
         ControlSet.Textbox1Label.SetText( Language.Current.GetValue( "LevelObjective_Chains" ), FontType.BlackSmall );
 
