@@ -64,7 +64,7 @@ public class CombatSide
             // null lead ship are skipped.
             if ( leadShip.Design.TypeData.DeploySpeedMultiplier > 0 && !leadShip.Design.TypeData.ImmuneToAllDamage )
                 numDeployables++;
-            else if ( !leadShip.Design.TypeData.IsNonDeployable )
+            else if ( leadShip.Design.TypeData.IsNonDeployable )
                 numNonDeployables++;
         }
 
