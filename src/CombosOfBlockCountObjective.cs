@@ -85,12 +85,12 @@ public class CombosOfBlockCountObjective : LevelObjective
     }
 
     /// <summary>
-    /// The per-board check also uses the scaled target, so on 2 boards a single board needs 6, not
-    /// 3.
+    /// The per-board check uses the unscaled target, so on 2 boards a single board needs 3, not
+    /// 6.
     /// </summary>
     public override bool GetIsFulfilledForBoard( GameBoard Board )
     {
-        return this.GetEligibleItemsForBoard( Board ) >= this.RequiredComboCount;
+        return this.GetEligibleItemsForBoard( Board ) >= this.requiredComboCount;
     }
 
     public override string ObjectiveDescription
@@ -164,9 +164,9 @@ public class CombosOfBlockCountObjective : LevelObjective
         {
             //Combos
             ControlSet.Textbox1.IsVisible = true;
-            // The editor shows the scaled target. Saving it back stores that value as the unscaled
-            // field.
-            ControlSet.Textbox1.SetText( this.RequiredComboCount.ToString() );
+            // The editor shows the unscaled stored target. Saving it back stores that value as the
+            // unscaled field.
+            ControlSet.Textbox1.SetText( this.requiredComboCount.ToString() );
             ControlSet.Textbox1Label.IsVisible = true;
             ControlSet.Textbox1Label.SetText( Language.Current.GetValue( "LevelObjective_Combos" ), FontType.BlackSmall );
 
