@@ -227,10 +227,9 @@ public class CombosOfChainCountObjective : LevelObjective
     public override void PopulateControlSetFromState(ObjectiveEditorControlSet ControlSet)
     {
         ControlSet.Textbox1.IsVisible = true;
-        // The textbox shows the scaled RequiredComboCount, while PopulateStateFromControlSet
-        // stores the text as the raw count, so saving with several boards in a non-Puzzle game
-        // multiplies the stored value.
-        ControlSet.Textbox1.SetText(this.RequiredComboCount.ToString());
+        // The textbox shows the raw stored count, which PopulateStateFromControlSet stores back
+        // as the raw count, so the board multiplier is never applied to the stored value.
+        ControlSet.Textbox1.SetText(this.requiredComboCount.ToString());
         ControlSet.Textbox1Label.IsVisible = true;
         ControlSet.Textbox1Label.SetText(Language.Current.GetValue("LevelObjective_Combos"), FontType.BlackSmall);
 
