@@ -13,7 +13,7 @@ public abstract class CustomPositioningWindow : AbstractZenmevelWindow
 {
     /// <summary>
     /// Placement rules used by CustomPositioning_PositionControl. Center, Left and Right use the
-    /// running y, and Left and Center also start from the row's x. The four "LastControl" modes
+    /// running y, or a vertical group's y inside one, and Left and Center also start from the row's x. The four "LastControl" modes
     /// ignore rows and groups and place against the bounds of the previously positioned control.
     /// </summary>
     public enum CustomPositioning_Justification
@@ -409,15 +409,15 @@ public abstract class CustomPositioningWindow : AbstractZenmevelWindow
     private void CustomPositioning_PositionControlJustifyHelper(AbstractZenmevelControl Control, CustomPositioning_Justification JustificationToUse, AbstractZenmevelControl OtherControl)
     {
         int ourLeft = 0;
-        int ourTop = 0;
+        int ourTop = this.customPositioning_currentY;
 
         // Inside a row, controls start at the row's x cursor. Outside a row, they start at x 0.
         if (this.customPositioning_inRow)
             ourLeft = this.customPositioning_xToPutNextControlAtDuringCurrentRow;
-        // ourTop is worked out here, but none of the cases below read it. Y comes from currentY or
-        // from the last control.
+        // Left, Center and Right read ourTop. Inside a vertical group it moves down to the group's y cursor,
+        // so controls in the group stack.
         if (this.customPositioning_inVerticalGroupWithinRow)
-            ourTop = this.customPositioning_yToPutNextControlAtDuringCurrentVerticalGroupWithinRow;
+            ourTop = Math.Max(ourTop, this.customPositioning_yToPutNextControlAtDuringCurrentVerticalGroupWithinRow);
 
         //First position the control
         switch (JustificationToUse)
@@ -426,16 +426,16 @@ public abstract class CustomPositioningWindow : AbstractZenmevelWindow
                 // Centers within the space left to the right of ourLeft. For example, with width
                 // 400, ourLeft 100 and a control 50 wide, x is 100 + 150 - 25 = 225.
                 Control.childBounds.x = ourLeft + ((this.Bounds.width - ourLeft) / 2f) - (Control.childBounds.width / 2f);
-                Control.childBounds.y = this.customPositioning_currentY;
+                Control.childBounds.y = ourTop;
                 break;
             case CustomPositioning_Justification.Left:
                 Control.childBounds.x = ourLeft;
-                Control.childBounds.y = this.customPositioning_currentY;
+                Control.childBounds.y = ourTop;
                 break;
             case CustomPositioning_Justification.Right:
                 // Right justification ignores ourLeft and always hugs the window's right edge.
                 Control.childBounds.x = this.Bounds.width - Control.childBounds.width;
-                Control.childBounds.y = this.customPositioning_currentY;
+                Control.childBounds.y = ourTop;
                 break;
             case CustomPositioning_Justification.LeftJustifiedAgainstLastControlAlignVertically:
                 // Leaves a fixed 4-pixel gap after the previous control.
