@@ -159,6 +159,9 @@ public class FindInternetGames : AbstractZenmevelWindow
             HostAdvertisementSortOption sortOptionForDelegate = SortOption;
             HeaderCell.ClickDelegate = delegate (bool WasRightClick)
             {
+                if (this.GetInternetServersWaitingOnResult)
+                    return;
+
                 // Clicking the current sort column flips the direction. Clicking a different
                 // column starts ascending.
                 if (this.LastSortOption == sortOptionForDelegate)
