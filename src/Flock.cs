@@ -287,7 +287,7 @@ public class Flock
                         {
                             // Rows past the middle narrow again, mirroring the front half from the
                             // tail at slope*2.
-                            int side = UnityEngine.Mathf.RoundToInt((count - i) * sep);
+                            int side = UnityEngine.Mathf.RoundToInt((count - 1 - i) * sep);
                             int headHome = (slope * 2) - side;
                             if (hasLowlying)
                                 headHome += sep / 2;
@@ -763,6 +763,8 @@ public class Flock
                 // The flock switches when it has no constellation, or when its own is more crowded
                 // than the preferred one and it shares it with at least one other. With no
                 // constellations at all, preferredConstellation stays null.
+                if (preferredConstellation == null)
+                    break;
                 if (myConstellation == null || (myConstellation.AssignedFlagshipIDs.Count > preferredConstellation.AssignedFlagshipIDs.Count &&
                     myConstellation.AssignedFlagshipIDs.Count > 1))
                 { //if don't have a constellation, or do and your current one is worse than the preferred, and you've got someone else to be with, switch
