@@ -48,7 +48,7 @@ public partial class Game {
                         existingPlayerAccount.ServerOnly_NoteJustReceivedMessageFromThisAccount();
                     }
                     if (existingPlayerAccount == null || !existingPlayerAccount.DoNotReferenceOnClient_IsConnected) { //if its null, its about to become a new, connected player, so we need to check here
-                        if (World.Instance.AllPlayerAccounts.Count >= Game.Instance.GameSettings.LastMaxConnectedPlayers) {
+                        if (World.Instance.AllPlayerAccounts.Count(p => p.DoNotReferenceOnClient_IsConnected || p == Game.Instance.LocalPlayerAccount) >= Game.Instance.GameSettings.LastMaxConnectedPlayers) {
                             NetworkServerWrapper.Instance.SendPerConnectionIndexMessage(false, NetworkMessageType.C_NotifyOfRefusedLoginDueToLackOfRoom, string.Empty, ConnectionIndex);
                             return;
                         }
@@ -508,7 +508,7 @@ public partial class Game {
                                         if (!int.TryParse(cleanedParameters[1], out PlayerPrimaryKeyId_Target)) {
                                             IfServerThenSendStringAsChatMessageToPlayer(a, Language.Current.GetValue("CmdResponse_" + adminCommand.ToString() + "_Failure_TargetParameterNotInteger"));
                                         }
-                                        else if (adminCommand == AdminCommandType.kick_player && Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost) {
+                                        else if (adminCommand == AdminCommandType.kick_player && !World.Instance.IsMultiplayer) {
                                             IfServerThenSendStringAsChatMessageToPlayer(a, Language.Current.GetValue("CmdResponse_" + adminCommand.ToString() + "_Failure_ProcessModeIsSinglePlayer"));
                                         }
                                         else {
