@@ -647,8 +647,8 @@ public class GameAdventure
         AdventureList.Clear();
         try
         {
-            // Any exception ends the scan silently, so adventures after a failing one are not
-            // loaded. The lists were cleared first and keep only those loaded before the failure.
+            // Each folder loads on its own, so an adventure that fails to load is logged and
+            // skipped while the others still load. The lists were cleared first.
             string[] dirs = Directory.GetDirectories(Configuration.CurrentDirectory + "Logic" + Path.DirectorySeparatorChar + "Adventures" + Path.DirectorySeparatorChar);
             string s = "";
             foreach (string d in dirs)
@@ -656,13 +656,21 @@ public class GameAdventure
                 s = Path.GetFileName(d);
                 // Folders whose names start with a dot are skipped.
                 if (s.StartsWith(".") || s == "") continue;
-                GameAdventure Load = GameAdventure.Load(s);
-                AdventureList.Add(Load);
-                AdventureDictionary[Load.AdventureFolder] = Load;
+                try
+                {
+                    GameAdventure Load = GameAdventure.Load(s);
+                    AdventureList.Add(Load);
+                    AdventureDictionary[Load.AdventureFolder] = Load;
+                }
+                catch (Exception e)
+                {
+                    MainCameraLogic.Instance.LogWritten("Load error: " + s + ": " + e.ToString(), e.StackTrace, LogType.Error, e);
+                }
             }
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            MainCameraLogic.Instance.LogWritten("Load error: " + e.ToString(), e.StackTrace, LogType.Error, e);
         }
     }
 
