@@ -18,6 +18,8 @@ public class GameAmbientTrack {
 
     public bool HasStarted;
 
+    private bool IsPaused;
+
     public GameAmbientTrack(string PartialFilename, float FadeInPercent,
                             float FadeInIncrement) {
         this.PartialFilename = PartialFilename;
@@ -91,6 +93,12 @@ public class GameAmbientTrack {
             return;
         }
         if (this.HasStarted) {
+            this.IncrementFadeIn();
+            this.SetVolume();
+            if (this.IsPaused) {
+                this.IsPaused = false;
+                this.Source.Play();
+            }
             return;
         }
 
@@ -108,7 +116,8 @@ public class GameAmbientTrack {
         float volume = 0;
 
         volume
-            = Game.Instance.GameSettings.EffectiveVoiceTrackVolume*(0.700f*2);
+            = Game.Instance.GameSettings.EffectiveVoiceTrackVolume*(0.700f*2)
+              * this.FadeInPercent;
 
         if (this.Source.volume != volume) {
             this.Source.volume = volume;
@@ -121,7 +130,7 @@ public class GameAmbientTrack {
                 return false;
             }
 
-            if (!this.HasStarted) {
+            if (!this.HasStarted || this.IsPaused) {
                 return false;
             }
 
@@ -145,6 +154,7 @@ public class GameAmbientTrack {
 
         this.SetVolume();
 
+        this.IsPaused = true;
         this.Source.Pause();
     }
 
