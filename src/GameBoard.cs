@@ -914,7 +914,7 @@ public class GameBoard {
                 Result.ColorFrequencies[7] = remainingChance / 2;
                 Result.ColorFrequencies[8] = remainingChance / 2;
             } else {
-                for ( int i = 1; i < 6; i++ ) Result.ColorFrequencies[i] = remainingChance / 6;
+                for ( int i = 1; i <= 6; i++ ) Result.ColorFrequencies[i] = remainingChance / 6;
             }
         }
 
