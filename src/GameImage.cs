@@ -172,6 +172,7 @@ public class GameImage: IGameImage
             {
                 this.repeatTexture = this.rootTexture;
             }
+            this.repeatTexture.wrapMode = TextureWrapMode.Repeat;
 
             return this.repeatTexture;
         }
@@ -193,6 +194,7 @@ public class GameImage: IGameImage
             {
                 this.clampTexture = this.rootTexture;
             }
+            this.clampTexture.wrapMode = TextureWrapMode.Clamp;
 
             return this.clampTexture;
         }
