@@ -796,7 +796,7 @@ public class GameTheme
         {
             // An image that failed to load counts as finished, so a broken file never holds the
             // loading state forever.
-            if ( Image.Texture == null && !Image.FailedToLoad ) Count++;
+            if ( Image != null && Image.Texture == null && !Image.FailedToLoad ) Count++;
         }
         return Count;
     }
@@ -809,7 +809,7 @@ public class GameTheme
         {
             // While anything is still loading, this call queues the rest of the images again, and
             // Update skips the layer animation until loading is done.
-            if ( Image.Texture == null && !Image.FailedToLoad )
+            if ( Image != null && Image.Texture == null && !Image.FailedToLoad )
             {
                 this.LoadThemeImages( false );
                 return true;
