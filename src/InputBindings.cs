@@ -1343,10 +1343,10 @@ public class InputBindings
                                 if ( !subordinatedByFiringResult )
                                 {
                                     //step 3: check to see if they even fire on the same key
-                                    subordinatedByFiringResult = kvp.Value.KeyboardKey1 == otherBinding.KeyboardKey1 || kvp.Value.KeyboardKey1 == otherBinding.KeyboardModifierKey1 || kvp.Value.KeyboardKey1 == otherBinding.KeyboardModifierKey2 ||
-                                                                 otherBinding.KeyboardKey1 == kvp.Value.KeyboardKey1   || otherBinding.KeyboardKey1 == kvp.Value.KeyboardModifierKey1   || otherBinding.KeyboardKey1 == kvp.Value.KeyboardModifierKey2   ||
-                                                                 kvp.Value.KeyboardKey2 == otherBinding.KeyboardKey2   || kvp.Value.KeyboardKey2 == otherBinding.KeyboardModifierKey1   || kvp.Value.KeyboardKey2 == otherBinding.KeyboardModifierKey2   ||
-                                                                 otherBinding.KeyboardKey2 == kvp.Value.KeyboardKey2   || otherBinding.KeyboardKey2 == kvp.Value.KeyboardModifierKey1   || otherBinding.KeyboardKey2 == kvp.Value.KeyboardModifierKey2;
+                                    subordinatedByFiringResult = ( kvp.Value.KeyboardKey1 != KeyCode.None && ( kvp.Value.KeyboardKey1 == otherBinding.KeyboardKey1 || kvp.Value.KeyboardKey1 == otherBinding.KeyboardModifierKey1 || kvp.Value.KeyboardKey1 == otherBinding.KeyboardModifierKey2 ) ) ||
+                                                                 ( otherBinding.KeyboardKey1 != KeyCode.None && ( otherBinding.KeyboardKey1 == kvp.Value.KeyboardKey1   || otherBinding.KeyboardKey1 == kvp.Value.KeyboardModifierKey1   || otherBinding.KeyboardKey1 == kvp.Value.KeyboardModifierKey2 ) )   ||
+                                                                 ( kvp.Value.KeyboardKey2 != KeyCode.None && ( kvp.Value.KeyboardKey2 == otherBinding.KeyboardKey2   || kvp.Value.KeyboardKey2 == otherBinding.KeyboardModifierKey1   || kvp.Value.KeyboardKey2 == otherBinding.KeyboardModifierKey2 ) )   ||
+                                                                 ( otherBinding.KeyboardKey2 != KeyCode.None && ( otherBinding.KeyboardKey2 == kvp.Value.KeyboardKey2   || otherBinding.KeyboardKey2 == kvp.Value.KeyboardModifierKey1   || otherBinding.KeyboardKey2 == kvp.Value.KeyboardModifierKey2 ) );
                                 }
                                 
                                 //step 4: if they do, then do the standard override checking
