@@ -584,11 +584,11 @@ public class InputHandling {
                 }
                 break;
             case KeyBind.SimSpeedPlus:
-                // This reads CurrentGameBoard without a null test when auto-mute is off and the
-                // mode is not level editor test.
+                // When auto-mute is off and the mode is not level editor test, a current Puzzle
+                // board is required.
                 if ( Game.Instance.GameSettings.AutoMuteSound
                     || Game.Instance.GameMode == GameMode.LevelEditorTest
-                    || Game.Instance.CurrentGameBoard.GameStyles.Contains( GameStyle.Puzzle ) ) {
+                    || ( Game.Instance.CurrentGameBoard != null && Game.Instance.CurrentGameBoard.GameStyles.Contains( GameStyle.Puzzle ) ) ) {
                     GameLoop.Instance.GameSpeed++;
                     // Speed is clamped to between -10 and 10. In network play the host broadcasts
                     // the new value, and a client sends it to the server.
@@ -608,7 +608,7 @@ public class InputHandling {
             case KeyBind.SimSpeedMinus:
                 if ( Game.Instance.GameSettings.AutoMuteSound
                     || Game.Instance.GameMode == GameMode.LevelEditorTest
-                    || Game.Instance.CurrentGameBoard.GameStyles.Contains( GameStyle.Puzzle ) ) {
+                    || ( Game.Instance.CurrentGameBoard != null && Game.Instance.CurrentGameBoard.GameStyles.Contains( GameStyle.Puzzle ) ) ) {
                     GameLoop.Instance.GameSpeed--;
                     if ( GameLoop.Instance.GameSpeed < -10 )
                         GameLoop.Instance.GameSpeed = -10;
@@ -1702,8 +1702,8 @@ public class InputHandling {
             }
 
             // add most recent movement data
-            int moveLeft = xDiff > 0 ? xDiffAbsolute : 0;
-            int moveRight = xDiff < 0 ? xDiffAbsolute : 0;
+            int moveLeft = xDiff < 0 ? xDiffAbsolute : 0;
+            int moveRight = xDiff > 0 ? xDiffAbsolute : 0;
             int moveUp = yDiff < 0 ? yDiffAbsolute : 0;
             int moveDown = yDiff > 0 ? yDiffAbsolute : 0;
             // adding to 0 index since we've shifted all old data back by 1
