@@ -124,9 +124,8 @@ public class KeyframeAnimation {
             }
         }
 
-        // With no keyframe above 0 the full frame list is never built, so FullFramesList stays
-        // null.
-        if ( maxFrameIndex <= 0 ) return;
+        // The full frame list is always built; with no keyframe above 0 it holds only frame 0.
+        if ( maxFrameIndex < 0 ) return;
 
         //we want to include 0 as well as whatever its max frame index is, but counting will effectively start at 1
         maxFrameIndex++;
@@ -229,6 +228,7 @@ public class KeyframeAnimation {
     /// now, not advanced by the interval, so any lag builds up.
     /// </summary>
     public void FixedTimingUpdate() {
+        if ( FullFramesList.Length < 2 ) return;
         int msElapsed = (int)Math.Round( ( DateTime.Now - TimeOfLastFrameChange ).TotalMilliseconds );
         if ( msElapsed < this.TimeInMSBetweenFrames ) return;
         TimeOfLastFrameChange = DateTime.Now;
