@@ -201,8 +201,8 @@ public class Language
             }
             catch ( Exception e )
             {
-                // A node without an id attribute throws again here, inside the catch block.
-                Configuration.WriteToErrorFile( LanguageErrorsFile, "Node add error", "Error adding " + node.Attributes["id"].Value + "(" + Path + "): " + e );
+                // A node without an id attribute is logged with an empty ID.
+                Configuration.WriteToErrorFile( LanguageErrorsFile, "Node add error", "Error adding " + ( node.Attributes["id"] != null ? node.Attributes["id"].Value : string.Empty ) + "(" + Path + "): " + e );
             }
         }
     }
