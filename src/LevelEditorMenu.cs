@@ -34,9 +34,13 @@ public class LevelEditorMenu : AbstractZenmevelWindow
             GameBoard blankBoard = new GameBoard(0, false);
             blankBoard.Width = 12; blankBoard.Height = 12; 
             blankBoard.FinishSizeSet();
-            // The next free display name is the level count plus one; an existing level with that
-            // number and name would share the file path.
-            blankBoard.DisplayName = (this.levelSet.levelDisplayNamesAll.Count + 1).ToString();
+            // The display name starts at the level count plus one and skips numbers already used
+            // as a level name or file name, since those would share the file path.
+            int levelNumber = this.levelSet.levelDisplayNamesAll.Count + 1;
+            while (this.levelSet.levelDisplayNamesToFilenameMapping.ContainsKey(levelNumber.ToString()) ||
+                this.levelSet.levelFileNamesAll.Contains(levelNumber.ToString()))
+                levelNumber++;
+            blankBoard.DisplayName = levelNumber.ToString();
             blankBoard.FileName = blankBoard.DisplayName;
             blankBoard.LevelFolderName = this.levelSet.LevelSetFolder;
             blankBoard.BoardPath = "Logic/LevelFolders/" + this.levelSet.LevelSetFolder + "/" + blankBoard.FileName + ".dat";
