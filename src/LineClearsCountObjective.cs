@@ -58,11 +58,11 @@ public class LineClearsCountObjective : LevelObjective
         }
     }
     /// <summary>
-    /// Compares one board's lines with the total that was multiplied across all boards.
+    /// Compares one board's lines with the per-board target.
     /// </summary>
     public override bool GetIsFulfilledForBoard(GameBoard Board)
     {
-        return this.GetEligibleItemsForBoard(Board) >= this.RequiredLineCount;
+        return this.GetEligibleItemsForBoard(Board) >= requiredLineCount;
     }
 
     public override string ObjectiveDescription
@@ -88,20 +88,24 @@ public class LineClearsCountObjective : LevelObjective
     /// </summary>
     private List<ObjectiveProgressDescription> ProgressDescription_Helper(int current)
     {
-        if (current > this.RequiredLineCount)
-            current = this.RequiredLineCount;
+        return this.ProgressDescription_Helper(current, this.RequiredLineCount);
+    }
+    private List<ObjectiveProgressDescription> ProgressDescription_Helper(int current, int target)
+    {
+        if (current > target)
+            current = target;
         if (tempResult.Count == 0)
             tempResult.Add(new ObjectiveProgressDescription());
         tempResult[0].Text = current
             + " " + Language.Current.GetValue("LevelObjective_Of")
-            + " " + this.RequiredLineCount
-            + " " + (this.RequiredLineCount == 1 ? Language.Current.GetValue("LevelObjective_Line") : Language.Current.GetValue("LevelObjective_Lines"));
-        tempResult[0].IsComplete = (current >= this.RequiredLineCount);
+            + " " + target
+            + " " + (target == 1 ? Language.Current.GetValue("LevelObjective_Line") : Language.Current.GetValue("LevelObjective_Lines"));
+        tempResult[0].IsComplete = (current >= target);
         return tempResult;
     }
     public override List<ObjectiveProgressDescription> GetProgressDescriptionForBoard(GameBoard Board)
     {
-        return this.ProgressDescription_Helper(this.GetEligibleItemsForBoard(Board));
+        return this.ProgressDescription_Helper(this.GetEligibleItemsForBoard(Board), requiredLineCount);
     }
 
     /// <summary>
@@ -124,9 +128,8 @@ public class LineClearsCountObjective : LevelObjective
     public override void PopulateControlSetFromState(ObjectiveEditorControlSet ControlSet)
     {
         ControlSet.Textbox1.IsVisible = true;
-        // The editor shows the multiplied value but stores whatever is typed as the per-board
-        // count, so with several non-puzzle boards the value shown changes after editing.
-        ControlSet.Textbox1.SetText(this.RequiredLineCount.ToString());
+        // The editor shows and stores the per-board count.
+        ControlSet.Textbox1.SetText(requiredLineCount.ToString());
         ControlSet.Textbox1Label.IsVisible = true;
         ControlSet.Textbox1Label.SetText(Language.Current.GetValue("LevelObjective_Lines"),
             FontType.BlackSmall);
