@@ -75,7 +75,7 @@ public class LineClearsOfSimultaneousCountObjective : LevelObjective {
     }
 
     public override bool GetIsFulfilledForBoard( GameBoard Board ) {
-        return GetEligibleItemsForBoard( Board ) >= RequiredDistinctClearsCount;
+        return GetEligibleItemsForBoard( Board ) >= requiredDistinctClearsCount;
     }
 
     public override string ObjectiveDescription {
@@ -99,16 +99,20 @@ public class LineClearsOfSimultaneousCountObjective : LevelObjective {
 
     private List<ObjectiveProgressDescription> tempResult = new List<ObjectiveProgressDescription>();
     private List<ObjectiveProgressDescription> ProgressDescription_Helper( int current ) {
-        if ( current > RequiredDistinctClearsCount ) current = RequiredDistinctClearsCount;
+        return ProgressDescription_Helper( current, RequiredDistinctClearsCount );
+    }
+
+    private List<ObjectiveProgressDescription> ProgressDescription_Helper( int current, int required ) {
+        if ( current > required ) current = required;
         if ( tempResult.Count == 0 ) tempResult.Add( new ObjectiveProgressDescription() );
-        tempResult[0].Text = current + " " + Language.Current.GetValue( "LevelObjective_Of" ) + " " + RequiredDistinctClearsCount + " " + ( RequiredDistinctClearsCount == 1 ? Language.Current.GetValue( "LevelObjective_LineClear" ) : Language.Current.GetValue( "LevelObjective_LineClears" ) ) + " " +
+        tempResult[0].Text = current + " " + Language.Current.GetValue( "LevelObjective_Of" ) + " " + required + " " + ( required == 1 ? Language.Current.GetValue( "LevelObjective_LineClear" ) : Language.Current.GetValue( "LevelObjective_LineClears" ) ) + " " +
                              Language.Current.GetValue( "LevelObjective_OfBeforeEqualityLevelObjective_OfBeforeEquality" ) + " " + GetOperatorString( AllowLessThan, AllowEqualTo, AllowGreaterThan ) + " " + RequiredSimultaneousLinesPerDistinctClear + " " + Language.Current.GetValue( "LevelObjective_Lines" );
-        tempResult[0].IsComplete = ( current >= RequiredDistinctClearsCount );
+        tempResult[0].IsComplete = ( current >= required );
         return tempResult;
     }
 
     public override List<ObjectiveProgressDescription> GetProgressDescriptionForBoard( GameBoard Board ) {
-        return ProgressDescription_Helper( GetEligibleItemsForBoard( Board ) );
+        return ProgressDescription_Helper( GetEligibleItemsForBoard( Board ), requiredDistinctClearsCount );
     }
 
     public override void SerializeToStringBuilder( StringBuilder builder ) {
@@ -134,7 +138,7 @@ public class LineClearsOfSimultaneousCountObjective : LevelObjective {
 
     public override void PopulateControlSetFromState( ObjectiveEditorControlSet ControlSet ) {
         ControlSet.Textbox1.IsVisible = true;
-        ControlSet.Textbox1.SetText( RequiredDistinctClearsCount.ToString() );
+        ControlSet.Textbox1.SetText( requiredDistinctClearsCount.ToString() );
         ControlSet.Textbox1Label.IsVisible = true;
         ControlSet.Textbox1Label.SetText( Language.Current.GetValue( "LevelObjective_LineClears" ), FontType.BlackSmall );
         ControlSet.Textbox2.IsVisible = true;
