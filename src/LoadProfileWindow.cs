@@ -167,12 +167,14 @@ public class LoadProfileWindow : AbstractZenmevelWindow {
 			if (Game.Instance.RunStatus != RunStatus.GameStart) {
 				return false;
 			}
-			this.ShouldBeDrawnNextGUIFrame = false;
 			Game.Instance.GameSettings.LastProfileNameSelected = tempProfileList[0];
 			Game.Instance.GameSettings.SaveToDisk();
 			// Settings already record the name even if loading fails and returns null.
-			Game.Instance.CurrentLocalPlayerProfile = PlayerProfile.LoadFromDisk(tempProfileList[0]);
-			return Game.Instance.CurrentLocalPlayerProfile != null;
+			var loadedProfile = PlayerProfile.LoadFromDisk(tempProfileList[0]);
+			if (loadedProfile == null) return false;
+			this.ShouldBeDrawnNextGUIFrame = false;
+			Game.Instance.CurrentLocalPlayerProfile = loadedProfile;
+			return true;
 		}
 		
 		Game.Instance.ShowModelessPopup(Language.Current.GetValue("NoProfile"), Language.Current.GetValue("SelectProfile"));
