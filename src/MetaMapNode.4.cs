@@ -579,14 +579,15 @@ public partial class MetaMapNode
         {
             if ( GetImmuneToRCIPositive( Bar ) )
             {
-                this.RCIValues[Bar] = 0;
+                if ( !DoPredictionOnly )
+                    this.RCIValues[Bar] = 0;
                 return;
             }
             else
             {
                 if ( Amount < 0 )
                     Amount = 0;
-                if ( this.RCIValues[Bar] < 0 )
+                if ( !DoPredictionOnly && this.RCIValues[Bar] < 0 )
                     this.RCIValues[Bar] = 0;
             }
         }
@@ -594,7 +595,7 @@ public partial class MetaMapNode
         {
             if ( Amount > 0 )
                 Amount = 0;
-            if ( this.RCIValues[Bar] > 0 )
+            if ( !DoPredictionOnly && this.RCIValues[Bar] > 0 )
                 this.RCIValues[Bar] = 0;
         }
 
@@ -605,6 +606,9 @@ public partial class MetaMapNode
         else
             Contract.AddConsequence( ConsequenceType.ShiftRCIValue_Negative,
                 this.Name, Bar.GetData().Name, (-Amount).ToString() );
+
+        if ( DoPredictionOnly )
+            return;
 
         this.RCIValues[Bar] += Amount;
         
