@@ -112,7 +112,7 @@ public class MetaMapTypeData
         // candidate qualifies.
         int minimumHomeworldDistance = 700;
 
-        // Stops at eight homeworlds or when candidates run out.
+        // Stops at eight homeworlds, when candidates run out, or when none qualifies at zero spacing.
         while (homeworlds.Count < 8 && readyToRandomlyPlace.Count > 0)
         {
             List<MetaMapNode> canPlace = new List<MetaMapNode>();
@@ -161,10 +161,14 @@ public class MetaMapTypeData
                     canPlace.Add(node);
             }
                 
-            // If nothing qualifies, the spacing limit drops and the loop retries; the limit can
-            // keep falling until some candidate passes.
+            // If nothing qualifies, the spacing limit drops and the loop retries; once the limit
+            // reaches zero and still nothing passes, placement stops.
             if ( canPlace.Count <= 0 )
+            {
+                if ( minimumHomeworldDistance <= 0 )
+                    break;
                 minimumHomeworldDistance -= 50; //try again with smaller min distance value, oh well
+            }
             else
             {
                 MetaMapNode chosenOne = canPlace[Configuration.PermanentRandom.Next(0, canPlace.Count)];
