@@ -306,7 +306,7 @@ public sealed class NetworkServerWrapper
 
         //== Now, make sure all are ok!
         this.ConnectionsToRemove.Clear();
-        foreach ( NetConnectionData data in this.connections )
+        foreach ( NetConnectionData data in this.connections.ToArray() )
         {
             if (data.Connection.Status == NetConnectionStatus.Disconnected )
             {
