@@ -25,7 +25,7 @@ public class NetworkSettingsMenu : AbstractZenmevelWindow
     this.txtNetworkPort = this.AddTextbox(150, 26, "");
     this.txtNetworkPort.ValidationType = ZenmevelTextboxValidationType.INTEGER;
     this.txtNetworkPort.MinimumValueDelegate = ((ZenmevelTextbox a) => 0);
-    this.txtNetworkPort.MaximumValueDelegate = ((ZenmevelTextbox a) => 999999);
+    this.txtNetworkPort.MaximumValueDelegate = ((ZenmevelTextbox a) => 65535);
     this.EndRow();
     this.AddLabel(100, 20, "");
     this.BeginRow();
@@ -62,7 +62,7 @@ public class NetworkSettingsMenu : AbstractZenmevelWindow
     else
     {
       // The in-memory setting is updated before it is written to disk. The textbox validation
-      // limits input to integers from 0 to 999999.
+      // limits input to integers from 0 to 65535.
       Game.Instance.GameSettings.NetworkPort = Convert.ToInt32(this.txtNetworkPort.GetText());
       Game.Instance.GameSettings.SaveToDisk();
       MultiplayerMenu.Instance.IsVisible = true;
