@@ -186,6 +186,8 @@ public sealed class NetworkClientWrapper
         this.IsDiscovering = false;
         this.workingMessageType = NetworkMessageType.None;
         this.workingMessageData = string.Empty;
+        this.workingExpectedMessageLength = 0;
+        this.workingExpectedMessageLabelText = string.Empty;
     }
     /// <summary>
     /// The form the multiplayer screens call; the second flag changes nothing in the shutdown itself.
