@@ -1076,7 +1076,7 @@ public class NodeBuildingTypeData
                 } );
                 if ( !foundTroll )
                     return false;
-                return false;
+                break;
         }
         return true;
     }
