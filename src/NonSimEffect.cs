@@ -78,10 +78,12 @@ public class NonSimEffect {
     }
     private void AddToLocationXRelativeOrNormal( float XDiff ) {
         this.currentLocationF.x += XDiff;
+        this.OffsetFromEntity.x += XDiff;
         this.currentLocation.X = Mathf.RoundToInt( this.currentLocationF.x );
     }
     private void AddToLocationYRelativeOrNormal( float YDiff ) {
         this.currentLocationF.y += YDiff;
+        this.OffsetFromEntity.y += YDiff;
         this.currentLocation.Y = Mathf.RoundToInt( this.currentLocationF.y );
     }
 
