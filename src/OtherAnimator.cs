@@ -174,8 +174,8 @@ public class OtherAnimator
                 AddImagesFromDictionary(2048, SpriteImageSize, Compression, WrapMode, ref currentIndex, LoadImmediately);
                 break;
             case SpriteDict.None:
-                // With no sprite sheet and an empty name, Images stays null and the Counter line
-                // below throws a NullReferenceException.
+                // With no sprite sheet and an empty name, Images is left empty and Image stays
+                // null.
                 if (this.BaseImageName != string.Empty)
                 {
                     // A MaxAnimationIndex of 0 or 1 is treated as a single-frame animation.
@@ -216,6 +216,10 @@ public class OtherAnimator
                     }
 
                     Image = Images[0];
+                }
+                else
+                {
+                    Images = new IGameImage[0];
                 }
 
                 break;
