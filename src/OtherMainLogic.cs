@@ -180,7 +180,7 @@ public class MainCameraLogic : MonoBehaviour
             Game.Instance.sn3072x3072 = new SpriteObjectList(3072, (3072 / 2), 3072, (3072 / 2));
 
             Game.Instance.sn768x512 = new SpriteObjectList(768, (768 / 2), 512, (512 / 2));
-            Game.Instance.sn768x384 = new SpriteObjectList(768, (768 / 2), 384, (348 / 2));
+            Game.Instance.sn768x384 = new SpriteObjectList(768, (768 / 2), 384, (384 / 2));
             Game.Instance.sn768x768 = new SpriteObjectList(768, (768 / 2), 768, (768 / 2));
             Game.Instance.sn256x768 = new SpriteObjectList(256, (256 / 2), 768, (768 / 2));
             Game.Instance.sn768x256 = new SpriteObjectList(768, (768 / 2), 256, (256 / 2));
@@ -592,15 +592,12 @@ public class AlphanumComparator : IComparer<string>
             // If both chunks contain numeric characters, sort them numerically
             if (char.IsDigit(thisChunk[0]) && char.IsDigit(thatChunk[0]))
             {
-                int x1 = Convert.ToInt32(thisChunk.ToString());
-                int x2 = Convert.ToInt32(thatChunk.ToString());
-                if (x1 < x2)
+                string n1 = thisChunk.ToString().TrimStart('0');
+                string n2 = thatChunk.ToString().TrimStart('0');
+                result = n1.Length.CompareTo(n2.Length);
+                if (result == 0)
                 {
-                    result = -1;
-                }
-                if (x1 > x2)
-                {
-                    result = 1;
+                    result = Math.Sign(string.CompareOrdinal(n1, n2));
                 }
 
             }
@@ -665,7 +662,7 @@ public static class ZenmevelArrayMethods
         if (Array == null)
             return false;
         for (int i = 0; i < Array.Length; i++)
-            if (Array[i].Equals(Item))
+            if (EqualityComparer<T>.Default.Equals(Array[i], Item))
                 return true;
         return false;
     }
