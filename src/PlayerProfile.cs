@@ -79,6 +79,7 @@ public class PlayerProfile {
 
 		try {
 			Configuration.AppendTextToFile( fullSavePath, saveBuffer.ToString(), 0 );
+			OriginalProfileName = ProfileName;
 		} catch ( Exception e ) {
 			ZenmevelDebugging.ZenmevelDebugLog( e );
 			ZenmevelGUIManager.Instance.AddLocalMessage( Language.Current.GetValue( "CouldNotSaveProfile" ), ColorMath.LightRed );
