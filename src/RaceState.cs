@@ -1334,7 +1334,7 @@ public class RaceState {
       }
       );
     }
-    // Picks the first race we may not declare war on whose attitude is at or below our threshold,
+    // Picks the first race we may declare war on whose attitude is at or below our threshold,
     // with at most 80% of our armada power and 90% of our ground power, and attacks it. The oldest
     // action is dropped first if both slots are used.
     if (!GetIsUnderAttack() && !GetIsAttackingAny() && GetMayGoToWar() && IsSpacefaring) {
@@ -1346,10 +1346,8 @@ public class RaceState {
           return;
         if (race == this)
           return;
-        // This condition is reversed from what the name suggests: races we could declare war on
-        // are skipped, so only races that fail GetCanDeclareWarOn reach the attack. Changing it
-        // changes which races get attacked.
-        if (GetCanDeclareWarOn(race, false))
+        // Races we cannot declare war on are skipped.
+        if (!GetCanDeclareWarOn(race, false))
           return;
         if (GetAttitude(race.TypeData.Type) > this.TypeData.WarAttitudeThreshold)
           return;
@@ -1367,7 +1365,7 @@ public class RaceState {
       );
     }
     // Andor and Boarine never attack here. The rest attack a race at -100 attitude with at most
-    // twice their armada power, under the same reversed check as above.
+    // twice their armada power, under the same war check as above.
     if (TypeData.Type != RaceType.Andor
       && TypeData.Type != RaceType.Boarine
       && !GetIsUnderAttack() && !GetIsAttackingAny() && GetMayGoToWar()) {
@@ -1378,7 +1376,7 @@ public class RaceState {
           return;
         if (race == this)
           return;
-        if (GetCanDeclareWarOn(race, false))
+        if (!GetCanDeclareWarOn(race, false))
           return;
         if (GetAttitude(race.TypeData.Type) > -100)
           return;
@@ -4115,12 +4113,12 @@ public class RaceState {
 
   #region military
   /// <summary>
-  /// This returns true once armadas have reached MaxArmadas. Below that it returns true only if
+  /// This returns false once armadas have reached MaxArmadas. Below that it returns true only if
   /// another race has more than a fifth of our count.
   /// </summary>
   public bool GetMayBuildMoreArmadas(){
     int TotalArmadas = GetTotalArmadas();
-    if (TotalArmadas >= MaxArmadas) return true;
+    if (TotalArmadas >= MaxArmadas) return false;
     int ForcedToBuildShipsTotal = TotalArmadas / 5;
     bool IsForced = false;
     World.Instance.DoForRacesMeeting( null, delegate(RaceState race) {
