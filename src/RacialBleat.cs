@@ -84,10 +84,10 @@ public class RacialBleat : IBleat {
     #endregion
 
     /// <summary>
-    /// Throws if Author is null, which can happen after Create or after loading with an unknown ID.
+    /// Returns null if Author is null, which can happen after Create or after loading with an unknown ID.
     /// </summary>
     public GameImage GetIcon() {
-        return Author.Race.GetData().Icon;
+        return Author == null ? null : Author.Race.GetData().Icon;
     }
 
     /// <summary>
@@ -107,10 +107,9 @@ public class RacialBleat : IBleat {
             }
             // The outer "Bleat" string takes three arguments: {0} is the author name wrapped in
             // the race colour and reset to white, {1} is the filled template, and {2} is the solar
-            // month. Author is dereferenced here even though the check above allowed it to be
-            // null.
+            // month. A null Author gives an empty {0}.
             savedUnwrappedText = string.Format(Language.Current.GetValue( "Bleat"), 
-                Author.Race.GetData().ColorHex + Author.Name + "[#ffffff]",
+                Author == null ? string.Empty : Author.Race.GetData().ColorHex + Author.Name + "[#ffffff]",
                 string.Format(template, RelatedRace.GetData().Name, RelatedBuildingType.GetData().Name, RelatedNode==null?string.Empty:RelatedNode.Name, 
                 RelatedResourceType.GetData().Name, RelatedShipType.GetData().Name, RelatedShipName, RelatedString, 
                     RelatedDiseaseType.GetData().Name, RelatedTechType.GetData().Name),
