@@ -173,6 +173,7 @@ public class SceneSpriteDisplay
         // on, until the remaining time falls inside a phase.
         while ( true )
         {
+            float secondsAtPassStart = CurrentSegmentSecondsElapsed;
             if ( !Reverse )
             {
                 for ( int index = 0; index < this.Phases.Count; ++index )
@@ -222,9 +223,9 @@ public class SceneSpriteDisplay
                     CurrentSegmentSecondsElapsed = CurrentSegmentSecondsElapsed - this.Phases[index].DurationInSeconds;
                 }
             }
-            // Without looping, time past the last phase holds at the last phase with no target,
-            // freezing every value at its start.
-            if ( LoopsMovement )
+            // Without looping, or when a whole pass uses up no time, time past the last phase holds
+            // at the last phase with no target, freezing every value at its start.
+            if ( LoopsMovement && CurrentSegmentSecondsElapsed < secondsAtPassStart )
                 Reverse = !Reverse;
             else
             {
