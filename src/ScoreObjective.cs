@@ -187,9 +187,8 @@ public class ScoreObjective : LevelObjective {
     #region ObjectiveEditor Interaction
     public override void PopulateControlSetFromState(ObjectiveEditorControlSet ControlSet) {
         ControlSet.Textbox1.IsVisible = true;
-        // Shows the handicap-adjusted value, but saving stores the text back as the raw score, so
-        // an open and save with a handicap active changes the stored value.
-        ControlSet.Textbox1.SetText(RequiredScore.ToString());
+        // Shows the raw stored score, which saving writes back as the raw score.
+        ControlSet.Textbox1.SetText(requiredScore.ToString());
 
         ControlSet.Textbox1Label.IsVisible = true;
         ControlSet.Textbox1Label.SetText(Language.Current.GetValue("LevelObjective_RequiredValue"), FontType.BlackSmall);
