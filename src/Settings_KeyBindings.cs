@@ -58,8 +58,9 @@ public class Settings_KeyBindings : AbstractZenmevelWindow {
         AddButton(200, RowHeight, Language.Current.GetValue("Settings_KeyBindings_ResetToDefaults"), delegate {
             ConfirmPopup.Instance.Show(Language.Current.GetValue("Confirm_ResetKeyBindingsToDefault"), delegate {
                 // Replaces the bindings object directly and saves nothing to disk; the dropdowns
-                // keep their old selections until the next PreShow.
+                // are refreshed to show the defaults.
                 Game.Instance.GameSettings.Bindings = InputBindings.CreateDefaultInputBindings();
+                SubclassPreShow();
             }, null);
         });
         BeginRow();
