@@ -542,12 +542,13 @@ public class Ship
                 int GetSpeed = this.GetSpeed();
                 if ( GetSpeed > 0 )
                 {
-                    // Deflection scales damage by how close to full speed the ship was moving. At
-                    // half speed with a factor of 0.8, damage is multiplied by 0.4. It has no
+                    // Deflection reduces damage the closer to full speed the ship was moving. At
+                    // half speed with a factor of 0.8, damage is multiplied by 0.6. It has no
                     // effect at standstill or when GetSpeed is 0.
                     float speedFactor = LastEffectiveSpeed / GetSpeed;
                     // multiply by DeflectionAtSpeedFactor
-                    float Deflection = speedFactor * Design.TypeData.DeflectionAtSpeedFactor;
+                    float Deflection = 1 - ( speedFactor * Design.TypeData.DeflectionAtSpeedFactor );
+                    if ( Deflection < 0 ) Deflection = 0;
                     Damage = Mathf.RoundToInt( Damage * Deflection );
                 }
             }
