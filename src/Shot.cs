@@ -476,10 +476,6 @@ public class Shot
                     Configuration.AppendTextToFile(World.Instance.CurrentBalanceExport.progressFile, Environment.NewLine + TypeData.Type + " did AOE detonation!");
                 return true;
             }
-            CheckForCollision( Target, EffectiveDeltaTime );
-            if (Combat.DebugLogWrite && Combat.DebugLogDamageTaken)
-                Configuration.AppendTextToFile(World.Instance.CurrentBalanceExport.progressFile, Environment.NewLine + TypeData.Type + " sticky collided!");
-            return true;
         }
 
         if( Animator != null )
@@ -562,10 +558,10 @@ public class Shot
                 this.CurrentAngleRadians = Mat.DegreesToRadiansD( angleToUse ); //left over for angleto, whatever that's used for now
                 this.CurrentVector.x = (float)( System.Math.Cos( CurrentAngleRadians ) * this.Origin.GetShotSpeed() );
                 this.CurrentVector.y = (float)( System.Math.Sin( CurrentAngleRadians ) * this.Origin.GetShotSpeed() );
-                // The range budgets are reduced by the whole distance since launch on every step,
-                // not by this step's distance.
-                this.RangeToLive -= (float)aliveDist;
-                this.RangeToNotCollideWithDebris -= (float)aliveDist;
+                // The range budgets are reduced by this step's distance.
+                double stepDist = EffectiveDeltaTime * this.Origin.GetShotSpeed();
+                this.RangeToLive -= (float)stepDist;
+                this.RangeToNotCollideWithDebris -= (float)stepDist;
                 if ( World.DoProfiling )
                     World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Sine" );
             }
@@ -1026,7 +1022,7 @@ public class Shot
                         Debris debris = Combat.DebrisObjects[i];
 
                         // This overload already fires the shot's area detonation on contact when
-                        // it has one. The branch below may detonate a second time.
+                        // it has one. The branch below does not detonate again.
                         if ( CheckForCollision( debris ) )
                         {
                             // A shot not stopped by debris only reaches here because it destroys
@@ -1049,7 +1045,9 @@ public class Shot
                                 //otherwise, do collision behavior
                                 EmitOnHitDebrisParticleEffects();
                                 if ( Origin.TypeData.ShotAreaOfEffect > 0 )
-                                    DoAOEDetonation();
+                                {
+                                    //area detonation was already done in CheckForCollision
+                                }
                                 else
                                 {
                                     //effects against ships
