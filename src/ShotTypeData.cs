@@ -205,11 +205,12 @@ public class ShotTypeData
             else
                 SingleImage = Game.Instance.LoadImage( "Shots/" + fileName, 32, CompressionType.None, this.UsesInstaFireAnimation ? TextureWrapMode.Repeat : TextureWrapMode.Clamp, true );
 
-            // These defaults run after the switch and overwrite any list a case set; a case's
-            // debris pattern is replaced by ShotHitDebris unless that pattern's entry is null.
+            // These defaults run after the switch; ShotHitDebris is used only when a case set no
+            // debris list of its own.
             AddOnHitHullParticleListsFromParticlePattern(ParticlePattern.ShotHitShip);
             AddOnHitShieldParticleListsFromParticlePattern(ParticlePattern.ShotHitShield);
-            AddOnHitDebrisParticleListsFromParticlePattern(ParticlePattern.ShotHitDebris);
+            if ( this.OnHitDebrisParticles == null )
+                AddOnHitDebrisParticleListsFromParticlePattern(ParticlePattern.ShotHitDebris);
             // Preloading happens here so particle images from the patterns just assigned are
             // loaded too.
             PreloadAllImages();
