@@ -316,10 +316,10 @@ public class SpriteObject {
                 break;
 
             case FadeType.Top:
-                colors[i0] = ColorMath.Transparent;
-                colors[i1] = Diffuse;
-                colors[i2] = Diffuse;
-                colors[i3] = ColorMath.Transparent;
+                colors[0] = ColorMath.Transparent;
+                colors[1] = Diffuse;
+                colors[2] = Diffuse;
+                colors[3] = ColorMath.Transparent;
                 break;
         }
         MeshExtended.colors = colors;
