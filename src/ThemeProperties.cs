@@ -139,6 +139,7 @@ public class ThemeProperties : AbstractZenmevelWindow
 
         // Cleared first so order from an earlier, unsaved session does not carry over.
         this.temporaryLayerList.Clear();
+        this.lastClickedLayer = null;
         this.temporaryLayerList.AddRange( Game.Instance.CurrentTheme.Layers );
 
         this.layerButtonSet.SetItems( this.temporaryLayerList );
