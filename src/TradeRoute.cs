@@ -90,11 +90,11 @@ public class TradeRoute {
 			return true; //remove this one
 		}
 
-		if ( OriginPlanet.GetOutgoingTradeRouteMax( OriginResource ) > OriginPlanet.GetOutgoingTradeRouteCount( OriginResource ) ) {
+		if ( OriginPlanet.GetOutgoingTradeRouteMax( OriginResource ) < OriginPlanet.GetOutgoingTradeRouteCount( OriginResource ) ) {
 			return true; //remove this one
 		}
 
-		if ( DestinationPlanet.GetOutgoingTradeRouteMax( DestinationResource ) > DestinationPlanet.GetOutgoingTradeRouteCount( DestinationResource ) )
+		if ( DestinationPlanet.GetOutgoingTradeRouteMax( DestinationResource ) < DestinationPlanet.GetOutgoingTradeRouteCount( DestinationResource ) )
 		{
 			return true; //remove this one
 		}
