@@ -50,7 +50,7 @@ public class TwitterWrapper
             // The Basic authorization value is base64 of the UTF-8 text "login:password".
             loginName = Convert.ToBase64String(Encoding.UTF8.GetBytes(Game.Instance.GameSettings.Twitter_Login + ":" +
                                                                       Game.Instance.GameSettings.Twitter_Password));
-            encToSend = Encoding.ASCII.GetBytes("status=" + Tweet);
+            encToSend = Encoding.UTF8.GetBytes("status=" + Uri.EscapeDataString(Tweet));
             twitHeader.Add("Authorization", "Basic " + loginName);
         }
         catch
