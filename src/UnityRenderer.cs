@@ -410,7 +410,7 @@ public class UnityRenderer
 
             effectiveImageSpriteWidth = DrawWidth / 2f;
             if (ForceUseRenderScale)
-                effectiveImageSpriteWidth *= EffectiveYScale;
+                effectiveImageSpriteWidth *= EffectiveXScale;
         }
 
         // Skews must be calculated before SkewBoundingValues is used for culling below.
@@ -1695,6 +1695,8 @@ FinalShaderType FinalShaderType = GameImage.GetFinalShaderType(ShaderType);
 
         if (sprite == null)
             return false; //no usable representation? Then we'll not draw anything
+
+        DiffuseColor = ApplyDiffuseOffsets(DiffuseColor, ShaderType);
 
         if (GetUseDiffuseAlternative(Layer))
             DiffuseColor = DiffuseColor * DiffuseAlternative;
