@@ -59,11 +59,11 @@ public abstract class UsableItemDefinition
         {
             if (Image != null)
             {
-                // The +11 offsets turn the top-left X and Y into the centre point that this draw
+                // The half-side offsets turn the top-left X and Y into the centre point that this draw
                 // call takes.
                 R.DrawImageFromCenterPossiblyScaledFromBase(Image,
-                    X + 11,
-                    Y + 11,
+                    X + USABLE_ITEM_ICON_SIDE_LENGTH / 2,
+                    Y + USABLE_ITEM_ICON_SIDE_LENGTH / 2,
                     Block.GetDarkColor(DrawDark, UnityEngine.Color.white),
                     ShaderType.Normal, 0f);
                 if (ImageOverlayText != "")
