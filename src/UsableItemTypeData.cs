@@ -42,7 +42,7 @@ public class UsableItemTypeData
     public UsableItemType Type = UsableItemType.Length;
     public string TypeStringUsed = "";
 
-    public bool IsAISupported = false;
+    public bool IsAISupported = true;
     public bool IsUsedInItemSurvival = false;
     public bool IsBasicTargeted = true;
     public bool CanBeUsedInNonPuzzles = true;
