@@ -219,11 +219,10 @@ public class ZenmevelButtonTextlineSet : AbstractZenmevelControl {
             this.Scrollbar.MaxScrollingOffset = this.LastMaxInnerY - this.childBounds.height;
             this.Scrollbar.RenderNonGUI(R, DrawLayer, DrawColor, lastAdjustedScreenBounds, EffectiveScrollPosition, MousePositionFromTopLeft);
         } else {
-            // Without a scrollbar, the control position is added to drawX and drawY, and
-            // adjustedScreenBounds is added again when building innerRect. That puts the origin
-            // twice, and the scroll offset is not applied.
-            scrollbarOffsetX = lastAdjustedScreenBounds.x;
-            scrollbarOffsetY = lastAdjustedScreenBounds.y;
+            // Without a scrollbar, the control position is added once, when building innerRect,
+            // and the scroll offset is not applied.
+            scrollbarOffsetX = 0f;
+            scrollbarOffsetY = 0f;
         }
 
         scrollbarOffsetY += this.TopOffsetY;
@@ -271,10 +270,11 @@ public class ZenmevelButtonTextlineSet : AbstractZenmevelControl {
             // the extent.
             this.LastMaxInnerY = drawY + innerRect.height;
 
+            if (!this.NeverShowScrollbar) {
+                innerRect.y -= this.Scrollbar.CurrentScrollingOffset;
+            }
+
             if (item.DrawnText != null && item.DrawnText != string.Empty) {
-                if (!this.NeverShowScrollbar) {
-                    innerRect.y -= this.Scrollbar.CurrentScrollingOffset;
-                }
 
                 x = innerRect.xMin + this.TextOffset.x;
                 y = innerRect.yMin + this.TextOffset.y;
@@ -299,8 +299,7 @@ public class ZenmevelButtonTextlineSet : AbstractZenmevelControl {
             count++;
 
             drawY += innerRect.height + SpacingBetweenItems;
-            // Stores the rect with the scroll shift applied for drawn lines. For empty lines the
-            // rect is stored unshifted.
+            // Stores the rect with the scroll shift applied, for drawn and empty lines alike.
             item.LastAdjustedScreenBounds = innerRect;
             if (this.CanReceiveMouseInput
               && includeMouseoverCode
