@@ -190,6 +190,9 @@ public class ZenmevelButtonToggleSet_KeyboardNavigable<ItemType> : AbstractZenme
                 wasClicked = itemClickedDelegate( control.Item, !control.IsSelected );
             }
             if ( wasClicked ) {
+                if ( !this.AllowMultiSelect && !control.IsSelected ) {
+                    ClearSelection();
+                }
                 control.IsSelected = !control.IsSelected;
             }
         }
@@ -216,7 +219,7 @@ public class ZenmevelButtonToggleSet_KeyboardNavigable<ItemType> : AbstractZenme
             ZenmevelGUIContent content;
             if ( itemToGUIContentDelegate == null ) {
                 // With no content delegate, the item's ToString is used as the label.
-                content = ZenmevelGUIContent.GetNextFree( item.ToString() );
+                content = ZenmevelGUIContent.GetNextFree( item != null ? item.ToString() : string.Empty );
             }
             else {
                 content = ZenmevelGUIContent.GetNextFree( itemToGUIContentDelegate( item ) );
