@@ -110,10 +110,10 @@ public class ZenmevelHorizontalBarGraph : AbstractZenmevelControl {
             Scrollbar.MaxScrollingOffset = LastMaxInnerY - this.childBounds.height;
             this.Scrollbar.RenderNonGUI( R, DrawLayer, DrawColor, lastAdjustedScreenBounds, EffectiveScrollPosition, MousePositionFromTopLeft );
         } else {
-            // With no scrollbar the inner rect origin goes into lastX and lastY, which are later
-            // added to innerRect.x and innerRect.y again, so the origin is counted twice.
-            scrollbarWidth = innerRect.x;
-            rectY = innerRect.y;
+            // With no scrollbar lastX and lastY stay relative offsets, since they are later
+            // added to innerRect.x and innerRect.y.
+            scrollbarWidth = 0;
+            rectY = 0;
         }
         rectY += TopOffsetY;
 
