@@ -40,9 +40,9 @@ public class ZenmevelHorizontalSlider<ItemType> : AbstractZenmevelControl {
     public void SetSelectedItemToRandom() {
         if ( items.Count == 0 )
             return;
-        // The upper bound of Next is exclusive here, so the last item is never chosen, and a
-        // single-item list always gets index 0.
-        this.selectedIndex = Configuration.PermanentRandom.Next( 0, items.Count - 1 );
+        // The upper bound of Next is exclusive here, so passing the count lets every item be
+        // chosen, and a single-item list always gets index 0.
+        this.selectedIndex = Configuration.PermanentRandom.Next( 0, items.Count );
     }
     public void SetSelectionToFirstItemIfCurrentlyNull() {
         if ( this.selectedIndex == -1 && this.items.Count > 0 )
