@@ -78,6 +78,7 @@ public class ZenmevelMouseInput {
 	public bool IsLeftDoubleClick;
 	public float SecondsSinceLastRightClick;
 	public bool IsRightDoubleClick;
+	private int lastClickTimerFrame = -1;
 	
 	//tracks whether the primary, secondary, or middle mouse button is being held down at any time
 	public bool LeftBeingHeldDown;
@@ -178,8 +179,11 @@ public class ZenmevelMouseInput {
 		UpdateMouseLocationFromUpdate();
 		
 		//clear out variables for use in GUI calls
-		this.SecondsSinceLastLeftClick += Game.Instance.GameDeltaTime;
-		this.SecondsSinceLastRightClick += Game.Instance.GameDeltaTime;
+		if ( Time.frameCount != this.lastClickTimerFrame ) {
+			this.lastClickTimerFrame = Time.frameCount;
+			this.SecondsSinceLastLeftClick += Game.Instance.GameDeltaTime;
+			this.SecondsSinceLastRightClick += Game.Instance.GameDeltaTime;
+		}
 		this.IsLeftDoubleClick = false;
 		this.IsRightDoubleClick = false;
 		// The first-event and double-click flags last for one GUI event only. The Ongoing flags

@@ -22,6 +22,7 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
+            Time.frameCount++;
             Input.pressed.Clear();
         }
 
