@@ -163,6 +163,8 @@ private void GetSamplesAsString_Inner(ZenmevelCharacterBuffer Buffer, bool SortB
             if ( pair.Value.RightItem != null ) {
                 pair.Value.RightItem.GetSamplesAsString_Inner(Buffer, SortByMagnitudeDescending, OmitIfFewerThanThisManyMilliseconds, ClearSamples, Depth + 1);
             }
+        } else if ( ClearSamples && pair.Value.RightItem != null ) {
+            pair.Value.RightItem.DiscardSamples();
         }
         if ( ClearSamples )
             pair.Value.LeftItem.Reset();
