@@ -72,10 +72,10 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl {
                     if ( ( managedImagingSymbolArray = current as GameImage[] ) != null ) {
                         GameImage[] managedImagingSymbolArray2 = managedImagingSymbolArray;
                         if ( managedImagingSymbolArray.Length > 0 && managedImagingSymbolArray2[0].Texture != null ) {
-                            // An image row is measured as the first image's size times the count,
-                            // so three 16x16 images count as 48 wide and also 48 high.
+                            // An image row is measured as the first image's width times the count,
+                            // and its height, so three 16x16 images count as 48 wide and 16 high.
                             float managedImagingSymbolItemWidth = ( (Texture)managedImagingSymbolArray2[0].Texture ).width * managedImagingSymbolArray.Length;
-                            float managedImagingSymbolItemHeight = ( (Texture)managedImagingSymbolArray2[0].Texture ).height * managedImagingSymbolArray.Length;
+                            float managedImagingSymbolItemHeight = ( (Texture)managedImagingSymbolArray2[0].Texture ).height;
                             if ( maxItemWidth < (double)managedImagingSymbolItemWidth ) {
                                 maxItemWidth = managedImagingSymbolItemWidth;
                             }
@@ -124,9 +124,9 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl {
     public void SetSelectedItemToRandom() {
         if ( this.items.Count == 0 )
             return;
-        // The upper bound passed to Next is exclusive, so with this call the last item is never
+        // The upper bound passed to Next is exclusive, so with this call any item can be
         // picked, and a single-item list always gets index 0.
-        this.selectedIndex = Configuration.PermanentRandom.Next( 0, this.items.Count - 1 );
+        this.selectedIndex = Configuration.PermanentRandom.Next( 0, this.items.Count );
     }
 
     public void SetSelectionToFirstItemIfCurrentlyNull()
