@@ -122,7 +122,7 @@ public class ZenmevelTextbox : AbstractZenmevelControl {
         // While active, Render draws the live field instead, so nothing is drawn here.
         if ( ZenmevelGUIManager.Instance.ActiveTextbox != this ) {
             R.Draw9PartSprite( Game.defTextbox, Mathf.RoundToInt( bounds.x + 7f ), Mathf.RoundToInt( bounds.y + 8f ), Mathf.RoundToInt( bounds.width - 16f ), Mathf.RoundToInt( bounds.height - 16f ), true, DrawIn.ScreenUnits, DrawColor, DrawLayer );
-            Game.Instance.renderer.DrawSpriteText( this.content, (int)Mathf.Round( bounds.x + 6 ), (int)Mathf.Round( bounds.y - 2 ), 14f, ColorMath.MenuTextColor * DrawColor, BitmapFontType.ZektonWhiteSmall, DrawIn.ScreenUnits, DrawLayer );
+            Game.Instance.renderer.DrawSpriteText( this.IsPasswordField ? new string( '*', this.content.Length ) : this.content, (int)Mathf.Round( bounds.x + 6 ), (int)Mathf.Round( bounds.y - 2 ), 14f, ColorMath.MenuTextColor * DrawColor, BitmapFontType.ZektonWhiteSmall, DrawIn.ScreenUnits, DrawLayer );
         }
     }
     public override void Render( Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft ) {
