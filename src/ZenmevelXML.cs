@@ -41,8 +41,8 @@ public static class ZenmevelXML
     }
 
     /// <summary>
-    /// The foreach casts each child to XmlElement, so a comment or text node among the children
-    /// throws InvalidCastException.
+    /// Only element children are considered; comment and text nodes among the children are
+    /// skipped.
     /// </summary>
     public static List<XmlElement> ZenmevelGetChildrenOfType(this XmlElement Element, string Type)
     {
@@ -50,9 +50,10 @@ public static class ZenmevelXML
         if (Element.ChildNodes == null)
             return result;
 
-        foreach (XmlElement childNode in Element.ChildNodes)
+        foreach (XmlNode node in Element.ChildNodes)
         {
-            if (childNode.Name == Type)
+            XmlElement childNode = node as XmlElement;
+            if (childNode != null && childNode.Name == Type)
                 result.Add(childNode);
         }
         return result;
@@ -62,9 +63,10 @@ public static class ZenmevelXML
     {
         List<XmlElement> result = new List<XmlElement>();
 
-        foreach (XmlElement childNode in Element.ChildNodes )
+        foreach (XmlNode childNode in Element.ChildNodes )
         {
-            result.Add(childNode);
+            if (childNode is XmlElement)
+                result.Add((XmlElement)childNode);
         }
         return result;
     }
