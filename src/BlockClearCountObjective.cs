@@ -63,7 +63,7 @@ public class BlockClearCountObjective : LevelObjective {
 		get { return GetTotalBlocksCleared() >= this.RequiredClearCount; }
 	}
 	public override bool GetIsFulfilledForBoard( GameBoard Board ) {
-		return GetBlocksClearedForBoard( Board ) >= this.RequiredClearCount;
+		return GetBlocksClearedForBoard( Board ) >= this.requiredClearCount;
 	}
 
 	public override string ObjectiveDescription {

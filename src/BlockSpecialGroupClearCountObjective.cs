@@ -95,7 +95,7 @@ public class BlockSpecialGroupClearCountObjective : LevelObjective
 
     public override bool GetIsFulfilledForBoard( GameBoard Board )
     {
-        return this.GetBlocksClearedForBoard( Board ) >= this.RequiredClearCount;
+        return this.GetBlocksClearedForBoard( Board ) >= this.requiredClearCount;
     }
 
     public override string ObjectiveDescription

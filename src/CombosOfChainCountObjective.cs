@@ -134,12 +134,12 @@ public class CombosOfChainCountObjective : LevelObjective
         }
     }
     /// <summary>
-    /// A single board is compared against the same scaled RequiredComboCount that IsFulfilled uses,
-    /// not the stored per-board value.
+    /// A single board is compared against the stored per-board value, not the scaled
+    /// RequiredComboCount that IsFulfilled uses.
     /// </summary>
     public override bool GetIsFulfilledForBoard(GameBoard Board)
     {
-        return this.GetEligibleItemsForBoard(Board) >= this.RequiredComboCount;
+        return this.GetEligibleItemsForBoard(Board) >= this.requiredComboCount;
     }
     public override string ObjectiveDescription
     {

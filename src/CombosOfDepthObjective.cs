@@ -83,8 +83,8 @@ public class CombosOfDepthObjective : LevelObjective
 
     public override bool GetIsFulfilledForBoard(GameBoard Board)
     {
-        // Like the count objective, a single board is measured against the scaled total.
-        return GetEligibleItemsForBoard(Board) >= RequiredComboCount;
+        // Like the count objective, a single board is measured against the per-board count.
+        return GetEligibleItemsForBoard(Board) >= requiredComboCount;
     } // GetIsFulfilledForBoard
 
     public override string ObjectiveDescription
@@ -157,9 +157,8 @@ public class CombosOfDepthObjective : LevelObjective
     public override void PopulateControlSetFromState(ObjectiveEditorControlSet ControlSet)
     {
         ControlSet.Textbox1.IsVisible = true;
-        // Shows the scaled count and saves it back as raw, the same round trip as in the other
-        // count objectives.
-        ControlSet.Textbox1.SetText(RequiredComboCount.ToString());
+        // Shows the raw count, which saving writes back as raw, as in the other count objectives.
+        ControlSet.Textbox1.SetText(requiredComboCount.ToString());
         ControlSet.Textbox1Label.IsVisible = true;
         ControlSet.Textbox1Label.SetText(Language.Current.GetValue("LevelObjective_Combos"), FontType.BlackSmall);
 

@@ -60,7 +60,7 @@ public class CureCountObjective : LevelObjective
     //------------------------------
     public override bool GetIsFulfilledForBoard(GameBoard Board)
     {
-        return GetBlocksClearedForBoard(Board) >= RequiredCount;
+        return GetBlocksClearedForBoard(Board) >= requiredCount;
     }
 
     //------------------------------
@@ -146,7 +146,7 @@ public class CureCountObjective : LevelObjective
     public override void PopulateControlSetFromState(ObjectiveEditorControlSet ControlSet)
     {
         ControlSet.Textbox1.IsVisible = true;
-        ControlSet.Textbox1.SetText(RequiredCount.ToString());
+        ControlSet.Textbox1.SetText(requiredCount.ToString());
         ControlSet.Textbox1Label.IsVisible = true;
         ControlSet.Textbox1Label.SetText(Language.Current.GetValue("LevelObjective_RequiredClearCount"),
             FontType.BlackSmall);

@@ -80,9 +80,8 @@ public class SickOrCuredClearCountObjective : LevelObjective
 
     public override bool GetIsFulfilledForBoard(GameBoard Board)
     {
-        // Compares one board against the same scaled target as the whole game, so in a multi-board
-        // non-Puzzle game each board is measured against the combined total.
-        return GetBlocksClearedForBoard(Board) >= RequiredClearCount;
+        // Compares one board against the per-board target, not the total scaled for the whole game.
+        return GetBlocksClearedForBoard(Board) >= requiredClearCount;
     }
 
     public override string ObjectiveDescription
@@ -183,7 +182,7 @@ public class SickOrCuredClearCountObjective : LevelObjective
     public override void PopulateControlSetFromState(ObjectiveEditorControlSet ControlSet)
     {
         ControlSet.Textbox1.IsVisible = true;
-        ControlSet.Textbox1.SetText(this.RequiredClearCount.ToString());
+        ControlSet.Textbox1.SetText(this.requiredClearCount.ToString());
         ControlSet.Textbox1Label.IsVisible = true;
         ControlSet.Textbox1Label.SetText(Language.Current.GetValue("LevelObjective_RequiredClearCount"), FontType.BlackSmall);
 

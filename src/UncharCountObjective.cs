@@ -11,7 +11,7 @@ public class UncharCountObjective : LevelObjective
 
     /// <summary>
     /// In multi-board games other than puzzle mode, the target scales with board count. For
-    /// example, 50 on 3 boards needs 150 in total, and also 150 on each single board.
+    /// example, 50 on 3 boards needs 150 in total, and 50 on each single board.
     /// </summary>
     private int RequiredCount
     {
@@ -66,9 +66,8 @@ public class UncharCountObjective : LevelObjective
 
     public override bool GetIsFulfilledForBoard(GameBoard Board)
     {
-        // Each board is compared against the scaled total, not against the per-board
-        // requiredCount.
-        return GetBlocksClearedForBoard(Board) >= RequiredCount;
+        // Each board is compared against the per-board requiredCount, not the scaled total.
+        return GetBlocksClearedForBoard(Board) >= requiredCount;
     } // GetIsFulfilledForBoard
 
     public override string ObjectiveDescription
@@ -129,10 +128,8 @@ public class UncharCountObjective : LevelObjective
     public override void PopulateControlSetFromState(ObjectiveEditorControlSet ControlSet)
     {
         ControlSet.Textbox1.IsVisible = true;
-        // The editor shows the scaled RequiredCount, but PopulateStateFromControlSet writes that
-        // value back into raw requiredCount. With several non-puzzle boards, a round trip
-        // multiplies the target.
-        ControlSet.Textbox1.SetText(RequiredCount.ToString());
+        // The editor shows the raw requiredCount, which PopulateStateFromControlSet writes back.
+        ControlSet.Textbox1.SetText(requiredCount.ToString());
         ControlSet.Textbox1Label.IsVisible = true;
         ControlSet.Textbox1Label.SetText(Language.Current.GetValue("LevelObjective_RequiredClearCount"), FontType.BlackSmall);
 
