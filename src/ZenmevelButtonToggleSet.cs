@@ -323,7 +323,7 @@ public class ZenmevelButtonToggleSet<ItemType> : AbstractZenmevelControl
         {
             item = items[i];
             if ( this.itemToGUIContentDelegate == null )
-                guiContent = ZenmevelGUIContent.GetNextFree( item.ToString() );
+                guiContent = ZenmevelGUIContent.GetNextFree( item != null ? item.ToString() : string.Empty );
             else guiContent = ZenmevelGUIContent.GetNextFree( itemToGUIContentDelegate( item ) );
 
             currentlySelected = selectionStates[count];
