@@ -142,6 +142,8 @@ public class AdventureTests
         StartNewAdventure("Statistics");
         ProgramDriver.Click(GameDisplay.Instance.btnAdventureStats);
         Assert.True(StatisticsPopup.Instance.IsVisible);
+        HostLoop.Key("Equals"); // the game speed key, with no board on the map: refused with a message
+        Assert.Contains(ZenmevelGUIManager.Instance.LocalMessages, m => m.DrawnText.EndsWith(Language.Current.GetValue("CannotChangeSimSpeed1")));
     }
 
     /// <summary>The title screen's credits button plays the credits scene; it ends on a key and the menu returns.</summary>

@@ -91,7 +91,10 @@ public class MultiplayerTests : IDisposable
         if (Game.Instance.GameSettings.NetworkPort == Port) return;
         ProgramDriver.ClickButton(MultiplayerMenu.Instance, "MultiplayerMenuNetworkSettings");
         Assert.True(ProgramDriver.RunUntil(() => NetworkSettingsMenu.Instance.IsVisible, 10));
-        ProgramDriver.Controls(NetworkSettingsMenu.Instance).OfType<ZenmevelTextbox>().First().SetText(Port.ToString());
+        ZenmevelTextbox portTextbox = ProgramDriver.Controls(NetworkSettingsMenu.Instance).OfType<ZenmevelTextbox>().First();
+        SettingsTests.TypeInto(portTextbox, "70000"); // past the highest port, the last digit is refused
+        Assert.Equal("7000", portTextbox.GetText());
+        portTextbox.SetText(Port.ToString());
         ProgramDriver.ClickButton(NetworkSettingsMenu.Instance, "Save");
         Assert.Equal(Port, Game.Instance.GameSettings.NetworkPort);
         Assert.True(ProgramDriver.RunUntil(() => MultiplayerMenu.Instance.IsVisible, 10));

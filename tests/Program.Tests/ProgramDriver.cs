@@ -40,9 +40,8 @@ public static class ProgramDriver
     {
         if (started) return;
         started = true;
-        // Letters only: a long run of digits in the path overflows the program's natural sort of level files.
-        string letters = new string(Guid.NewGuid().ToString("N").Select(c => (char)('a' + Convert.ToInt32(c.ToString(), 16))).ToArray());
-        WorkFolder = Path.Combine(Path.GetTempPath(), "program-tests-" + letters);
+        // A long run of digits in the path, which the natural sort of level file paths compares.
+        WorkFolder = Path.Combine(Path.GetTempPath(), "program-tests-" + DateTime.UtcNow.Ticks);
         CopyFolder(Path.Combine(RepositoryRoot, "RuntimeData"), Path.Combine(WorkFolder, "RuntimeData"));
         CopyFolder(Path.Combine(RepositoryRoot, "UpdaterData"), Path.Combine(WorkFolder, "UpdaterData"));
         foreach (string written in new[] { "Settings.dat", "InputBindings.dat" }) // a first run, whatever earlier runs saved

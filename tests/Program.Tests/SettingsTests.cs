@@ -111,7 +111,7 @@ public class SettingsTests
         byte[] png = File.ReadAllBytes(Directory.GetFiles(Data("Screenshots"))[0]);
         Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4).ToArray());
     }
-    static void TypeInto(AbstractZenmevelControl textbox, string text)
+    internal static void TypeInto(AbstractZenmevelControl textbox, string text)
     {
         ClickControl(textbox);
         for (int i = 0; i < 21; i++) HostLoop.Key("Backspace");
