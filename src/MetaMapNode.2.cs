@@ -116,8 +116,8 @@ public partial class MetaMapNode {
 
 		int newMinorityPopCount = InputBuffer.ReadInt32();
 		for ( int i = 0; i < newMinorityPopCount; i++ ) {
-			bool arrayIsNull = InputBuffer.ReadBool();
-			if ( !arrayIsNull )
+			bool arrayIsPresent = InputBuffer.ReadBool();
+			if ( !arrayIsPresent )
 				continue;
 			newNode.MinorityPopulation[(RaceType)i] = new ZenmevelEnumIndexedArray_MinorityPopulationType<int>( MinorityPopulationType.Length );
 			int length = InputBuffer.ReadInt32(); //read the stored length, since the array type may have changed size since saving
