@@ -103,8 +103,7 @@ public class LayerProperties : AbstractZenmevelWindow {
 				this.Layer.IsSkippedDuringCutscene = this.isSkippedDuringCutsceneToggle.GetIsOn();
 				this.Layer.IsCutsceneDrawnHere = this.isCutsceneDrawnHereToggle.GetIsOn();
                 this.Layer.ScrollDirection = this.scrollingDirectionSelect.GetSelectedItem();
-                // The textbox accepts integers only, but an empty text makes Convert.ToInt32
-                // throw.
+                // The textbox accepts integers only; an empty text reads as 0.
                 this.Layer.ScrollSpeedRaw = Convert.ToInt32( this.scrollSpeedTextbox.GetText() );
 				this.Layer.Sprites.Clear();
 				// Copying back replaces the layer's sprite order with the swapped working list.

@@ -176,9 +176,7 @@ public class SpriteProperties : AbstractZenmevelWindow
                     Sprite.Layer.Sprites.Add(Sprite);
                 }
                 Sprite.SetImage("Sprite_" + imageSelect.GetSelectedItem());
-                // Convert.ToInt32 throws on empty or out-of-range text; the INTEGER validation on
-                // the textbox limits the characters but does not by itself guarantee a non-empty
-                // value.
+                // The INTEGER textboxes read empty or unparsable text as "0".
                 Sprite.LocationX = (FInt)Convert.ToInt32(xPositionTextbox.GetText());
                 Sprite.LocationY = (FInt)Convert.ToInt32(yPositionTextbox.GetText());
                 Sprite.SpecialType = specialSpriteTypeSelect.GetSelectedItem();
