@@ -19,7 +19,7 @@ public static class Configuration {
     /// <summary>The folder above the data folder, with a trailing "/".</summary>
     public static string CurrentBaseDirectory = string.Empty;
 
-    // The updater's view of the game it unpacks updates for (Game.2.cs / Game.4.cs).
+    // The updater's view of the game it unpacks updates for (Game.StartupAndDisplay.cs / Game.GuiAndSimStep.cs).
     public static string CurrentParentGameBaseDirectory = string.Empty;
     public static string CurrentParentGameUpdatesDirectory = string.Empty;
     public static string[] CurrentParentGameUpdatesListFilesRaw = new string[0];
