@@ -203,6 +203,7 @@ public class ZenmevelButtonTextlineSet : AbstractZenmevelControl {
                 DrawLayer);
         }
 
+        // Offsets inside the control: its position is added once, when building innerRect.
         float scrollbarOffsetX = 0f;
         float scrollbarOffsetY = 0f;
         if (!this.NeverShowScrollbar) {
@@ -218,11 +219,6 @@ public class ZenmevelButtonTextlineSet : AbstractZenmevelControl {
             }
             this.Scrollbar.MaxScrollingOffset = this.LastMaxInnerY - this.childBounds.height;
             this.Scrollbar.RenderNonGUI(R, DrawLayer, DrawColor, lastAdjustedScreenBounds, EffectiveScrollPosition, MousePositionFromTopLeft);
-        } else {
-            // Without a scrollbar, the control position is added once, when building innerRect,
-            // and the scroll offset is not applied.
-            scrollbarOffsetX = 0f;
-            scrollbarOffsetY = 0f;
         }
 
         scrollbarOffsetY += this.TopOffsetY;

@@ -91,6 +91,8 @@ public class ZenmevelHorizontalBarGraph : AbstractZenmevelControl {
         if ( this.Style != null )
             R.Draw9PartSprite( this.Style, Mathf.RoundToInt( innerRect.x ), Mathf.RoundToInt( innerRect.y ), Mathf.RoundToInt( innerRect.width ), Mathf.RoundToInt( innerRect.height ),
                               true, DrawIn.ScreenUnits, DrawColor, DrawLayer );
+        // lastX and lastY below stay offsets inside the control, since they are later added to
+        // innerRect.x and innerRect.y.
         float scrollbarWidth = 0;
         float rectY = 0;
         if ( !NeverShowScrollbar ) {
@@ -109,11 +111,6 @@ public class ZenmevelHorizontalBarGraph : AbstractZenmevelControl {
             // by one frame; a negative result means everything fits.
             Scrollbar.MaxScrollingOffset = LastMaxInnerY - this.childBounds.height;
             this.Scrollbar.RenderNonGUI( R, DrawLayer, DrawColor, lastAdjustedScreenBounds, EffectiveScrollPosition, MousePositionFromTopLeft );
-        } else {
-            // With no scrollbar lastX and lastY stay relative offsets, since they are later
-            // added to innerRect.x and innerRect.y.
-            scrollbarWidth = 0;
-            rectY = 0;
         }
         rectY += TopOffsetY;
 
