@@ -253,6 +253,8 @@ public class NetworkHandling
 
     public void ServerHasDisconnectedClient(int PlayerNumber, int ConnectionIndex)
     {
+        if (PlayerNumber < 0)
+            return; // never given a player (e.g. refused as the game is full): no one has left
         DisconnectNetworking(NetworkDisonnectionPopupType.LostClient);
     }
 

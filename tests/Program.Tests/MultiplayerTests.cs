@@ -255,7 +255,11 @@ public class MultiplayerTests : IDisposable
             second.Send(NetworkMessageType.S_PlayerConnecting, "Second|False");
             Assert.Contains(Language.Current.GetValue("InProgress"), second.Expect(NetworkMessageType.C_GameIsFull));
             Assert.True(ProgramDriver.RunUntil(() => { stranger.Pump(); return stranger.Disconnected; }, 300));
+            int refused = NetworkServerWrapper.ConnectionIndex; // the stranger never got a connection
+            second.Dispose(); // the refused player goes away, as its program does on C_GameIsFull
+            Assert.True(ProgramDriver.RunUntil(() => NetworkServerWrapper.Instance.GetRoundTripTimeByConnectionIndex(refused, -1) < 0, 300), "the refused connection stayed");
             Assert.True(NetworkServerWrapper.Instance.IsServerRunning);
+            Assert.True(NetworkServerWrapper.Instance.HasAnyConnections, "the first player was dropped");
         }
     }
 
