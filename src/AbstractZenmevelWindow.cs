@@ -1561,9 +1561,9 @@ public abstract class AbstractZenmevelWindow
 		lastMousePositionFromTopLeft = MousePositionFromTopLeft;
 
 		shouldRender = SubclassAlwaysRunThisBeforeAnyRenderCall_MayDecideNotToRender();
-		// On the last OnGUI call before a repaint, SubclassPreRender's result replaces the earlier
-		// decision.
-		if ( Game.IsLastOnGUICallBeforeActualRepaint )
+		// On the last OnGUI call before a repaint, SubclassPreRender also decides, unless the earlier
+		// decision was not to render.
+		if ( shouldRender && Game.IsLastOnGUICallBeforeActualRepaint )
 			shouldRender = SubclassPreRender();
 
 		if ( this.shouldRender == false )

@@ -275,6 +275,7 @@ public class CombatDifficultyTypeData
         }
         #region Common Values
 
+        this.FirstBattlePlayerSquadrons.Clear();
         this.FirstBattlePlayerSquadrons.Add(ShipType.Interceptor);
         this.FirstBattlePlayerSquadrons.Add(ShipType.Interceptor);
         this.FirstBattlePlayerSquadrons.Add(ShipType.HypersonicPod);
@@ -305,11 +306,6 @@ public class CombatDifficultyTypeData
         this.JustTheName = Language.Current.GetValue( "CombatDifficulty_JustTheName_" + this.Difficulty );
         this.Description = Language.Current.GetValue( "CombatDifficulty_" + this.Difficulty );
         #endregion
-
-        // FirstBattlePlayerSquadrons ends every construction empty: the five ship types added in
-        // the common section are cleared here, so callers never see them. Removing this Clear
-        // changes every level's player starting fleet.
-        this.FirstBattlePlayerSquadrons.Clear();
     }
 
 

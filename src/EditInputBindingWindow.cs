@@ -28,8 +28,8 @@ public class EditInputBindingWindow : AbstractZenmevelWindow
     private ZenmevelLabel changingMessageLabel;
 
     /// <summary>
-    /// Values captured in SubclassPreShow that Cancel restores; FinishMappingSelection calls
-    /// SubclassPreShow again, so these are captured anew after every finished capture.
+    /// Values captured in Show that Cancel restores; a finished capture, which calls SubclassPreShow
+    /// again, leaves them as they were when the dialog opened.
     /// </summary>
     private KeyCode temporaryKeyboardModifier1;
     private KeyCode temporaryKeyboardModifier2;
@@ -312,8 +312,7 @@ public class EditInputBindingWindow : AbstractZenmevelWindow
         this.BeginRow();
         this.AddButton(150, 26, Language.Current.GetValue("Cancel"), delegate(bool a)
         {
-            // Ends any capture before restoring, which also refreshes the copies from the binding
-            // as it is at that moment.
+            // Ends any capture before restoring the values the binding had when the dialog opened.
             this.FinishMappingSelection();
             this.bindingToEdit.KeyboardKey1 = this.temporaryPrimaryKey;
             this.bindingToEdit.KeyboardKey2 = this.temporaryAlternateKey;
@@ -364,14 +363,6 @@ public class EditInputBindingWindow : AbstractZenmevelWindow
         KeyBindData keyBindData = KeyBindData.GetDataForBind(this.bindingToEdit.Bind);
         this.bindingNameLabel.SetText(keyBindData.Name);
         this.bindingDescriptionLabel.SetText(keyBindData.Description);
-        this.temporaryPrimaryKey = this.bindingToEdit.KeyboardKey1;
-        this.temporaryAlternateKey = this.bindingToEdit.KeyboardKey2;
-        this.temporaryKeyboardModifier1 = this.bindingToEdit.KeyboardModifierKey1;
-        this.temporaryKeyboardModifier2 = this.bindingToEdit.KeyboardModifierKey2;
-        this.temporaryMouseKey = this.bindingToEdit.MouseKey;
-        this.temporaryJoystickKey = this.bindingToEdit.JoystickKey;
-        this.temporaryAxis = this.bindingToEdit.Axis;
-        this.temporaryAxisNoiseCancelingIndex = this.bindingToEdit.AxisNoiseCancelingIndex;
     }
 
     protected override bool SubclassPreRender()
@@ -434,10 +425,18 @@ public class EditInputBindingWindow : AbstractZenmevelWindow
     {
         this.ShouldBeDrawnNextGUIFrame = true;
         this.bindingToEdit = BindingToEdit;
+        this.temporaryPrimaryKey = this.bindingToEdit.KeyboardKey1;
+        this.temporaryAlternateKey = this.bindingToEdit.KeyboardKey2;
+        this.temporaryKeyboardModifier1 = this.bindingToEdit.KeyboardModifierKey1;
+        this.temporaryKeyboardModifier2 = this.bindingToEdit.KeyboardModifierKey2;
+        this.temporaryMouseKey = this.bindingToEdit.MouseKey;
+        this.temporaryJoystickKey = this.bindingToEdit.JoystickKey;
+        this.temporaryAxis = this.bindingToEdit.Axis;
+        this.temporaryAxisNoiseCancelingIndex = this.bindingToEdit.AxisNoiseCancelingIndex;
     }
 
     /// <summary>
-    /// Clears the shared capture state and refreshes the copies and controls; it is called on every
+    /// Clears the shared capture state and refreshes the controls; it is called on every
     /// finished capture and by both Save and Cancel.
     /// </summary>
     public void FinishMappingSelection()

@@ -44,10 +44,10 @@ public partial class MetaMapNode
             result *= this.Owner.State.GetQuarterCompatibilityFor( this );
 
 
-        // Public order above 50 scales the rate linearly from 0 up to 1 at 100. Example: 75 gives
-        // 0.5. Order of 50 or below leaves the rate unchanged.
-        if (this.GetRCIValue(RCIBarType.PublicOrder) > 50)
-            result *= (this.GetRCIValue(RCIBarType.PublicOrder) - 50) / 50.0f;
+        // Public order below -50 scales the rate linearly from 1 down to 0 at -100. Example: -75
+        // gives 0.5. Order of -50 or above leaves the rate unchanged.
+        if (this.GetRCIValue(RCIBarType.PublicOrder) < -50)
+            result *= (this.GetRCIValue(RCIBarType.PublicOrder) + 100) / 50.0f;
         if (this.CurrentEvent != null)
         {
             result *= this.CurrentEvent.Type.GetData().ShipProductionMultiplier;

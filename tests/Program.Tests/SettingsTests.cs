@@ -58,8 +58,8 @@ public class SettingsTests
     static int Screenshots() { return Directory.Exists(Data("Screenshots")) ? Directory.GetFiles(Data("Screenshots"), "*.png").Length : 0; }
 
     /// <summary>
-    /// The bindings window rebinds the screenshot key (captured from the keyboard), Save writes the
-    /// bindings, the new key works, and that file kept as a set under SavedInputBindingSets/ loads back.
+    /// The bindings window rebinds the screenshot key (captured from the keyboard; Cancel puts the old key
+    /// back), Save writes the bindings, the new key works, and that file kept as a set under SavedInputBindingSets/ loads back.
     /// </summary>
     [Fact]
     public void AKeyRebindIsSavedWorksAndLoadsBackAsASet()
@@ -74,6 +74,12 @@ public class SettingsTests
         for (int i = 0; i < list.Value.IndexOf(binding) / 15; i++)
             ProgramDriver.Click(ProgramDriver.Controls(InputBindingsMenu.Instance).OfType<ZenmevelButton>().First(b => b.GetText() == ">"));
         var row = Field<IList>(InputBindingsMenu.Instance, "visibleInputBindingControlSets").Cast<InputBindingLineItemControlSet>().First(r => r.Binding == binding);
+        UnityEngine.KeyCode original = binding.KeyboardKey1;
+        ProgramDriver.Click(row.OpenBindEditorWindowButton);
+        ProgramDriver.Click(Field<ZenmevelButton>(EditInputBindingWindow.Instance, "primaryKeyboardChangeButton"));
+        HostLoop.Key("F10");
+        ProgramDriver.ClickButton(EditInputBindingWindow.Instance, "Cancel");
+        Assert.Equal(original, binding.KeyboardKey1);
         ProgramDriver.Click(row.OpenBindEditorWindowButton);
         ProgramDriver.Click(Field<ZenmevelButton>(EditInputBindingWindow.Instance, "primaryKeyboardChangeButton"));
         HostLoop.Key("F11");
