@@ -88,6 +88,9 @@ public class MultiplayerTests : IDisposable
         ZenmevelGUIManager.Instance.ShowWindow(MainMenu.Instance);
         ProgramDriver.ClickButton(MainMenu.Instance, "MainMenuMultiplayer");
         Assert.True(ProgramDriver.RunUntil(() => MultiplayerMenu.Instance.IsVisible, 10));
+        // Off the network the program brings its last-ping time up to date only every 2 s (wall clock); a
+        // connection made before that would start with the previous test's silence and time out at once.
+        Assert.True(ProgramDriver.RunUntil(() => { System.Threading.Thread.Sleep(20); return (DateTime.Now - Zenmevel.HotM.Core.GameLoop.Instance.LastPingRecieved).TotalSeconds < 5; }, 200));
         if (Game.Instance.GameSettings.NetworkPort == Port) return;
         ProgramDriver.ClickButton(MultiplayerMenu.Instance, "MultiplayerMenuNetworkSettings");
         Assert.True(ProgramDriver.RunUntil(() => NetworkSettingsMenu.Instance.IsVisible, 10));
